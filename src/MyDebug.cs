@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Empty component.
+/// </summary>
+public class MyDebug : MonoBehaviour
+{
+}

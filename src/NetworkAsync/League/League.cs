@@ -1,0 +1,206 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using LitJson;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.UI;
+using NetworkAsync.Alliance;
+using UnityEngine.Analytics;
+
+namespace NetworkAsync.League
+{
+	/// <summary>
+	/// Loads league and battle data for the player's alliance and passes it to LeagueUI.
+	/// </summary>
+	public class League : MonoBehaviour
+	{
+		public class YourData
+		{
+			public string id;
+
+			public string name;
+
+			public string icon;
+
+			public string info;
+
+			public string place;
+
+			public int league;
+		}
+
+		[Serializable]
+		public class UserAlliance
+		{
+			public string info;
+
+			public string name;
+
+			public string id;
+
+			public string beginner;
+
+			public string playerLeague;
+
+			public string allianceLeague;
+			
+			public string place;
+
+			public string percentWin;
+
+			/// <summary>
+			/// Starts as an empty string, so it is not null when a reply has no icon.
+			/// </summary>
+			public string icon = string.Empty;
+		}
+
+		public static League instance;
+
+		[HideInInspector]
+		public int count;
+
+		[HideInInspector]
+		public YourData yourData = new YourData();
+
+		private void Awake()
+		{
+			instance = this;
+		}
+
+		public static void SetPlayerToLeague()
+		{
+			instance._GetFirst();
+		}
+
+		public void _GetFirst()
+		{
+			StartCoroutine(GetFirst());
+		}
+
+		/// <summary>
+		/// Only waits one frame and does nothing else.
+		/// </summary>
+		private IEnumerator GetFirst()
+		{
+			yield return new WaitForEndOfFrame();
+		}
+
+		public static void GetPlayer(int current)
+		{
+			instance._GetPW(current);
+		}
+
+		public void _GetPW(int current)
+		{
+			StartCoroutine(GetPW(current));
+		}
+
+		/// <summary>
+		/// Shows the player league page after one frame, with empty data and no server request.
+		/// </summary>
+		private IEnumerator GetPW(int current)
+		{
+			LeagueUI.instance.Panel(false);
+			yield return new WaitForEndOfFrame();
+
+			LeagueUI.instance.Panel(true);
+			LeagueUI.instance.SetUI(LeagueUI.Type.Player, new JsonData());
+		}
+
+		public static void SetIdLeaguePlayer(int idLeague)
+		{
+			instance.Set(idLeague);
+		}
+
+		public void Set(int idLeague)
+		{
+			StartCoroutine(_Set(idLeague));
+		}
+		
+		private IEnumerator _Set(int idLeague)
+		{
+			yield return new WaitForEndOfFrame();
+		}
+
+		public static void GetPlayerLeague()
+		{
+			instance._GetPWL();
+		}
+
+		public void _GetPWL()
+		{
+			StartCoroutine(GetPWL());
+		}
+
+		private IEnumerator GetPWL()
+		{
+			yield return new WaitForEndOfFrame();
+		}
+
+		public static void SetPlayerLeagueFinish()
+		{
+			instance._GetPWLF();
+		}
+
+		public void _GetPWLF()
+		{
+			StartCoroutine(GetPWLF());
+		}
+		
+		private IEnumerator GetPWLF()
+		{
+			yield return new WaitForEndOfFrame();
+		}
+
+		public static void GetAllianceLeague()
+		{
+			instance.StartCoroutine(instance._GetAL());
+		}
+
+		public IEnumerator _GetAL()
+		{
+			LeagueUI.instance.Panel(false);
+			
+			WWWForm form = new WWWForm();
+			form.AddField("idAlliance", Alliance.Alliance.AllianceID);
+			WWW get_id = new WWW(ServerData.hostLeaderboard + "/Leaderboard/League/getAlliance.php?", form);
+			yield return get_id;
+			// On error the loading image stays up and the panel is not filled.
+			if (get_id.error != null)
+			{
+				Debug.LogError("There was an error getting the alliance league: " + get_id.error);
+			}
+			else
+			{
+				LeagueUI.instance.Panel(true);
+				LeagueUI.instance.SetUI(LeagueUI.Type.Alliance, JsonMapper.ToObject(get_id.text));
+			}
+		}
+
+		public static void GetBatlle()
+		{
+			instance.StartCoroutine(instance._GetBattle());
+		}
+		private IEnumerator _GetBattle()
+		{
+			LeagueUI.instance.Panel(false);
+			
+			WWWForm form = new WWWForm();
+			form.AddField("idAlliance", Alliance.Alliance.AllianceID);
+			// Battle data comes from the selected game host, not the leaderboard host.
+			WWW get_ = new WWW(ServerData.hosts[ServerData.valueHost] + "/Replica/League/getDataBattle.php?", form);
+			yield return get_;
+			if (get_.error != null)
+			{
+				Debug.Log("There was an error getting the get alliance: " + get_.error);
+			}
+			else
+			{
+				// The data is set before the panel is opened, the reverse of the order in _GetAL.
+				LeagueUI.instance.SetDataBatlle(JsonMapper.ToObject(get_.text));
+				LeagueUI.instance.Panel(true);
+			}
+		}
+	}
+}
