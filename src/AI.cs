@@ -661,7 +661,7 @@ public class AI : MonoBehaviour {
 
 		fire = true;
 
-		if(controller._typeEnemy == EnemyController.TypeEnemy.Easy){
+		if(controller._typeEnemy == UIEnemy.Type.Enemy){
 			animator.Fire();
 		}else{
 			animator.FireBigEnemy();

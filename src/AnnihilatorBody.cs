@@ -12,7 +12,7 @@ public class AnnihilatorBody : MonoBehaviour
         Material mat = Instantiate(annihilatorMaterial);
         string uri = string.Empty;
         string str = string.Empty;
-        if (GetComponent<EnemyController>()._typeEnemy == EnemyController.TypeEnemy.enemy)
+        if (GetComponent<EnemyController>()._typeEnemy == UIEnemy.Type.Enemy)
         {
             uri = "Textures/Enemy/";
             str = "Enemy_texture_";

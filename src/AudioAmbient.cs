@@ -55,7 +55,7 @@ public class AudioAmbient : MonoBehaviour
         }
         // Both checks run on the same tick, but game and menu modes exclude each other, so at most
         // one clip starts.
-        if (ControlGame._typeGame == ControlGame.TypeGame.MainMenu || ControlGame._typeGame == ControlGame.TypeGame.ChangeBase) //Main Menu
+        if (ControlGame._typeGame == ControlGame.TypeGame.Menu || ControlGame._typeGame == ControlGame.TypeGame.ChangeBase) //Main Menu
         {
             if (!source.isPlaying)
             {

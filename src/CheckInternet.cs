@@ -63,7 +63,7 @@ public class CheckInternet : MonoBehaviour
             // raises it back to 0 allows another check.
             if (timer >= 0)
             {
-                HTTPRequest request = new HTTPRequest(new System.Uri("https://game-server.example"), HTTPMethods.Get, OnRequestFinished);
+                HTTPRequest request = new HTTPRequest(new System.Uri(ServerData.masterHost), HTTPMethods.Get, OnRequestFinished);
                 request.Send();
                 _load = true;
             }
@@ -74,7 +74,7 @@ public class CheckInternet : MonoBehaviour
         }
         else
         {
-            HTTPRequest request = new HTTPRequest(new System.Uri("https://game-server.example"), HTTPMethods.Get, OnRequestFinished);
+            HTTPRequest request = new HTTPRequest(new System.Uri(ServerData.masterHost), HTTPMethods.Get, OnRequestFinished);
             request.Send();
             _load = true;
         }

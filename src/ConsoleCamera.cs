@@ -45,7 +45,7 @@ public class ConsoleCamera : MonoBehaviour
             BaseSaveSystem.ObjBase obj = GetComponent<BaseSaveSystem.ObjBase>();
             timeHacking = startTime = Improvement.GetValue("ConsoleCamera", "Time", (int)BaseSaveSystem.BaseSaveControl.GetParam(obj.id)[0], "step");
 
-            if (ControlGame._typeGame == ControlGame.TypeGame.BaseLocation || ControlGame._typeGame == ControlGame.TypeGame.ChangeBase)
+            if (ControlGame._typeGame == ControlGame.TypeGame.Menu || ControlGame._typeGame == ControlGame.TypeGame.ChangeBase)
             {
                 MaxRoomUI.instance.SetLimitCameras((int)Improvement.GetValue("ConsoleCamera", "MaxCamera", (int)BaseSaveSystem.BaseSaveControl.GetParam(obj.id)[1], "step"));
             }

@@ -15,7 +15,7 @@ using UnityEngine.Analytics;
 public class ControlGame : MonoBehaviour
 {
 
-	public enum TypeGame{Menu = 0,  ChangeBase =1, Game = 2, TestBase =3, WatchBase = 4 };
+	public enum TypeGame{Menu = 0,  ChangeBase =1, Game = 2, TestBase =3, WatchBase = 4, Result = 5, TestShip = 6 };
 	public static ControlGame instance;
 	[SerializeField]
 	TypeGame typeGame = 0;

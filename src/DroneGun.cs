@@ -171,7 +171,7 @@ public class DroneGun : MonoBehaviour
     /// </summary>
     public void Fire()
     {
-        if(DroneController.instance._type != DroneController.Type.Game)
+        if(DroneController.instance._type != DroneController.Type.gun)
         {
             return;
         }

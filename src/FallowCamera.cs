@@ -106,7 +106,7 @@ public class FallowCamera : MonoBehaviour
     /// </summary>
     private void Start()
     {
-        if(ControlGame._typeGame == ControlGame.TypeGame.Start || ControlGame._typeGame == ControlGame.TypeGame.WatchBase)
+        if(ControlGame._typeGame == ControlGame.TypeGame.Menu || ControlGame._typeGame == ControlGame.TypeGame.WatchBase)
         {
             SetTargetConsole();
         }
@@ -212,7 +212,7 @@ public class FallowCamera : MonoBehaviour
 
     private void Update()
     {
-        if (ControlGame._typeGame == ControlGame.TypeGame.Start || ControlGame._typeGame == ControlGame.TypeGame.ChangeBase 
+        if (ControlGame._typeGame == ControlGame.TypeGame.Menu || ControlGame._typeGame == ControlGame.TypeGame.ChangeBase 
             || ControlGame._typeGame == ControlGame.TypeGame.WatchBase)
         {
             if (playerTarget != null)
@@ -520,7 +520,7 @@ public class FallowCamera : MonoBehaviour
             }
         }
         
-        if(ControlGame._typeGame == ControlGame.TypeGame.Start && button)
+        if(ControlGame._typeGame == ControlGame.TypeGame.Menu && button)
         {
             RaycastHit hitB;
             if (Physics.Raycast(transform.position, cam.ScreenToWorldPoint(Input.mousePosition + new Vector3(0, 0, 2000)), out hitB, 2000, layerButton))
@@ -559,7 +559,7 @@ public class FallowCamera : MonoBehaviour
                 {
                     PositionObject.instance.SelectObject(hitB.collider.transform.parent.transform, hitB.collider.gameObject.GetComponent<ObjectImgPosition>());
                 }
-                if (ControlGame._typeGame == ControlGame.TypeGame.Start && openPanel)
+                if (ControlGame._typeGame == ControlGame.TypeGame.Menu && openPanel)
                 {
                     MainMenu.instance.OpenControlConsole();
                 }
@@ -570,7 +570,7 @@ public class FallowCamera : MonoBehaviour
                 {
                     PositionObject.instance.SelectObject(hitB.collider.transform.parent.transform, hitB.collider.gameObject.GetComponent<ObjectImgPosition>());
                 }
-                if (ControlGame._typeGame == ControlGame.TypeGame.Start && openPanel)
+                if (ControlGame._typeGame == ControlGame.TypeGame.Menu && openPanel)
                 {
                     BaseDronesMenu.instance.Open();
                 }
@@ -582,7 +582,7 @@ public class FallowCamera : MonoBehaviour
                 {
                     PositionObject.instance.SelectObject(hitB.collider.transform.parent.transform, hitB.collider.gameObject.GetComponent<ObjectImgPosition>());
                 }
-                if (ControlGame._typeGame == ControlGame.TypeGame.Start && openPanel)
+                if (ControlGame._typeGame == ControlGame.TypeGame.Menu && openPanel)
                 {
                     LaboratoryMenu.Open();
                 }
@@ -602,7 +602,7 @@ public class FallowCamera : MonoBehaviour
                 }
                 // Here the menu opens without checking openPanel, though the early return above
                 // already requires it.
-                if (ControlGame._typeGame == ControlGame.TypeGame.Start)
+                if (ControlGame._typeGame == ControlGame.TypeGame.Menu)
                 {
                     MoreUIControl.instance.Open(hitB.collider.gameObject.transform.parent.GetComponent<BaseSaveSystem.ObjBase>());
                 }
@@ -613,7 +613,7 @@ public class FallowCamera : MonoBehaviour
                 {
                     PositionObject.instance.SelectObject(hitB.collider.transform.parent.transform, hitB.collider.gameObject.GetComponent<ObjectImgPosition>());
                 }
-                if (ControlGame._typeGame == ControlGame.TypeGame.Start && openPanel)
+                if (ControlGame._typeGame == ControlGame.TypeGame.Menu && openPanel)
                 {
                     ServerGameMenu.instance.Open(hitB.collider.transform.parent.GetComponent<BaseSaveSystem.ObjBase>());
                 }
@@ -624,7 +624,7 @@ public class FallowCamera : MonoBehaviour
                 {
                     PositionObject.instance.SelectObject(hitB.collider.transform.parent.transform, hitB.collider.gameObject.GetComponent<ObjectImgPosition>());
                 }
-                if (ControlGame._typeGame == ControlGame.TypeGame.Start)
+                if (ControlGame._typeGame == ControlGame.TypeGame.Menu)
                 {
                     MoreUIControl.instance.Open(hitB.collider.gameObject.transform.parent.GetComponent<BaseSaveSystem.ObjBase>());
                 }
@@ -642,7 +642,7 @@ public class FallowCamera : MonoBehaviour
                 {
                     PositionObject.instance.SelectObject(hitB.collider.transform.parent.transform, hitB.collider.gameObject.GetComponent<ObjectImgPosition>());
                 }
-                if (ControlGame._typeGame == ControlGame.TypeGame.Start)
+                if (ControlGame._typeGame == ControlGame.TypeGame.Menu)
                 {
                     MoreUIControl.instance.Open(hitB.collider.gameObject.transform.parent.GetComponent<BaseSaveSystem.ObjBase>());
                 }
@@ -655,7 +655,7 @@ public class FallowCamera : MonoBehaviour
                     PositionObject.instance.enemyPatrolStart = true;
                     PositionObject.instance.SelectObject(hitB.collider.transform.parent.transform, hitB.collider.gameObject.GetComponent<ObjectImgPosition>());
                 }
-                if (ControlGame._typeGame == ControlGame.TypeGame.Start)
+                if (ControlGame._typeGame == ControlGame.TypeGame.Menu)
                 {
                     MoreUIControl.instance.Open(hitB.collider.gameObject.transform.parent.GetComponent<BaseSaveSystem.ObjBase>());
                 }
@@ -667,7 +667,7 @@ public class FallowCamera : MonoBehaviour
                     PositionObject.instance.SelectObject(hitB.collider.transform.parent.transform, hitB.collider.gameObject.GetComponent<ObjectImgPosition>());
                 }
                 // The explosive barrel has no info panel in the main menu.
-                if (ControlGame._typeGame == ControlGame.TypeGame.Start && hitB.collider.transform.parent.name != "Barrel_Explosion")
+                if (ControlGame._typeGame == ControlGame.TypeGame.Menu && hitB.collider.transform.parent.name != "Barrel_Explosion")
                 {
                     MoreUIControl.instance.Open(hitB.collider.gameObject.transform.parent.GetComponent<BaseSaveSystem.ObjBase>());
                 }
@@ -685,7 +685,7 @@ public class FallowCamera : MonoBehaviour
                 {
                     PositionObject.instance.SelectObject(hitB.collider.transform.parent.transform, hitB.collider.gameObject.GetComponent<ObjectImgPosition>());
                 }
-                if (ControlGame._typeGame == ControlGame.TypeGame.Start)
+                if (ControlGame._typeGame == ControlGame.TypeGame.Menu)
                 {
                     MoreUIControl.instance.Open(hitB.collider.gameObject.transform.parent.GetComponent<BaseSaveSystem.ObjBase>());
                 }
@@ -696,7 +696,7 @@ public class FallowCamera : MonoBehaviour
                 {
                     PositionObject.instance.SelectObject(hitB.collider.transform.parent.transform, hitB.collider.gameObject.GetComponent<ObjectImgPosition>());
                 }
-                if (ControlGame._typeGame == ControlGame.TypeGame.Start)
+                if (ControlGame._typeGame == ControlGame.TypeGame.Menu)
                 {
                     MoreUIControl.instance.Open(hitB.collider.gameObject.transform.parent.GetComponent<BaseSaveSystem.ObjBase>());
                 }

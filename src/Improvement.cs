@@ -594,7 +594,7 @@ public class Improvement : MonoBehaviour
 
                 // Slot 4 is fire speed for a cannon and overheat time for other turrets. Only a
                 // cannon has slot 6, inaccuracy.
-                if (ControlGame.instance.turret[i]._type == Turret.Type.Cannon)
+                if (ControlGame.instance.turret[i]._type == TurretUI.Type.Riffle)
                 {
                     p.Add(SetParam(LocalizationManager.GetWord("Turret_SpeedFire"), (int)BaseSaveControl.GetParam(objBase.id)[4], "Turret_SpeedFire", objBase.id));
                 }
@@ -604,7 +604,7 @@ public class Improvement : MonoBehaviour
                 }
                 p.Add(SetParam(LocalizationManager.GetWord("Turret_Power"), (int)BaseSaveControl.GetParam(objBase.id)[5], "Turret_Power", objBase.id));
 
-                if (ControlGame.instance.turret[i]._type == Turret.Type.Cannon)
+                if (ControlGame.instance.turret[i]._type == TurretUI.Type.Riffle)
                 {
                     p.Add(SetParam(LocalizationManager.GetWord("Turret_Innacuracy"), (int)BaseSaveControl.GetParam(objBase.id)[6], "Turret_Innacuracy", objBase.id));
                 }
@@ -612,7 +612,7 @@ public class Improvement : MonoBehaviour
                 load = false;
                 yield return new WaitForSeconds(offestCreatePanel);
 
-                x.Set(BaseSaveControl.GetName(objBase.id), p, scrollGuard.onValueChanged, ControlGame.instance.turret[i]._type == Turret.Type.Cannon ? "turret" : "turretLaser");
+                x.Set(BaseSaveControl.GetName(objBase.id), p, scrollGuard.onValueChanged, ControlGame.instance.turret[i]._type == TurretUI.Type.Riffle ? "turret" : "turretLaser");
             }
         }
     }
@@ -1383,7 +1383,7 @@ public class Improvement : MonoBehaviour
 
 
 
-    public static float GetValue(string name, string typeArray, int lvl, string type)
+    public static float GetValue(string name, string typeArray, int lvl, string type = "step")
     {
         // Levels above 10 are clamped to 10, so level tables need at least 11 entries (index 0 to
         // 10). Negative levels are not clamped.

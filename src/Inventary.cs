@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 public class Inventary : MonoBehaviour {
@@ -435,7 +436,7 @@ public class Inventary : MonoBehaviour {
         }
         if (buttonOptionDrone != null)
         {
-            if(ControlGame._typeGame == TypeGame.Arkada)
+            if(ControlGame._typeGame == ControlGame.TypeGame.Menu)
                 buttonOptionDrone.SetActive(inventoryItem.drone);
         }
 

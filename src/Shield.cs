@@ -25,7 +25,7 @@ public class Shield : MonoBehaviour {
         }
         openPanelOk = openPanel;
     }
-    public void SetShiled(string time, string id, bool ownShield) {
+    public void SetShiled(string time, string id, bool ownShield = false) {
         Debug.Log("Set shield for enemy: " + id);
         ServerTimer.Set(id, time, ServerTimer.Type.Shield, 0, ownShield);
     }

@@ -288,7 +288,7 @@ public class Statistic : MonoBehaviour
     /// </summary>
     /// <param name="stat"></param>
     /// <param name="save"></param>
-    public static void Set(ListStat stat, int value, bool save)
+    public static void Set(ListStat stat, int value, bool save = false)
     {
         // Adds value to the stored counter. A negative value lowers it.
         PlayerSave.SetInt("Statistics_" + (int)stat, PlayerSave.GetInt("Statistics_" + (int)stat) + value);

@@ -19,6 +19,12 @@ public class Teleport : MonoBehaviour
 
     public void SetShield(bool value)
     {
+        // The shield particles stop while the level loads and play once it is ready.
+        for (int i = 0; i < shiledParticle.Length; i++)
+        {
+            if (value) shiledParticle[i].Play();
+            else shiledParticle[i].Stop();
+        }
     }
 
     [SerializeField]

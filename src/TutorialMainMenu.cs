@@ -55,7 +55,7 @@ public class TutorialMainMenu : MonoBehaviour
 
     public void _Start()
     {
-        if (ControlGame._typeGame == TypeGame.Arena)
+        if (ControlGame._typeGame == ControlGame.TypeGame.Menu)
             StartCoroutine(_St());
     }
     

@@ -162,7 +162,10 @@ public class Vip : MonoBehaviour
 
     public void Buy(int x)
     {
-
+        // The tiers are sold for money as Purhaser packs 11 to 14; the purchase ends in
+        // FinishPackVIP, which awards the tier's minutes, and FinishAwardVip names the tier xx.
+        xx = x;
+        Purhaser.instance.PackBuy(x + 11);
     }
 
     public void SetVip(int x)

@@ -54,7 +54,7 @@ namespace BaseSaveSystem
 
 		public static void Save(ControlGame controlGame = null)
 	    {
-			if(ControlGame._typeGame == ControlGame.TypeGame.Base || ControlGame._typeGame == ControlGame.TypeGame.ChangeBase)
+			if(ControlGame._typeGame == ControlGame.TypeGame.Menu || ControlGame._typeGame == ControlGame.TypeGame.ChangeBase)
 			{
 				for(int i = 0; i < instance.objsBase.Count; i++)
 				{
