@@ -1,39 +1,136 @@
 // The scene table of the start program: for each scene the game loads, the objects and the
 // components that the code shows the scene holds (everything else is blank content that the
-// stand-in engine fills in), and the few values the scene sets beyond blank content.
+// stand-in engine fills in), the few values the scene sets beyond blank content, and the
+// components that the code shows each prefab holds. Parts of the game add theirs in their own
+// Scenes.<Part>.cs file through the partial methods below.
 using System;
 using System.Collections.Generic;
 using StandIn;
 using UnityEngine;
 
-public static class Scenes
+public static partial class Scenes
 {
+	static partial void AddMenu(string scene, List<(string, Type[])> content);
+	static partial void AddTimers(string scene, List<(string, Type[])> content);
+	static partial void AddEditor(string scene, List<(string, Type[])> content);
+	static partial void AddLevel(string scene, List<(string, Type[])> content);
+	static partial void AddShop(string scene, List<(string, Type[])> content);
+	static partial void AddAlliance(string scene, List<(string, Type[])> content);
+	static partial void AddTutorial(string scene, List<(string, Type[])> content);
+	static partial void AddTools(string scene, List<(string, Type[])> content);
+	static partial void ArrangeMenu(Component c);
+	static partial void ArrangeTimers(Component c);
+	static partial void ArrangeEditor(Component c);
+	static partial void ArrangeLevel(Component c);
+	static partial void ArrangeShop(Component c);
+	static partial void ArrangeAlliance(Component c);
+	static partial void ArrangeTutorial(Component c);
+	static partial void ArrangeTools(Component c);
+	static partial void PrefabMenu(string name, List<Type> parts);
+	static partial void PrefabTimers(string name, List<Type> parts);
+	static partial void PrefabEditor(string name, List<Type> parts);
+	static partial void PrefabLevel(string name, List<Type> parts);
+	static partial void PrefabShop(string name, List<Type> parts);
+	static partial void PrefabAlliance(string name, List<Type> parts);
+	static partial void PrefabTutorial(string name, List<Type> parts);
+	static partial void PrefabTools(string name, List<Type> parts);
+
 	public static void Use()
 	{
 		Engine.SceneTable = Table;
 		Engine.Arrange = Arrange;
+		Engine.PrefabTable = Prefab;
 	}
 
 	static IEnumerable<(string, Type[])> Table(string name)
 	{
-		if (name == "load")
-		{
-			return new (string, Type[])[]
-			{
-				("Localization", new[] { typeof(LocalizationManager) }),
-				("Audio", new[] { typeof(AudioManager) }),
-				("CanvasLoad", new[] { typeof(CanvasGroup), typeof(SmothCanvas), typeof(LoadScene), typeof(LoadResources), typeof(UpdateGameInfo), typeof(RestoreSave), typeof(LoadGame) }),
-				("CanvasLoad/PanelStory", new[] { typeof(AudioSource), typeof(TextEffect) }),
-				("CanvasLoad/Cards", new[] { typeof(DrawningCard) }),
-			};
-		}
-		return null;
+		List<(string, Type[])> content = new List<(string, Type[])>();
+		if (name == "load") content.AddRange(Load);
+		if (name.StartsWith("Scene_")) content.AddRange(Main);
+		AddMenu(name, content);
+		AddTimers(name, content);
+		AddEditor(name, content);
+		AddLevel(name, content);
+		AddShop(name, content);
+		AddAlliance(name, content);
+		AddTutorial(name, content);
+		AddTools(name, content);
+		return content.Count > 0 ? content : null;
 	}
+
+	static Type[] Prefab(string name)
+	{
+		List<Type> parts = new List<Type>();
+		PrefabMenu(name, parts);
+		PrefabTimers(name, parts);
+		PrefabEditor(name, parts);
+		PrefabLevel(name, parts);
+		PrefabShop(name, parts);
+		PrefabAlliance(name, parts);
+		PrefabTutorial(name, parts);
+		PrefabTools(name, parts);
+		return parts.Count > 0 ? parts.ToArray() : null;
+	}
+
+	/// <summary>The first scene: the loading canvas with the boot.</summary>
+	static (string, Type[])[] Load =
+	{
+		("Localization", new[] { typeof(LocalizationManager) }),
+		("Audio", new[] { typeof(AudioManager) }),
+		("CanvasLoad", new[] { typeof(CanvasGroup), typeof(SmothCanvas), typeof(LoadScene), typeof(LoadResources), typeof(UpdateGameInfo), typeof(RestoreSave), typeof(LoadGame) }),
+		("CanvasLoad/PanelStory", new[] { typeof(AudioSource), typeof(TextEffect) }),
+		("CanvasLoad/Cards", new[] { typeof(DrawningCard) }),
+	};
+
+	/// <summary>The main scene: one scene for every mode (menu, base editor, raid, test, watch), holding
+	/// the menu, editor and raid canvases, the camera, the game controller and the default base.</summary>
+	static (string, Type[])[] Main =
+	{
+		("Main Camera", new[] { typeof(Camera), typeof(AudioListener), typeof(FallowCamera), typeof(UnityEngine.PostProcessing.PostProcessingBehaviour) }),
+		("GameControl", new[] { typeof(AudioListener), typeof(BaseSaveSystem.BaseSaveControl), typeof(ControlGame), typeof(ServerTimer), typeof(PathToTarget), typeof(SettingGame), typeof(AudioAmbient), typeof(ProfileBase) }),
+		("Localization", new[] { typeof(LocalizationManager) }),
+		("Base", new[] { typeof(BaseObject) }),
+		("Base/Teleport", new[] { typeof(BoxCollider), typeof(Teleport), typeof(BaseSaveSystem.ObjBase) }),
+		("Base/ControlConsole", new[] { typeof(BoxCollider), typeof(ControlConsole), typeof(BaseSaveSystem.ObjBase) }),
+		("Base/Laboratory", new[] { typeof(BoxCollider), typeof(Laboratory), typeof(BaseSaveSystem.ObjBase) }),
+		("Base/BaseDrones", new[] { typeof(BoxCollider), typeof(BaseDrones), typeof(BaseSaveSystem.ObjBase) }),
+		("Base/Server", new[] { typeof(BoxCollider), typeof(ServerEnemy), typeof(BaseSaveSystem.ObjBase) }),
+		("CanvasTouch", new[] { typeof(TouchPanel) }),
+		("CanvasMenu/UIMenu", new[] { typeof(UIMenu), typeof(Energy) }),
+		("CanvasMenu/MainMenu", new[] { typeof(MainMenu) }),
+		("CanvasMenu/Profile", new[] { typeof(NetworkAsync.Profile.ProfilePlayer), typeof(NetworkAsync.Profile.ProfilePlayerUI), typeof(Statistic), typeof(RangController), typeof(LvlManager), typeof(ListAttack), typeof(CryptoRestart) }),
+		("CanvasMenu/Quests", new[] { typeof(DailyQuest), typeof(Quest), typeof(TutorialMainMenu), typeof(Reference.Reference) }),
+		("CanvasMenu/Settings", new[] { typeof(SettingMenu.Settings), typeof(SettingButton), typeof(ScaleButton), typeof(Help) }),
+		("CanvasMenu/Shop", new[] { typeof(Purhaser), typeof(ShopLevel), typeof(Vip), typeof(Shield), typeof(BlackMarcket), typeof(GatchaController), typeof(NetworkAsync.Gatcha.Gatcha), typeof(EveryDayShop) }),
+		("CanvasMenu/Laboratory", new[] { typeof(DrawningCard), typeof(LaboratoryMenu), typeof(Improvement), typeof(TranscriptInfo), typeof(LockedInfo) }),
+		("CanvasMenu/Buildings", new[] { typeof(MiningCrypto), typeof(ServerGameMenu), typeof(BaseDronesMenu), typeof(BaseDronesUI), typeof(ControlConsoleMenu), typeof(MenuFind), typeof(BaseEditor) }),
+		("CanvasMenu/Attack", new[] { typeof(FindEnemy), typeof(WorldRotation) }),
+		("CanvasMenu/Units", new[] { typeof(InstallModul), typeof(InstallTexture), typeof(MoreUIControl) }),
+		("CanvasMenu/Alliance", new[] { typeof(NetworkAsync.Alliance.Alliance), typeof(NetworkAsync.Alliance.AllianceControll), typeof(NetworkAsync.Alliance.AllianceUI), typeof(AllianceBank), typeof(NetworkAsync.Chat.Chat), typeof(NetworkAsync.Chat.ChatControl), typeof(NetworkAsync.Chat.UIChat), typeof(NetworkAsync.Leaderboard.Leaderboard), typeof(NetworkAsync.Leaderboard.LeaderboardUI), typeof(NetworkAsync.League.League), typeof(NetworkAsync.League.LeagueUI) }),
+		("CanvasChange/PositionObject", new[] { typeof(PositionObject), typeof(CreateFurniture), typeof(CreatePathEnemy), typeof(DecalController), typeof(MaxRoomUI) }),
+		("CanvasGame/LevelMenu", new[] { typeof(LevelMenu), typeof(LevelUI), typeof(ScoreLevel), typeof(CanvasFallow), typeof(Hacking), typeof(HackingGameController) }),
+		("CanvasGame/CanvasSelectItem", new[] { typeof(MenuTypeItem) }),
+		("CanvasGame/CanvasSelectItem/Map", new[] { typeof(MapController) }),
+		("CanvasGame/CanvasJoysctic", new[] { typeof(Joystik) }),
+		("WatchBase", new[] { typeof(WatchBase) }),
+		("Level", new[] { typeof(GameControllInLevel) }),
+	};
 
 	static void Arrange(Component c)
 	{
+		ArrangeMenu(c);
+		ArrangeTimers(c);
+		ArrangeEditor(c);
+		ArrangeLevel(c);
+		ArrangeShop(c);
+		ArrangeAlliance(c);
+		ArrangeTutorial(c);
+		ArrangeTools(c);
 		switch (c)
 		{
+			case Camera cam:
+				cam.gameObject.tag = "MainCamera";
+				break;
 			case SmothCanvas smoth:
 				// The fade runs only when the level has loaded (ControlGame enables it).
 				smoth.enabled = false;

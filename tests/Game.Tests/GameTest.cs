@@ -64,10 +64,19 @@ public abstract class GameTest : IDisposable
 		Assert.True(Engine.RunUntil(condition, seconds), what + " not reached; log tail:\n" + string.Join("\n", log.GetRange(Math.Max(0, log.Count - 30), Math.Min(30, log.Count))));
 	}
 
+	/// <summary>Starts the game as Unity does: the first scene, "load", built by the host's table.</summary>
+	protected void Boot()
+	{
+		UnityEngine.SceneManagement.SceneManager.LoadScene("load");
+		Engine.Frame();
+	}
+
 	protected T Find<T>() where T : Component { return Engine.Find<T>(); }
 
 	public void Dispose()
 	{
+		string keep = Environment.GetEnvironmentVariable("GAME_TEST_LOG");
+		if (!string.IsNullOrEmpty(keep)) File.WriteAllLines(keep, log);
 		server.Dispose();
 		try { Directory.Delete(data, true); } catch (IOException) { }
 	}

@@ -1,0 +1,90 @@
+// The boot from scene "load": internet check, privacy, host choice, tables, story, getStart.php
+// and the scene that follows, for a new and a returning player.
+using System.Linq;
+using StandIn;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class BootTests : GameTest
+{
+	const string Next = "TextEffect.Next(LoadGame.panelStory)@TextEffect.button.activeSelf";
+
+	[Fact]
+	public void NewPlayerReachesTheTutorial()
+	{
+		Boot();
+		Taps.Run(new[] { "LoadGame.AcceptOk", "LoadGame.panelBeta.SetActive(false)@LoadGame.panelBeta.activeSelf", Next, Next, Next, Next }, 300);
+		Until(() => Engine.ActiveScene == "Tutorial", 30, "scene Tutorial");
+		Assert.Equal(1, PlayerSave.GetInt("StoryStart"));
+		Assert.Equal(1, ZPlayerPrefs.GetInt("version_data"));
+		Assert.NotEqual("", ZPlayerPrefs.GetString("json_Turret"));
+	}
+
+	[Fact]
+	public void ReturningPlayerReachesTheMainSceneAndUsesTheCachedTables()
+	{
+		ReturningPlayer();
+		Boot();
+		Until(() => Engine.ActiveScene == "Scene_1" && ControlGame.instance != null && !ControlGame.instance.waitLoadSave, 120, "main scene loaded");
+		Assert.Equal(ControlGame.TypeGame.Menu, ControlGame._typeGame);
+		Until(() => PlayerSave.GetInt("LoadBaseStart") == 1, 20, "base uploaded");
+		int tables = Requests("/common/Json/");
+		Restart();
+		PlayerSave.Load();
+		Boot();
+		Until(() => Engine.ActiveScene == "Scene_1" && ControlGame.instance != null && !ControlGame.instance.waitLoadSave, 120, "main scene loaded again");
+		Assert.Equal(1, Requests("/Replica/Saves/getBaseNew.php"));
+		Assert.Equal(tables + 1, Requests("/common/Json/"));
+	}
+
+	[Fact]
+	public void ABannedPlayerStopsOnTheBanPanel()
+	{
+		ReturningPlayer();
+		lock (server.State) server.State.Player("1000").Ban = "true";
+		Boot();
+		Until(() => Panel().Contains(LocalizationManager.GetWord("YourBanned")), 60, "ban panel");
+		Engine.Run(5);
+		Assert.Equal("load", Engine.ActiveScene);
+		Assert.Equal(0, Requests("/Replica/Saves/getBaseNew.php"));
+	}
+
+	[Fact]
+	public void AFailedInternetCheckStopsOnTheNoConnectionPanel()
+	{
+		server.Stop();
+		Boot();
+		Until(() => Panel() == LocalizationManager.GetWord("NotConnection"), 60, "no-connection panel");
+		Engine.Run(5);
+		Assert.Equal(0, PlayerSave.GetInt("PrivacyPolicy"));
+		Assert.Equal("load", Engine.ActiveScene);
+	}
+
+	/// <summary>The text of LoadGame's message panel while it is shown.</summary>
+	static string Panel()
+	{
+		LoadGame load = Engine.Find<LoadGame>();
+		if (load == null) return "";
+		GameObject panel = (GameObject)typeof(LoadGame).GetField("panel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(load);
+		UnityEngine.UI.Text text = (UnityEngine.UI.Text)typeof(LoadGame).GetField("panelText", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(load);
+		return panel.activeSelf ? text.text : "";
+	}
+
+	int Requests(string path)
+	{
+		lock (server.State) return server.State.Received.Count(r => r.Path.StartsWith(path));
+	}
+
+	void ReturningPlayer()
+	{
+		lock (server.State) server.State.Player("1000");
+		PlayerSave.SetString("PlayerID", "1000");
+		PlayerSave.SetInt("PrivacyPolicy", 1);
+		PlayerSave.SetInt("PanelBeta", 1);
+		PlayerSave.SetString("AplicationVersion", Application.version);
+		PlayerSave.SetInt("Tutorial", 1);
+		PlayerSave.SetInt("SceneGamePlayer", 1);
+		PlayerSave.Save();
+	}
+}
