@@ -95,7 +95,13 @@ namespace GameServer
 					o[name] = "1";
 				return Reply.Json(o);
 			};
-			Paths["/AssetBundle/"] = r => Reply.Bytes(Encoding.UTF8.GetBytes("BLANK"));
+			// Bundles hold no art: a bundle is blank, unless a data file of that name (a JSON
+			// object of data assets, such as weapon stats tables) is kept in Data/AssetBundle/.
+			Paths["/AssetBundle/"] = r =>
+			{
+				string file = Path.Combine(AppContext.BaseDirectory, "Data", "AssetBundle", Path.GetFileName(r.Path));
+				return Reply.Bytes(File.Exists(file) ? File.ReadAllBytes(file) : Encoding.UTF8.GetBytes("BLANK"));
+			};
 
 			Paths["/Replica/ProfilePlayer/setMailSupport.php"] = r =>
 			{

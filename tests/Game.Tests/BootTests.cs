@@ -19,6 +19,7 @@ public class BootTests : GameTest
 		Assert.Equal(1, PlayerSave.GetInt("StoryStart"));
 		Assert.Equal(1, ZPlayerPrefs.GetInt("version_data"));
 		Assert.NotEqual("", ZPlayerPrefs.GetString("json_Turret"));
+		Assert.Equal(10, UIMenu.gunFeatures.riffle.Count);
 	}
 
 	[Fact]

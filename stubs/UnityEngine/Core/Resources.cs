@@ -1,10 +1,13 @@
 // Stand-in of Resources and AssetBundle: a file under the build output's Resources/ folder
 // becomes a TextAsset; anything else is missing art, answered with a blank placeholder prefab
-// or a blank asset. Bundles hold no real content: each asset asked for is blank.
+// or a blank asset. A bundle file holds no art: each asset asked for is blank, but a bundle file
+// that is a JSON object holds data assets (stats tables): the entry named like the asset gives
+// the values of its serialized fields.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using System.Text.Json;
 using StandIn;
 
 namespace UnityEngine
@@ -53,6 +56,19 @@ namespace UnityEngine
 		static List<AssetBundle> open = new List<AssetBundle>();
 		Dictionary<string, Object> assets = new Dictionary<string, Object>();
 		string path;
+		JsonElement data;
+
+		internal static AssetBundle FromBytes(string name, byte[] bytes)
+		{
+			AssetBundle bundle = new AssetBundle { name = name };
+			try
+			{
+				JsonElement root = JsonDocument.Parse(bytes).RootElement;
+				if (root.ValueKind == JsonValueKind.Object) bundle.data = root;
+			}
+			catch (JsonException) { }
+			return bundle;
+		}
 
 		public static AssetBundleCreateRequest LoadFromFileAsync(string path)
 		{
@@ -63,7 +79,8 @@ namespace UnityEngine
 					Debug.LogError("The AssetBundle '" + path + "' can't be loaded because another AssetBundle with the same files is already loaded.");
 				else
 				{
-					request.bundle = new AssetBundle { path = path, name = Path.GetFileNameWithoutExtension(path) };
+					request.bundle = FromBytes(Path.GetFileNameWithoutExtension(path), File.ReadAllBytes(path));
+					request.bundle.path = path;
 					open.Add(request.bundle);
 				}
 			}
@@ -79,6 +96,8 @@ namespace UnityEngine
 			if (!assets.TryGetValue(key, out Object asset) || !asset)
 			{
 				asset = type == typeof(GameObject) || type == typeof(Object) ? Engine.Prefab(name) : Blank.Asset(type, name);
+				if (asset != null && !(asset is GameObject) && data.ValueKind == JsonValueKind.Object && data.TryGetProperty(name, out JsonElement values))
+					Blank.Overwrite(asset, values);
 				assets[key] = asset;
 			}
 			return asset;

@@ -56,7 +56,7 @@ namespace UnityEngine
 		public string error { get { return done ? errorText : null; } }
 		public string text { get { return done ? Encoding.UTF8.GetString(data) : ""; } }
 		public byte[] bytes { get { return done ? data : new byte[0]; } }
-		public AssetBundle assetBundle { get { return done && errorText == null ? new AssetBundle { name = System.IO.Path.GetFileNameWithoutExtension(url) } : null; } }
+		public AssetBundle assetBundle { get { return done && errorText == null ? AssetBundle.FromBytes(System.IO.Path.GetFileNameWithoutExtension(url), data) : null; } }
 		public void Dispose() { }
 
 		public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? ""); }

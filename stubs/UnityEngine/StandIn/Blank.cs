@@ -107,6 +107,37 @@ namespace StandIn
 			return o;
 		}
 
+		/// <summary>Sets the serialized fields named in a JSON object (a data asset of a bundle), as
+		/// Unity's JsonUtility.FromJsonOverwrite does.</summary>
+		internal static void Overwrite(object target, System.Text.Json.JsonElement values)
+		{
+			foreach (FieldInfo f in Fields(target.GetType()))
+				if (values.TryGetProperty(f.Name, out System.Text.Json.JsonElement v))
+					f.SetValue(target, FromJson(v, f.FieldType));
+		}
+
+		static object FromJson(System.Text.Json.JsonElement v, Type type)
+		{
+			if (type == typeof(string)) return v.ToString();
+			if (type == typeof(bool)) return v.GetBoolean();
+			if (type.IsEnum) return v.ValueKind == System.Text.Json.JsonValueKind.String ? Enum.Parse(type, v.GetString()) : Enum.ToObject(type, v.GetInt32());
+			if (type.IsPrimitive) return Convert.ChangeType(v.GetDouble(), type, System.Globalization.CultureInfo.InvariantCulture);
+			bool list = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
+			if (type.IsArray || list)
+			{
+				Type e = list ? type.GetGenericArguments()[0] : type.GetElementType();
+				IList items = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(e));
+				foreach (System.Text.Json.JsonElement item in v.EnumerateArray()) items.Add(FromJson(item, e));
+				if (list) return items;
+				Array a = Array.CreateInstance(e, items.Count);
+				items.CopyTo(a, 0);
+				return a;
+			}
+			object o = Activator.CreateInstance(type, true);
+			Overwrite(o, v);
+			return o;
+		}
+
 		/// <summary>Copies the serialized state of one object to its copy, pointing references
 		/// inside the copied hierarchy at their copies, as Unity's Instantiate does.</summary>
 		internal static void CopySerialized(object from, object to, Dictionary<object, object> map, int depth)
