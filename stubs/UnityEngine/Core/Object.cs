@@ -74,8 +74,6 @@ namespace UnityEngine
 				list.Add((T)o);
 			return list.ToArray();
 		}
-
-		internal Object ShallowCopy() { return (Object)MemberwiseClone(); }
 	}
 
 	public class ScriptableObject : Object

@@ -297,7 +297,7 @@ namespace StandIn
 					continue;
 				}
 				object current = top.Current;
-				if (current is IEnumerator nested && !(current is CustomYieldInstruction && !(top is CustomYieldInstruction) && false))
+				if (current is IEnumerator nested)
 				{
 					r.stack.Push(nested);
 					continue;
