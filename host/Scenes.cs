@@ -108,10 +108,12 @@ public static partial class Scenes
 		("CanvasMenu/Units", new[] { typeof(InstallModul), typeof(InstallTexture), typeof(MoreUIControl) }),
 		("CanvasMenu/Alliance", new[] { typeof(NetworkAsync.Alliance.Alliance), typeof(NetworkAsync.Alliance.AllianceControll), typeof(NetworkAsync.Alliance.AllianceUI), typeof(AllianceBank), typeof(NetworkAsync.Chat.Chat), typeof(NetworkAsync.Chat.ChatControl), typeof(NetworkAsync.Chat.UIChat), typeof(NetworkAsync.Leaderboard.Leaderboard), typeof(NetworkAsync.Leaderboard.LeaderboardUI), typeof(NetworkAsync.League.League), typeof(NetworkAsync.League.LeagueUI) }),
 		("CanvasChange/PositionObject", new[] { typeof(PositionObject), typeof(CreateFurniture), typeof(CreatePathEnemy), typeof(DecalController), typeof(MaxRoomUI) }),
-		("CanvasGame/LevelMenu", new[] { typeof(LevelMenu), typeof(LevelUI), typeof(ScoreLevel), typeof(CanvasFallow), typeof(Hacking), typeof(HackingGameController) }),
-		("CanvasGame/CanvasSelectItem", new[] { typeof(MenuTypeItem) }),
-		("CanvasGame/CanvasSelectItem/Map", new[] { typeof(MapController) }),
-		("CanvasGame/CanvasJoysctic", new[] { typeof(Joystik) }),
+		("CanvasGame/LevelMenu", new[] { typeof(LevelMenu), typeof(LevelUI) }),
+		// The raid's singletons that each scene load sets anew (their Awake takes the instance
+		// unconditionally) live on a canvas of the scene, not on the kept game canvas.
+		("CanvasLevel", new[] { typeof(ScoreLevel), typeof(CanvasFallow), typeof(Hacking), typeof(HackingGameController) }),
+		("CanvasGame/CanvasSelectItem", new[] { typeof(MenuTypeItem), typeof(MapController) }),
+		("CanvasLevel/CanvasJoysctic", new[] { typeof(Joystik) }),
 		("WatchBase", new[] { typeof(WatchBase) }),
 		("Level", new[] { typeof(GameControllInLevel) }),
 	};

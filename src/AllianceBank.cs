@@ -180,12 +180,12 @@ public class AllianceBank : MonoBehaviour {
 			return;
 		}
 		int l = -1;
-		// For these items the number is a level, so it is passed on to the unlock check; for
-		// others l stays -1.
+		// For these items the number is a level, passed on to the unlock check as the gun level
+		// (number - 1); for others l stays -1, any level.
 		if (nameItem == "Item11" || nameItem == "Item12" || nameItem == "Item13" || nameItem == "Item14" || nameItem == "Item24" || nameItem == "Item25") {
-			l = EncriptValue.GetInt("BankNumberItem");
+			l = EncriptValue.GetInt("BankNumberItem") - 1;
 		}
-		if (PlayerSave.GetInt("LevelPlayer", false) < BlackMarcket.instance.LevelItemUnlocked(nameItem, l - 1)) {
+		if (PlayerSave.GetInt("LevelPlayer", false) < BlackMarcket.instance.LevelItemUnlocked(nameItem, l)) {
 			PanelOk.Open(LocalizationManager.GetWord("NeedLevel") + " " + BlackMarcket.instance.LevelItemUnlocked(nameItem, l));
 			return;
 		}

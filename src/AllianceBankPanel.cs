@@ -108,9 +108,8 @@ public class AllianceBankPanel : MonoBehaviour
             obj.GetComponent<AllianceBankItem>().Set(int.Parse(jd[idPlayer]["items"][A]["number"].ToString(), CultureInfo.InvariantCulture), nameItem, A, idPlayer, jd[idPlayer]["items"][A]["score"].ToString());
             objs.Add(obj);
 
-            // Gauge is index over maxCell, so after the last of 5 cells with maxCell 10 it reads
-            // 0.4, not 0.5.
-            SetIndicatorFull(A);
+            // The gauge is the used cells over maxCell: 5 cells with maxCell 10 read 0.5.
+            SetIndicatorFull(A + 1);
             // One cell per frame spreads instantiation cost instead of stalling a single frame.
             yield return new WaitForEndOfFrame();
         }

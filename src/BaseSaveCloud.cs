@@ -15,7 +15,8 @@ public static class BaseSaveCloud
 	/// <summary>
 	/// Sends the base as BaseSave.Save has just left it, with the object counts of
 	/// ControlGame.AboutBase that the enemy list shows. The request runs on cg. Once the server
-	/// holds the base, LoadBaseStart 1 makes later starts and the editor's discard load it from there.
+	/// holds the base, LoadBaseStart 1 makes later starts and the editor's discard load it from there,
+	/// and the editor's save ends.
 	/// </summary>
 	public static void SaveCloud(string playerId, ControlGame cg)
 	{
@@ -40,12 +41,23 @@ public static class BaseSaveCloud
 		WWW hs_post = new WWW(ServerData.hosts[ServerData.valueHost] + "/Replica/Saves/setBaseNew.php?", form);
 		yield return hs_post;
 
+		// The base editor waits behind its loading panel for this answer: it closes on success and
+		// stays open with the edits on an error.
+		bool editor = ControlGame._typeGame == ControlGame.TypeGame.ChangeBase && PositionObject.instance != null;
 		if (hs_post.error != null || hs_post.text != "true")
 		{
 			Debug.Log("There was an error saving the base to the server: " + (hs_post.error ?? hs_post.text));
+			if (editor)
+			{
+				PositionObject.instance.ServerSaveError();
+			}
 			yield break;
 		}
 		PlayerSave.SetInt("LoadBaseStart", 1, true);
+		if (editor)
+		{
+			PositionObject.instance.LoadAnsewerServer(false);
+		}
 	}
 
 	/// <summary>

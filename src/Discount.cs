@@ -48,9 +48,9 @@ public class Discount : MonoBehaviour
     }
     private IEnumerator ClockUpdate()
     {
-        // The sale ends at midnight of the saved day in the current month. A saved day past the
-        // month's length makes the DateTime constructor throw.
-        _date = new System.DateTime(System.DateTime.Now.Year, System.DateTime.Now.Month, PlayerSave.GetInt("TimeSale"), 00, 00, 00); //YEAR,MONTH,DAY,HOUR,MINUTES,SECONDS
+        // The sale ends at midnight of the saved day in the current month; a saved day past the
+        // month's length is a day of the next month.
+        _date = new System.DateTime(System.DateTime.Now.Year, System.DateTime.Now.Month, 1).AddDays(PlayerSave.GetInt("TimeSale") - 1);
         timeSpan = _date.Subtract(System.DateTime.Now);
         string _timer = string.Format("{0}" + LocalizationManager.GetWord("h") + " {1}" + LocalizationManager.GetWord("m") + " {2}" + LocalizationManager.GetWord("s"), timeSpan.Hours, timeSpan.Minutes, timeSpan.Seconds); //updating the timer.
         // Below one hour the hours field is dropped from the display.

@@ -1167,7 +1167,8 @@ public class Purhaser : MonoBehaviour, IStoreListener
     {
         RSACryptoServiceProvider rsaCryptoServiceProvider =
             PublicKeyConvert.PEMKeyLoader.CryptoServiceProviderFromPublicKeyInfo(publicKey);
-        return rsaCryptoServiceProvider.ToXmlString(false);
+        // A key that does not load gives no key, and verify then accepts no signature.
+        return rsaCryptoServiceProvider == null ? string.Empty : rsaCryptoServiceProvider.ToXmlString(false);
     }
 
     public static bool verify(string message, string base64Signature, string publicKey)

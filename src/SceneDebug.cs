@@ -48,7 +48,7 @@ public class SceneDebug : MonoBehaviour
         Debug.Log(get_id.text);
 
 		LoadGame.debug = true;
-        ProfileBase.idEnemy = id;
+        ProfileBase.idWatchBase = id;
         GameControllInLevel.numRestart = 0;
         ControlGame._typeGame = ControlGame.TypeGame.WatchBase;
 		LoadScene.nameLoad = "Scene_"+JsonMapper.ToObject(get_id.text)[0]["scene"].ToString();

@@ -1,8 +1,28 @@
-// Stand-in of the game's PHP server (alliances, their bank and chat, the alliance battle).
+// Stand-in of the game's PHP server (alliances, their bank and chat, the alliance battle, the
+// player league).
 using System.Text.Json.Nodes;
 
 namespace GameServer
 {
+	public partial class State
+	{
+		/// <summary>The running alliance battle by alliance id.</summary>
+		public Dictionary<string, Battle> Battles = new Dictionary<string, Battle>();
+	}
+
+	public partial class Player
+	{
+		/// <summary>The player league ("" until the player enters it).</summary>
+		public string League = "";
+	}
+
+	public class Battle
+	{
+		public string Enemy;
+		/// <summary>The results so far: "1" won, "-1" lost.</summary>
+		public List<string> Results = new List<string>();
+	}
+
 	public partial class Server
 	{
 		void AddAlliance()
@@ -173,15 +193,39 @@ namespace GameServer
 				return Reply.Json(o);
 			};
 
-			// No battle is scheduled by the stand-in: the own side is filled, enemy_id "0" means none.
+			// The alliance's battle as State.Battles holds it; without one, enemy_id "0" means none.
 			Paths["/Replica/League/getDataBattle.php"] = r =>
 			{
 				State.Alliances.TryGetValue(r["idAlliance"], out var a);
+				State.Battles.TryGetValue(r["idAlliance"], out var b);
+				Alliance e = b != null && State.Alliances.TryGetValue(b.Enemy, out var x) ? x : null;
+				var results = new JsonArray();
+				foreach (var result in b?.Results ?? new List<string>())
+					results.Add(result);
 				return Reply.Json(new JsonObject
 				{
-					["my_name"] = a?.Name ?? "", ["enemy_name"] = "", ["my_info"] = a == null ? "0" : AllianceInfoSum(a), ["enemy_info"] = "0",
-					["my_icon"] = a?.Icon ?? "0", ["enemy_icon"] = "0", ["enemy_id"] = "0", ["my_players"] = Rows(a?.Members ?? new List<string>()), ["list_battle"] = new JsonArray(),
+					["my_name"] = a?.Name ?? "", ["enemy_name"] = e?.Name ?? "", ["my_info"] = a == null ? "0" : AllianceInfoSum(a), ["enemy_info"] = e == null ? "0" : AllianceInfoSum(e),
+					["my_icon"] = a?.Icon ?? "0", ["enemy_icon"] = e?.Icon ?? "0", ["enemy_id"] = e?.Id ?? "0", ["my_players"] = Rows(a?.Members ?? new List<string>()), ["list_battle"] = results,
 				});
+			};
+
+			// The player league (leaderboard host): a player enters the first league when it opens.
+			Paths["/Leaderboard/League/setPlayer.php"] = r =>
+			{
+				var p = State.Player(r["idPlayer"]);
+				if (p.League == "")
+					p.League = "0";
+				return Reply.Json(new JsonObject { ["id_league"] = p.League });
+			};
+			Paths["/Leaderboard/League/getPlayer.php"] = r =>
+			{
+				var p = State.Player(r["idPlayer"]);
+				var rows = State.Players.Values.Where(x => x.League != "" && x.League == p.League).OrderByDescending(x => D(SumInfo(x))).ThenBy(x => x.Id).ToList();
+				int current = Math.Max((int)D(r["Current"]), 0), from = Math.Max(current - Math.Max((int)D(r["Max"]), 0), 0);
+				var data = new JsonArray();
+				for (int i = from; i < current && i < rows.Count; i++)
+					data.Add(new JsonObject { ["place"] = (i + 1).ToString(), ["name"] = rows[i].Get("Name", ""), ["ls_info"] = SumInfo(rows[i]), ["id"] = rows[i].Id, ["icon"] = I(rows[i].Get("Icon")) });
+				return Reply.Json(new JsonObject { ["id_league"] = p.League == "" ? "0" : p.League, ["count"] = rows.Count.ToString(), ["data"] = data });
 			};
 		}
 

@@ -13,9 +13,11 @@ namespace GameServer
 		{
 			Paths["/Replica/getAllData_v2.php"] = r =>
 			{
-				var p = State.Find(r["idPlayer"]);
-				if (p == null)
+				// A player id the stand-in has not seen (it keeps nothing between runs) reads as a
+				// new player's blank record.
+				if (r["idPlayer"] == "")
 					return Reply.Json(Flag("false", "no_player"));
+				var p = State.Find(r["idPlayer"]) ?? new Player { Id = r["idPlayer"] };
 				p.LastSeen = Now;
 				return Reply.Json(AllData(p));
 			};

@@ -33,6 +33,12 @@ namespace GameServer
 				});
 				return Reply.Text("true");
 			};
+			// One rival's record, as the enemy list has it (revenge opens the raider's base).
+			Paths["/Replica/Saves/getBaseData.php"] = r =>
+			{
+				var p = State.Find(r["idPlayer"]);
+				return Reply.Json(p?.Base == null ? new JsonArray() : new JsonArray(Record(p)));
+			};
 			Paths["/Replica/Attack/setTakeRevenge.php"] = r =>
 			{
 				var p = State.Find(r["id"]);
@@ -48,20 +54,28 @@ namespace GameServer
 		{
 			var list = new JsonArray();
 			foreach (var p in State.Players.Values.Where(x => x.Id != id && x.Base != null))
-			{
-				var a = State.AllianceOf(p);
-				var rooms = new JsonArray();
-				for (int i = 0; i < 10; i++)
-					rooms.Add(p.Get("Room_" + i) == "1" ? "1" : "0");
-				list.Add(new JsonObject
-				{
-					["id_player"] = p.Id, ["name"] = p.Get("Name", ""), ["name_alliance"] = a?.Name ?? "", ["level"] = I(p.Get("Level")),
-					["id_alliance"] = a?.Id ?? "-1", ["icon_alliance"] = a?.Icon ?? "0", ["scene"] = I(p.Get("Scene")),
-					["energy"] = I(p.Get("Energy", "3")), ["icon"] = I(p.Get("Icon")), ["crypto"] = I(p.Get("Crypto")),
-					["info"] = D(p.Get("Info")) > 0 ? I(p.Get("Info")) : "-1", ["data_room"] = rooms, ["about_base"] = new JsonArray(),
-				});
-			}
+				list.Add(Record(p));
 			return list;
+		}
+
+		/// <summary>A rival's record; about_base holds the counts of guards and defences that the
+		/// base's last upload gave (ControlGame.AboutBase).</summary>
+		JsonObject Record(Player p)
+		{
+			var a = State.AllianceOf(p);
+			var rooms = new JsonArray();
+			for (int i = 0; i < 10; i++)
+				rooms.Add(p.Get("Room_" + i) == "1" ? "1" : "0");
+			var about = new JsonArray();
+			foreach (var n in p.Get("AboutBase", "").Split(',', StringSplitOptions.RemoveEmptyEntries))
+				about.Add(n);
+			return new JsonObject
+			{
+				["id_player"] = p.Id, ["name"] = p.Get("Name", ""), ["name_alliance"] = a?.Name ?? "", ["level"] = I(p.Get("Level")),
+				["id_alliance"] = a?.Id ?? "-1", ["icon_alliance"] = a?.Icon ?? "0", ["scene"] = I(p.Get("Scene")),
+				["energy"] = I(p.Get("Energy", "3")), ["icon"] = I(p.Get("Icon")), ["crypto"] = I(p.Get("Crypto")),
+				["info"] = D(p.Get("Info")) > 0 ? I(p.Get("Info")) : "-1", ["data_room"] = rooms, ["about_base"] = about,
+			};
 		}
 	}
 }

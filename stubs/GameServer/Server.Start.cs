@@ -58,10 +58,10 @@ namespace GameServer
 				if (r["idPlayer"] == "" || data == null)
 					return Reply.Text("false");
 				State.Player(r["idPlayer"]).Base = data;
+				State.Player(r["idPlayer"]).Values["AboutBase"] = r["AboutBase"];
 				return Reply.Text("true");
 			};
 			Paths["/Replica/Saves/getBaseNew.php"] = r => Reply.Bytes(State.Find(r["idPlayer"])?.Base);
-			Paths["/Replica/Saves/getBaseData.php"] = r => Reply.Json(Enemies(r["idPlayer"]));
 			Paths["/Replica/Saves/setSave.php"] = r =>
 			{
 				var data = Blob(r["data"]);

@@ -53,6 +53,7 @@ namespace GameServer
 			AddTimers();
 			AddCloud();
 			AddLevel();
+			AddTools();
 		}
 
 		// Paths added by other parts of the project, each in its own Server.<Area>.cs file.

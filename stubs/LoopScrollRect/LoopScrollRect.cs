@@ -1,13 +1,14 @@
 // Stand-in for the abstract base LoopScrollRect of the LoopScrollRect asset (a scroll list that
 // recycles its cells), a replacement written for this project from its subclasses in src
-// (LoopVerticalScrollRect, LoopHorizontalScrollRect) and samples (SG). It holds cells only for the
-// part of the totalCount items (below zero: endless) that is in view: RefillCells lays them out
-// from item `offset` under content; each frame after the content moves, the subclass's
+// (LoopVerticalScrollRect, LoopHorizontalScrollRect), its data sources (LoopScrollDataSource.cs)
+// and samples (SG). It is built into the game's assembly, beside those files. It holds cells only
+// for the part of the totalCount items (below zero: endless) that is in view: RefillCells lays
+// them out from item `offset` under content; each frame after the content moves, the subclass's
 // UpdateItems adds cells at the edge coming into view and takes away those leaving it. Cells come
-// from a pool of deactivated cells or are instantiated from the prefab, and each cell put to use
-// is filled through dataSource (by default SendMessage("ScrollCellIndex", index), as the game's
-// LoopScrollSendIndexSource does; set it to a source's ProvideData to use another). There is no
-// layout pass here: cells are placed one per line from the content's start edge (top or left).
+// from the list's pool (each marked by an SG.PoolObject) or are instantiated from the prefab that
+// Resources holds as prefabPoolName, and each cell put to use is filled by dataSource (by default
+// LoopScrollSendIndexSource: SendMessage("ScrollCellIndex", index)). There is no layout pass
+// here: cells are placed one per line from the content's start edge (top or left).
 using System;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
@@ -16,10 +17,9 @@ namespace UnityEngine.UI
 {
 	public abstract class LoopScrollRect : UIBehaviour
 	{
-		public GameObject prefab;
-		public string prefabName = "";
+		public string prefabPoolName = "";
 		public int totalCount;
-		[NonSerialized] public Action<Transform, int> dataSource;
+		[NonSerialized] public LoopScrollDataSource dataSource = LoopScrollSendIndexSource.Instance;
 		public RectTransform content;
 		protected float contentSpacing;
 		protected GridLayoutGroup m_GridLayout;
@@ -110,16 +110,21 @@ namespace UnityEngine.UI
 				cell = pool[pool.Count - 1];
 				pool.RemoveAt(pool.Count - 1);
 			}
-			else cell = (RectTransform)Instantiate(prefab != null ? prefab : Resources.Load<GameObject>(prefabName)).transform;
+			else
+			{
+				cell = (RectTransform)Instantiate(Resources.Load<GameObject>(prefabPoolName)).transform;
+				cell.gameObject.AddComponent<SG.PoolObject>().poolName = prefabPoolName;
+			}
+			cell.GetComponent<SG.PoolObject>().isPooled = false;
 			cell.SetParent(content, false);
 			cell.gameObject.SetActive(true);
-			if (dataSource != null) dataSource(cell, index);
-			else cell.SendMessage("ScrollCellIndex", index);
+			dataSource.ProvideData(cell, index);
 			return cell;
 		}
 
 		void ReturnCell(Transform cell)
 		{
+			cell.GetComponent<SG.PoolObject>().isPooled = true;
 			cell.gameObject.SetActive(false);
 			cell.SetParent(transform, false);
 			pool.Add((RectTransform)cell);

@@ -79,11 +79,18 @@ namespace NetworkAsync.League
 		}
 
 		/// <summary>
-		/// Only waits one frame and does nothing else.
+		/// Puts the player into the first player league when the leagues open at their level.
 		/// </summary>
 		private IEnumerator GetFirst()
 		{
-			yield return new WaitForEndOfFrame();
+			WWWForm form = new WWWForm();
+			form.AddField("idPlayer", PlayerSave.GetString("PlayerID"));
+			WWW get_id = new WWW(ServerData.hostLeaderboard + "/Leaderboard/League/setPlayer.php?", form);
+			yield return get_id;
+			if (get_id.error != null)
+			{
+				Debug.Log("There was an error setting the player to the league: " + get_id.error);
+			}
 		}
 
 		public static void GetPlayer(int current)
@@ -97,15 +104,30 @@ namespace NetworkAsync.League
 		}
 
 		/// <summary>
-		/// Shows the player league page after one frame, with empty data and no server request.
+		/// Loads one page of the player's league, current being the last row wanted; the total
+		/// row count is kept for LeagueUI's paging.
 		/// </summary>
 		private IEnumerator GetPW(int current)
 		{
 			LeagueUI.instance.Panel(false);
-			yield return new WaitForEndOfFrame();
 
-			LeagueUI.instance.Panel(true);
-			LeagueUI.instance.SetUI(LeagueUI.Type.Player, new JsonData());
+			WWWForm form = new WWWForm();
+			form.AddField("idPlayer", PlayerSave.GetString("PlayerID"));
+			form.AddField("Current", current);
+			form.AddField("Max", LeagueUI.instance.max);
+			WWW get_id = new WWW(ServerData.hostLeaderboard + "/Leaderboard/League/getPlayer.php?", form);
+			yield return get_id;
+			if (get_id.error != null)
+			{
+				Debug.Log("There was an error getting the player league: " + get_id.error);
+			}
+			else
+			{
+				JsonData jd = JsonMapper.ToObject(get_id.text);
+				count = int.Parse(jd["count"].ToString());
+				LeagueUI.instance.Panel(true);
+				LeagueUI.instance.SetUI(LeagueUI.Type.Player, jd);
+			}
 		}
 
 		public static void SetIdLeaguePlayer(int idLeague)

@@ -31,7 +31,7 @@ namespace NetworkAsync.Profile
         public IEnumerator Send(string id, string nameT, bool add)
         {
             yield return new WaitForSeconds(2f);
-            profilePlayer.setValue = null;
+            if (add) profilePlayer.addValue = null; else profilePlayer.setValue = null;
             WWWForm form = new WWWForm();
             form.AddField("idPlayer", id == string.Empty ? PlayerSave.GetString("PlayerID") : id);
             form.AddField("Data", dataToServer);

@@ -541,14 +541,14 @@ namespace StandIn
 			GameObject copy = CloneTree(source, map);
 			copy.name = source.name + "(Clone)";
 			if (parent != null) copy.transform.SetParent(parent, position.HasValue);
+			foreach (KeyValuePair<object, object> pair in map)
+				if (pair.Key is Component from)
+					Blank.CopySerialized(from, pair.Value, map, 0);
 			if (position.HasValue)
 			{
 				copy.transform.position = position.Value;
 				copy.transform.rotation = rotation.Value;
 			}
-			foreach (KeyValuePair<object, object> pair in map)
-				if (pair.Key is Component from)
-					Blank.CopySerialized(from, pair.Value, map, 0);
 			List<MonoBehaviour> wake = new List<MonoBehaviour>();
 			foreach (object o in map.Values)
 				if (o is MonoBehaviour mb) { behaviours.Add(mb); wake.Add(mb); }

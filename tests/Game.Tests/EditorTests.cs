@@ -1,0 +1,381 @@
+// The base editor (ChangeBase mode of the main scene), the warehouse, guard routes, graffiti,
+// the room plan, the camera and touch, the base save with its cloud copy, the player save's
+// cloud copy, and the inventory with its unit panels.
+using System.Linq;
+using BaseSaveSystem;
+using StandIn;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+public class EditorTests : GameTest
+{
+	[Fact]
+	public void TheEditorSelectsMovesTurnsAndSavesAnObject()
+	{
+		Editor();
+		Transform lab = Obj("Laboratory");
+		Tap(lab.position + Vector3.up);
+		Assert.Equal(lab, PositionObject.instance.obj);
+		PositionObject.instance.SelectType(true);
+		Vector3 to = new Vector3(-3, 0, -1.5f);
+		Drag(lab.position + Vector3.up, to);
+		Assert.True(Vector3.Distance(lab.position, to) < 0.3f, "moved to " + lab.position);
+		Twist();
+		Assert.NotEqual(0, Mathf.Round(lab.eulerAngles.y));
+		PositionObject.instance.CloseType(PositionObject.instance.panelSelect.GetComponent<AnimationMenu>());
+		Assert.True(PositionObject.instance.changed);
+		PositionObject.instance.OpenPanel(true);
+		PositionObject.instance.Save();
+		Until(() => ControlGame._typeGame == ControlGame.TypeGame.Menu, 10, "editor closed after the save");
+		Assert.Equal(lab.position, BaseSave.GetPosition("Laboratory3pos"));
+		Assert.Equal(lab.eulerAngles.y, BaseSave.GetPosition("Laboratory3rot").y, 2);
+		Assert.Equal(1, Requests("/Replica/Saves/setBaseNew.php") - uploads);
+	}
+
+	[Fact]
+	public void TheWarehousePlacesAStoredTurretTakesItBackAndSellsIt()
+	{
+		Menu();
+		BlackMarcket.instance.BuyItemForDebug("Turret");
+		string id = PlayerSave.GetString("IdFurniture_0");
+		MainMenu.instance.ChangeBase();
+		Vector3 spot = new Vector3(2, 0, -1.5f);
+		Look(spot);
+		ButCreateFurniture button = Warehouse();
+		button.Use();
+		Engine.Run(1);
+		Assert.NotNull(CreateFurniture.instance.ImgGhost());
+		CreateFurniture.instance.Install();
+		Engine.Run(1);
+		Transform turret = Obj("Turret");
+		Assert.Equal(id, turret.GetComponent<ObjBase>().id);
+		Assert.True(Vector3.Distance(spot, turret.position) < 0.5f, "placed at " + turret.position);
+		Assert.Equal(1, BaseSave.GetInt("Turret" + id + "inScene"));
+		Assert.Equal("", PlayerSave.GetString("IdFurniture_0"));
+
+		Tap(turret.position + Vector3.up);
+		CreateFurniture.instance.Take();
+		Engine.Run(1);
+		Assert.Equal(id, PlayerSave.GetString("IdFurniture_0"));
+		Assert.Equal(0, BaseSave.GetInt("Turret" + id + "inScene"));
+		Assert.DoesNotContain(BaseSaveControl.instance.objsBase, o => o != null && o.name == "Turret");
+
+		button = Warehouse();
+		button.OnPointerDown(null);
+		Engine.Run(1.5f);
+		button.OnPointerUp(null);
+		int crypto = EncriptValue.GetInt("Crypto");
+		int saves = Requests("/Replica/Saves/setSave.php");
+		CreateFurniture.instance.YesSale();
+		Until(() => EncriptValue.GetInt("Crypto") == crypto + 1500, 10, "sale paid");
+		Engine.Run(1);
+		Assert.Equal("", PlayerSave.GetString("IdFurniture_0"));
+		Assert.Equal("", BaseSaveControl.GetNamePrefab(id));
+		Assert.True(Requests("/Replica/Saves/setSave.php") > saves);
+	}
+
+	[Fact]
+	public void APlacedAndSavedTurretComesBackAfterAReloadAndADownload()
+	{
+		Editor();
+		Transform turret = Place("Turret", new Vector3(2, 0, -1.5f));
+		string id = turret.GetComponent<ObjBase>().id;
+		Vector3 at = turret.position;
+		SaveEditor();
+		Assert.Equal("Turret", BaseSaveControl.GetNamePrefab(id));
+		Assert.Equal(at, BaseSave.GetPosition("Turret" + id + "pos"));
+
+		BaseSaveControl.Load();
+		Engine.Run(1);
+		Assert.Equal(at, Obj("Turret").position);
+
+		Restart();
+		PlayerSave.Load();
+		Boot();
+		Until(() => ControlGame.instance != null && !ControlGame.instance.waitLoadSave, 120, "menu entered again");
+		Engine.Run(1);
+		Assert.Equal(at, Obj("Turret").position);
+		Assert.Equal(id, Obj("Turret").GetComponent<ObjBase>().id);
+	}
+
+	[Fact]
+	public void DiscardingTheEditsRebuildsTheBaseFromTheServerCopy()
+	{
+		Editor();
+		Transform lab = Obj("Laboratory");
+		Vector3 saved = lab.position;
+		Tap(lab.position + Vector3.up);
+		PositionObject.instance.SelectType(true);
+		Drag(lab.position + Vector3.up, new Vector3(-3, 0, -1.5f));
+		PositionObject.instance.CloseType(PositionObject.instance.panelSelect.GetComponent<AnimationMenu>());
+		PositionObject.instance.Close();
+		Assert.Equal(ControlGame.TypeGame.ChangeBase, ControlGame._typeGame);
+		PositionObject.instance.Save();
+		Until(() => ControlGame._typeGame == ControlGame.TypeGame.Menu, 10, "editor closed after the discard");
+		Assert.Equal(saved, Obj("Laboratory").position);
+		Assert.Equal(saved, BaseSave.GetPosition("Laboratory3pos"));
+		Assert.Equal(uploads, Requests("/Replica/Saves/setBaseNew.php"));
+	}
+
+	[Fact]
+	public void AThirdGunInARoomOfTwoIsRefused()
+	{
+		Editor();
+		Place("Turret", new Vector3(2, 0, -1.5f));
+		Place("Turret", new Vector3(-1, 0, -1.5f));
+		Assert.False(PositionObject.instance.limitRoom);
+		BlackMarcket.instance.BuyItemForDebug("Turret");
+		Look(new Vector3(-3, 0, -1.5f));
+		Warehouse().Use();
+		Engine.Run(1);
+		Assert.True(PositionObject.instance.limitRoom);
+		CreateFurniture.instance.Install();
+		Engine.Run(1);
+		Assert.Equal(2, BaseSaveControl.instance.objsBase.Count(o => o != null && o.name == "Turret"));
+		Assert.NotEqual("", PlayerSave.GetString("IdFurniture_0"));
+		Assert.Equal(LocalizationManager.GetWord("Change_LimitRoom"), ((UnityEngine.UI.Text)Field(CreateFurniture.instance, "badPlace", "Text")).text);
+	}
+
+	[Fact]
+	public void AMoveThatWallsOffTheConsoleIsNotSaved()
+	{
+		Editor();
+		Transform server = Obj("Server");
+		Vector3 saved = server.position;
+		Tap(server.position + Vector3.up);
+		PositionObject.instance.SelectType(true);
+		Drag(server.position + Vector3.up, new Vector3(4.5f, 0, 0));
+		PositionObject.instance.CloseType(PositionObject.instance.panelSelect.GetComponent<AnimationMenu>());
+		PositionObject.instance.OpenPanel(true);
+		PositionObject.instance.Save();
+		Engine.Run(1);
+		Assert.Equal(LocalizationManager.GetWord("BadPathBase"), PanelOk.text);
+		Assert.Equal(ControlGame.TypeGame.ChangeBase, ControlGame._typeGame);
+		Assert.Equal(saved, BaseSave.GetPosition("Server2pos"));
+		Assert.Equal(uploads, Requests("/Replica/Saves/setBaseNew.php"));
+	}
+
+	[Fact]
+	public void AGuardsRouteIsSavedFromPointsSetInItsRoom()
+	{
+		Editor();
+		Transform guard = Place("Enemy", new Vector3(-2, 0, -1.5f));
+		string id = guard.GetComponent<ObjBase>().id;
+		Tap(guard.position + Vector3.up);
+		Assert.Equal(guard, PositionObject.instance.obj);
+		CreatePathEnemy.instance.OpenPoint();
+		Look(new Vector3(-3, 0, -2));
+		CreatePathEnemy.instance.AddPoint();
+		Look(new Vector3(2, 0, -2));
+		CreatePathEnemy.instance.AddPoint();
+		CreatePathEnemy.instance.SavePoint();
+		var path = BaseSave.GetArrayVector("EnemyPath_" + id);
+		Assert.Equal(2, path.Count);
+		Assert.True(Vector3.Distance(path[0], path[1]) > 4);
+		Assert.Equal(0, BaseSaveControl.GetParam(id)[4]);
+	}
+
+	[Fact]
+	public void AGraffitiIsPaintedFromTheStockAndComesBackWithTheBase()
+	{
+		Editor();
+		BaseSave.SetInt("TextureDecalBase3", 2);
+		DecalController.instance.Active(true);
+		Engine.Run(2);
+		Select icon = ((System.Collections.Generic.List<GameObject>)Field(DecalController.instance, "icons")).Single().GetComponent<Select>();
+		Look(new Vector3(3, 0, 2));
+		DecalController.instance.SelectDecal(icon);
+		DecalController.instance.Save();
+		Assert.Equal(1, BaseSave.GetInt("TextureDecalBase3"));
+		DecalController.instance.Active(false);
+		SaveEditor();
+		Assert.Equal(3, BaseSave.GetInt("GraffitiIdDecal0"));
+		Assert.Equal((int)Decal.Type.Wall, BaseSave.GetInt("GraffitiType0"));
+
+		BaseSaveControl.Load();
+		Engine.Run(1);
+		Assert.Equal(3, DecalController.instance.decals[0].GetComponent<Decal>().idDecal);
+		Assert.Equal(BaseSave.GetPosition("GraffitiPosition0"), DecalController.instance.decals[0].transform.position);
+	}
+
+	[Fact]
+	public void TheRoomPlanOffersTheRoomsNextToTheOpenOnes()
+	{
+		Menu();
+		BaseEditor.instance.OpenPanel();
+		PlanBase plan = Engine.Find<PlanBase>();
+		Assert.Equal(Color.white, plan.room[0].img.color);
+		foreach (int i in new[] { 1, 2, 5 })
+		{
+			Assert.Equal(Color.green, plan.room[i].img.color);
+			Assert.Equal(i, plan.room[i].img.GetComponent<ButtonRoom>().number);
+		}
+		Assert.Equal(Color.red, plan.room[3].img.color);
+		Assert.Equal(-1, plan.room[3].img.GetComponent<ButtonRoom>().number);
+		Assert.True(plan.CheckRoom("Scene_1", 5));
+		Assert.False(plan.CheckRoom("Scene_1", 3));
+	}
+
+	[Fact]
+	public void TheMenuCameraPansWithinItsBorderAndTurnsWithTwoFingers()
+	{
+		Menu();
+		Transform target = (Transform)Field(FallowCamera.instance, "playerTarget");
+		Vector3 start = target.position;
+		TouchPanel.instance.OnDrag(new PointerEventData(null) { delta = new Vector2(0.1f, 0) });
+		Assert.Equal(start.x - 1, target.position.x, 3);
+		TouchPanel.instance.OnDrag(new PointerEventData(null) { delta = new Vector2(-10, 0) });
+		Assert.Equal(10, target.position.x, 3);
+		float yaw = Camera.main.transform.eulerAngles.y;
+		Twist();
+		Assert.NotEqual(yaw, Camera.main.transform.eulerAngles.y);
+	}
+
+	[Fact]
+	public void FindABuildingMovesTheCameraToTheNearestServer()
+	{
+		Menu();
+		MainMenu.instance.OpenFind();
+		UnityEngine.UI.Button[] buttons = (UnityEngine.UI.Button[])Field(MenuFind.instance, "buttons");
+		Assert.Equal(new[] { true, true, false, true, true, true }, buttons.Select(b => b.interactable).ToArray());
+		MenuFind.instance.Click(3);
+		Engine.Run(2);
+		Vector3 server = Obj("Server").position;
+		Transform target = (Transform)Field(FallowCamera.instance, "playerTarget");
+		Assert.Equal(server.x, target.position.x, 3);
+	}
+
+	[Fact]
+	public void ATapOnTheConsoleOpensTheControlCentre()
+	{
+		Menu();
+		Tap(Obj("ControlConsole").position + Vector3.up);
+		Assert.True(((GameObject)Field(ControlConsoleMenu.instance, "panelMenu")).activeSelf);
+		UnityEngine.UI.Button[] buttons = (UnityEngine.UI.Button[])Field(ControlConsoleMenu.instance, "buttons");
+		Assert.Equal(new[] { true, true, false }, buttons.Select(b => b.interactable).ToArray());
+	}
+
+	int uploads;
+
+	/// <summary>A returning player in the main scene's Menu mode, with the default base saved and
+	/// uploaded once.</summary>
+	void Menu()
+	{
+		lock (server.State) server.State.Player("1000");
+		PlayerSave.SetString("PlayerID", "1000");
+		PlayerSave.SetInt("PrivacyPolicy", 1);
+		PlayerSave.SetInt("PanelBeta", 1);
+		PlayerSave.SetString("AplicationVersion", Application.version);
+		PlayerSave.SetInt("Tutorial", 1);
+		PlayerSave.SetInt("SceneGamePlayer", 1);
+		PlayerSave.SetInt("TutorialMenu", 8);
+		PlayerSave.Save();
+		Boot();
+		Until(() => ControlGame.instance != null && !ControlGame.instance.waitLoadSave && PlayerSave.GetInt("LoadBaseStart") == 1, 120, "menu entered");
+		Engine.Run(2);
+		uploads = Requests("/Replica/Saves/setBaseNew.php");
+	}
+
+	/// <summary>The base editor opened from the menu.</summary>
+	void Editor()
+	{
+		Menu();
+		MainMenu.instance.ChangeBase();
+		Engine.Run(1);
+	}
+
+	/// <summary>Buys an object at the black market and places it from the warehouse at a spot.</summary>
+	Transform Place(string type, Vector3 spot)
+	{
+		BlackMarcket.instance.BuyItemForDebug(type);
+		string id = PlayerSave.GetString("IdFurniture_0");
+		Look(spot);
+		Warehouse().Use();
+		Engine.Run(1);
+		CreateFurniture.instance.Install();
+		Engine.Run(1);
+		return BaseSaveControl.instance.objsBase.First(o => o != null && o.id == id).transform;
+	}
+
+	/// <summary>Saves the editor's layout and waits for the server's answer.</summary>
+	void SaveEditor()
+	{
+		PositionObject.instance.OpenPanel(true);
+		PositionObject.instance.Save();
+		Until(() => ControlGame._typeGame == ControlGame.TypeGame.Menu, 10, "editor closed after the save");
+	}
+
+	/// <summary>A serialized field of a component, or a component on the object it holds.</summary>
+	static object Field(object target, string field, string part = null)
+	{
+		object value = target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target);
+		return part == null ? value : ((GameObject)value).GetComponents<Component>().First(c => c.GetType().Name == part);
+	}
+
+	/// <summary>Opens the warehouse and returns the button of its first slot.</summary>
+	static ButCreateFurniture Warehouse()
+	{
+		CreateFurniture.instance.Open();
+		Engine.Run(3);
+		return Engine.Find<ButCreateFurniture>();
+	}
+
+	static Transform Obj(string name)
+	{
+		return BaseSaveControl.instance.objsBase.First(o => o != null && o.name == name).transform;
+	}
+
+	/// <summary>Turns the camera to look at a point and waits until it is there.</summary>
+	static void Look(Vector3 point)
+	{
+		FallowCamera.instance.SetMoveCamera(point - new Vector3(0, 0, 2));
+		Engine.Run(1.5f);
+	}
+
+	static PointerEventData Pointer(Vector3 world)
+	{
+		Look(world);
+		Device.mousePosition = Camera.main.WorldToScreenPoint(world);
+		return new PointerEventData(null) { position = Device.mousePosition, pressPosition = Device.mousePosition };
+	}
+
+	/// <summary>A tap on the touch panel at a point of the world.</summary>
+	static void Tap(Vector3 world)
+	{
+		PointerEventData tap = Pointer(world);
+		TouchPanel.instance.OnPointerDown(tap);
+		Engine.Frame();
+		TouchPanel.instance.OnPointerUp(tap);
+		Engine.Frame();
+	}
+
+	/// <summary>A press on one point of the world, held while the pointer moves to another.</summary>
+	static void Drag(Vector3 from, Vector3 to)
+	{
+		Pointer(from);
+		Device.mouseDown[0] = Device.mouseHeld[0] = true;
+		Engine.Frame();
+		Device.mousePosition = Camera.main.WorldToScreenPoint(to);
+		Engine.Run(0.2f);
+		Device.mouseHeld[0] = false;
+		Device.mouseUp[0] = true;
+		Engine.Frame();
+	}
+
+	/// <summary>A two-finger twist of 20 degrees for one frame.</summary>
+	static void Twist()
+	{
+		Vector2 a = new Vector2(500, 300), b = new Vector2(700, 300), turned = a + (Vector2)(Quaternion.Euler(0, 0, 20) * (b - a));
+		Device.touches.Add(new Touch { fingerId = 0, position = a, phase = TouchPhase.Stationary });
+		Device.touches.Add(new Touch { fingerId = 1, position = turned, deltaPosition = turned - b, phase = TouchPhase.Moved });
+		Engine.Frame();
+		Device.touches.Clear();
+		Engine.Frame();
+	}
+
+	int Requests(string path)
+	{
+		lock (server.State) return server.State.Received.Count(r => r.Path.StartsWith(path));
+	}
+}

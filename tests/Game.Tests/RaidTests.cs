@@ -1,0 +1,377 @@
+// Raids: a rival found and attacked from the menu, its base (the blob the rival's own game
+// uploaded) loaded as the level, the hero, loot, the exit, the results and their upload, the
+// alarm, revenge and watching a base.
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using BaseSaveSystem;
+using StandIn;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+public class RaidTests : GameTest
+{
+	[Fact]
+	public void AnAttackSpendsEnergyAndLoadsTheRivalsBaseAsTheLevel()
+	{
+		Victim("2000", (new Vector3(3, 0, 3), 0));
+		Raider("1000");
+		FindEnemy.instance.Open();
+		Engine.Run(1);
+		Assert.Equal("Rival 2000", Field<UnityEngine.UI.Text[]>(FindEnemy.instance, "_text")[0].text);
+		Assert.Equal("1", Field<UnityEngine.UI.Text[]>(FindEnemy.instance, "aboutText")[0].text);
+		Attack();
+		Assert.Equal(20 - 3, PlayerSave.GetInt("Energy"));
+		Assert.Equal("2000", ProfileBase.idEnemy);
+		Assert.Equal("Scene_1", Engine.ActiveScene);
+		Assert.True(LevelMenu.instance.gameObject.activeInHierarchy);
+		Assert.Equal(new Vector3(3, 0, 3), GameControllInLevel.instance.enemyController.Single().transform.position);
+		Assert.Equal(new Vector3(0, 0.05f, -3.5f), PlayerController.instance.transform.position);
+		Assert.Equal(PlayerController.instance.transform, FallowCamera.instance.target);
+	}
+
+	[Fact]
+	public void AnAttackWithoutEnoughEnergyIsRefusedWithTheEnergyPanel()
+	{
+		Victim("2000");
+		Raider("1000");
+		PlayerSave.SetInt("Energy", 2);
+		FindEnemy.instance.Open();
+		Engine.Run(1);
+		FindEnemy.instance.Attack();
+		Engine.Run(3);
+		Assert.True(Field<GameObject>(FindEnemy.instance, "panelEnergy").activeSelf);
+		Assert.True(Field<GameObject>(Energy.instance, "panel").activeSelf);
+		Assert.Equal(2, PlayerSave.GetInt("Energy"));
+		Assert.Equal(ControlGame.TypeGame.Menu, ControlGame._typeGame);
+		Assert.Equal(0, Received("/Replica/ServerTime/getUTC.php"));
+	}
+
+	[Fact]
+	public void TheGlobeSpinsDownAndDropsTheTargetButtonsFacingTheCamera()
+	{
+		Victim("2000");
+		Raider("1000");
+		WorldRotation.instance.Open();
+		Engine.Run(1);
+		WorldRotation.instance.Stop();
+		Engine.Run(6);
+		List<GameObject> buttons = Field<List<GameObject>>(WorldRotation.instance, "buttons");
+		Assert.Equal(5, buttons.Count(b => b.activeSelf));
+		Transform sphere = Field<Transform>(WorldRotation.instance, "sphere");
+		Camera camera = Field<Camera>(WorldRotation.instance, "_camera");
+		foreach (GameObject b in buttons)
+		{
+			Assert.Equal(sphere, b.transform.parent);
+			Assert.True(Vector3.Angle(b.transform.forward, camera.transform.position - b.transform.position) < 1);
+		}
+	}
+
+	[Fact]
+	public void ARaidLootsAContainerLeavesByTheTeleportAndBanksAndSendsTheResult()
+	{
+		Victim("2000");
+		Raider("1000");
+		int crypto = EncriptValue.GetInt("Crypto");
+		Attack(true);
+		LevelMenu.instance.SetGun();
+		Walk(new Vector3(-1.5f, 0, -1.5f));
+		ItemFind pc = GameObject.Find("PC").GetComponent<ItemFind>();
+		int found = pc.crypto;
+		Last<ButtonItem>().Click();
+		Assert.Equal(found, EncriptValue.GetInt("CryptoLevelPC"));
+		Walk(new Vector3(3.5f, 0, -1.5f));
+		ItemFind wardrobe = GameObject.Find("Wardrobe").GetComponent<ItemFind>();
+		string item = wardrobe.nameItem;
+		Last<ButtonItem>().Click();
+		Engine.Run(0.5f);
+		Inventary panel = LevelUI.instance.panelItemEnemy.GetComponent<Inventary>();
+		Assert.True(panel.gameObject.activeSelf);
+		InventaryItem loot = panel.cellsBox.cells[0].cell.GetComponentInChildren<InventaryItem>();
+		Assert.Equal(item, loot.name);
+		int free = InventaryControll.FreeCellNumber("InventaryPlayer_");
+		Drag(loot, panel.cells.cells[free].cell);
+		Assert.Equal(item, InventaryControll.GetCellName("InventaryPlayer_", free));
+		LevelMenu.instance.ItemEnemy(false);
+		Walk(new Vector3(0, 0, -3.5f));
+		Last<UnityEngine.UI.Button>("ButtonFinish(Clone)").onClick.Invoke();
+		Engine.Run(1);
+		Assert.True(LevelUI.instance.panelFinish.activeSelf);
+		Assert.False(PlayerController.instance.gameObject.activeSelf);
+		// The wardrobe's find scores; the results count it up once their intro ends, and a watched
+		// video doubles it.
+		Assert.Equal(100, ScoreLevel.instance.totalScore);
+		Find<FinishAnimationEvent>().TotalScoreFinish();
+		ScoreLevel.instance.WatchVideo();
+		Engine.Run(6);
+		Assert.Equal("200", Field<UnityEngine.UI.Text>(ScoreLevel.instance, "totalScoreText").text);
+		int score = PlayerSave.GetInt("LvlPlayerScore");
+		LevelMenu.instance.Next();
+		Assert.Equal(score + 200, PlayerSave.GetInt("LvlPlayerScore"));
+		Assert.Equal(crypto + found, EncriptValue.GetInt("Crypto"));
+		Until(() => ControlGame._typeGame == ControlGame.TypeGame.Menu && ControlGame.instance != null && !ControlGame.instance.waitLoadSave, 30, "back in the menu");
+		GameServer.Request sent;
+		lock (server.State) sent = server.State.Received.Last(r => r.Path == "/Replica/Attack/setAfterHacking_new.php");
+		Assert.Equal(("2000", "1000", (crypto + found).ToString(), "0"), (sent["idPlayer"], sent["Enemy"], sent["MyCrypto"], sent["See"]));
+		lock (server.State) Assert.Equal("1000", server.State.Player("2000").Attacks.Single()["id"]);
+	}
+
+	[Fact]
+	public void BeingSeenRaisesTheAlarmToTheOtherGuards()
+	{
+		Victim("2000", (new Vector3(0, 0, -1), 180), (new Vector3(3, 0, 3), 0));
+		Raider("1000");
+		Attack();
+		EnemyController near = GameControllInLevel.instance.enemyController.Single(e => e.transform.position.z < 0);
+		EnemyController far = GameControllInLevel.instance.enemyController.Single(e => e != near);
+		// In gun mode the hero stands in the open (its body collider stays on while it stands still).
+		LevelMenu.instance.SetGun();
+		Until(() => near.ai.alarm, 10, "the guard in front raises the alarm");
+		Assert.True(far.ai.alarm);
+		Assert.True(GameControllInLevel.instance.see > 0);
+		Assert.True(Field<GameObject>(LevelUI.instance, "panelFound").activeSelf);
+	}
+
+	[Fact]
+	public void RevengeAttacksTheRaiderFromTheListOfAttacks()
+	{
+		Victim("1000");
+		lock (server.State)
+			server.State.Player("2000").Attacks.Add(new Dictionary<string, string> { ["id"] = "1000", ["name"] = "Rival 1000", ["name_alliance"] = "", ["info"] = "0", ["crypto"] = "5", ["status"] = "1", ["attack"] = "0" });
+		Raider("2000");
+		ListAttack.instance.Open();
+		Engine.Run(1);
+		Find<PanelAttack>().Revenge();
+		Engine.Run(1);
+		Assert.Equal("Rival 1000", Field<UnityEngine.UI.Text[]>(FindEnemy.instance, "_text")[0].text);
+		FindEnemy.instance.Attack();
+		Until(() => Level(), 60, "level loaded");
+		Assert.Equal("1000", ProfileBase.idEnemy);
+		Assert.True(GameControllInLevel.afterListAttack);
+		lock (server.State) Assert.Equal("1", server.State.Player("2000").Attacks.Single()["attack"]);
+	}
+
+	[Fact]
+	public void WatchingABaseShowsItWithoutAHeroAndCloseReturnsToTheMenu()
+	{
+		Victim("2000", (new Vector3(3, 0, 3), 0));
+		Raider("1000");
+		ProfileBase.idWatchBase = "2000";
+		ControlGame._typeGame = ControlGame.TypeGame.WatchBase;
+		LoadScene.nameLoad = "Scene_1";
+		UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("load");
+		Until(() => Engine.ActiveScene == "load", 5, "loading");
+		Until(() => Engine.ActiveScene == "Scene_1" && ControlGame.instance != null && !ControlGame.instance.waitLoadSave, 60, "base shown");
+		Assert.True(WatchBase.instance.gameObject.activeSelf);
+		Assert.False(LevelMenu.instance.gameObject.activeInHierarchy);
+		Assert.Null(PlayerController.instance);
+		Assert.Single(ControlGame.instance.enemyController);
+		WatchBase.instance.Close();
+		Until(() => Engine.ActiveScene == "load", 5, "leaving");
+		Until(() => ControlGame._typeGame == ControlGame.TypeGame.Menu && ControlGame.instance != null && !ControlGame.instance.waitLoadSave, 60, "menu again");
+		Assert.Empty(ControlGame.instance.enemyController);
+		Assert.True(ControlGame.menu.activeSelf);
+	}
+
+	[Fact]
+	public void TheHeroTurnsAndWalksWithTheStickAndTheCameraFollows()
+	{
+		Victim("2000");
+		Raider("1000");
+		Attack();
+		// A finger on the stick, half its width to the right of its centre: full speed east.
+		Joystik.instance.OnPointerDown(new PointerEventData(null) { position = new Vector2(50, 0) });
+		Engine.Run(1);
+		Assert.True(Vector3.Angle(Vector3.right, PlayerController.instance.transform.forward) < 5);
+		Assert.Equal(1, PlayerAnimator.instance._animator.GetFloat("Speed"));
+		LevelMenu.instance.SetGun();
+		Vector3 from = PlayerController.instance.transform.position;
+		Engine.Run(1);
+		Assert.InRange(PlayerController.instance.transform.position.x - from.x, 3.9f, 4.1f);
+		Assert.True(LevelUI.instance.filledWalk.fillAmount < 1);
+		Assert.True(FallowCamera.instance.transform.position.x > from.x + 3);
+		Joystik.instance.OnPointerUp(new PointerEventData(null));
+		Engine.Run(0.5f);
+		Assert.Equal(Vector3.zero, Joystik.InputJoystik());
+	}
+
+	[Fact]
+	public void TheGunFiresAtAGuardUnderItsAimLine()
+	{
+		Victim("2000", (new Vector3(0, 0, -1), 0));
+		Raider("1000");
+		Attack();
+		TargetForGun guard = GameControllInLevel.instance.targetForGun.Single();
+		LevelMenu.instance.SetGun();
+		Until(() => Field<GameObject>(guard, "select").activeSelf, 3, "the guard is aimed at");
+		Assert.True(Field<UnityEngine.UI.Image>(LevelUI.instance, "imgReload").fillAmount < 1);
+	}
+
+	[Fact]
+	public void AShadowHidesTheHeroAndANoiseRingFadesAway()
+	{
+		Victim("2000");
+		Raider("1000");
+		PlayerSave.SetFloat("ShadowDistance", 1);
+		Attack(true);
+		LevelMenu.instance.SetGun();
+		Walk(new Vector3(-3.5f, 0, -1.5f));
+		Assert.True(PlayerController.instance.shadow);
+		Walk(new Vector3(-2, 0, -1.5f));
+		Assert.False(PlayerController.instance.shadow);
+	}
+
+	[Fact]
+	public void TheHudPausesHealsSendsAComplaintShowsTheMapAndRestarts()
+	{
+		Victim("2000");
+		Raider("1000");
+		InventaryControll.SetCell("InventaryPlayer_", 0, "Item19", 2, true);
+		Attack();
+		LevelMenu.instance.Pause(true);
+		Assert.Equal(0, Time.timeScale);
+		LevelMenu.instance.Pause(false);
+		PlayerController.instance.PlayerLive(70);
+		LevelMenu.instance.UseFirstAidKit();
+		Assert.Equal(PlayerController.instance.liveStart - 20, PlayerController.instance.live);
+		Assert.Equal("1", LevelUI.instance.numberFirstAidKit.text);
+		LevelMenu.instance.Complaint();
+		LevelUI.instance._input.text = "Unfair base";
+		LevelMenu.instance.SendComplaint();
+		Until(() => !Field<GameObject>(LevelUI.instance, "panelComplaint").activeSelf, 10, "complaint sent");
+		LevelMenu.instance.OpenMap();
+		Assert.True(MenuTypeItem.instance.transform.Find("PanelMap").gameObject.activeSelf);
+		LevelMenu.instance.Restart();
+		Until(() => Engine.ActiveScene == "load", 10, "restarting");
+		Until(() => Level(), 60, "level loaded again");
+		Assert.Equal(1, GameControllInLevel.numRestart);
+		Assert.Equal("2000", ProfileBase.idEnemy);
+	}
+
+	[Fact]
+	public void Scratch()
+	{
+		Raider("1000");
+		MainMenu.instance.ChangeBase();
+		Engine.Run(1);
+		PositionObject.instance.TestBase();
+		Until(() => Engine.ActiveScene == "load", 5, "x");
+		Until(() => ControlGame._typeGame == ControlGame.TypeGame.TestBase && ControlGame.instance != null && !ControlGame.instance.waitLoadSave && PlayerController.instance != null, 60, "test level");
+		System.Console.Error.WriteLine("HERO " + PlayerController.instance.transform.position);
+		foreach (var b in Engine.Objects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<ButtonItem>())) System.Console.Error.WriteLine("BI " + b.name + " parent " + b.transform.parent?.name + " " + (b.hackingObj != null ? b.hackingObj.name : "") + (b.itemFind != null ? b.itemFind.name : ""));
+	}
+
+	/// <summary>A rival whose own game, on its first Menu-mode visit (in a data folder of its own),
+	/// uploaded its base, with a guard at each given point and heading as the editor saves one.</summary>
+	void Victim(string id, params (Vector3 at, float heading)[] guards)
+	{
+		Folder(Path.Combine(data, id));
+		Menu(id);
+		foreach ((Vector3 at, float heading) in guards)
+		{
+			// Shipped by the black market, then placed as the editor places it.
+			int n = BaseSaveControl.GetFreeId();
+			BaseSaveControl.SetObj(n, "Enemy", "Guard " + n, BlackMarcket.instance.ListParametr(BlackMarcket.TypeShop.Enemy));
+			GameObject guard = BaseSaveControl.CreateObj(n);
+			guard.transform.position = at;
+			guard.transform.rotation = Quaternion.Euler(0, heading, 0);
+		}
+		Engine.Run(0.5f);
+		int uploads = Received("/Replica/Saves/setBaseNew.php");
+		BaseSaveControl.Save(ControlGame.instance);
+		Until(() => Received("/Replica/Saves/setBaseNew.php") > uploads, 10, "base uploaded");
+		lock (server.State) server.State.Player(id).Values["Name"] = "Rival " + id;
+		Restart();
+		Folder(data);
+	}
+
+	/// <summary>The raiding player, with a gun, in the menu of its own base.</summary>
+	void Raider(string id)
+	{
+		Menu(id);
+		InventaryControll.SetCell("InventaryPlayer_", 5, "Item40", 1, true);
+	}
+
+	/// <summary>Attacks the rival the browser shows first, up to the loaded level.</summary>
+	void Attack(bool loot = false)
+	{
+		FindEnemy.instance.Open();
+		Engine.Run(1);
+		FindEnemy.instance.Attack();
+		Until(() => ControlGame._typeGame == ControlGame.TypeGame.Game && Find<GameControllInLevel>() != null, 60, "level scene");
+		if (loot)
+		{
+			// The containers roll two seconds into the level: these hold loot and PCs pay crypto.
+			GameControllInLevel.instance.chanceItem = new List<float> { 1, 0 };
+			GameControllInLevel.instance.chacnePC = new List<float> { 1, 0, 0 };
+		}
+		Until(() => Level(), 60, "level loaded");
+		Engine.Run(1);
+	}
+
+	static bool Level()
+	{
+		return ControlGame._typeGame == ControlGame.TypeGame.Game && ControlGame.instance != null && !ControlGame.instance.waitLoadSave && PlayerController.instance != null;
+	}
+
+	/// <summary>Holds the stick toward the point until the hero stands on it.</summary>
+	void Walk(Vector3 to)
+	{
+		Until(() =>
+		{
+			Vector3 way = to - PlayerController.instance.transform.position;
+			way.y = 0;
+			Device.axes["Horizontal"] = Mathf.Clamp(way.x * 4, -1, 1);
+			Device.axes["Vertical"] = Mathf.Clamp(way.z * 4, -1, 1);
+			return way.magnitude < 0.1f;
+		}, 20, "hero at " + to);
+		Device.axes.Clear();
+		Engine.Run(0.5f);
+	}
+
+	/// <summary>Drags an inventory item onto a cell, as a finger would.</summary>
+	static void Drag(InventaryItem item, Transform cell)
+	{
+		PointerEventData finger = new PointerEventData(null) { position = cell.position };
+		item.OnPointerDown(finger);
+		item.OnDrag(finger);
+		item.OnPointerUp(finger);
+	}
+
+	static T Last<T>(string name = null) where T : Component
+	{
+		return Engine.Objects().Where(g => g.activeInHierarchy && (name == null || g.name == name)).SelectMany(g => g.GetComponents<T>()).Last();
+	}
+
+	static T Field<T>(object target, string field)
+	{
+		return (T)target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target);
+	}
+
+	void Menu(string id)
+	{
+		lock (server.State) server.State.Player(id).Values["Scene"] = "1";
+		PlayerSave.SetString("PlayerID", id);
+		PlayerSave.SetInt("PrivacyPolicy", 1);
+		PlayerSave.SetInt("PanelBeta", 1);
+		PlayerSave.SetString("AplicationVersion", Application.version);
+		PlayerSave.SetInt("Tutorial", 1);
+		PlayerSave.SetInt("SceneGamePlayer", 1);
+		PlayerSave.Save();
+		Boot();
+		Until(() => ControlGame.instance != null && !ControlGame.instance.waitLoadSave && PlayerSave.GetInt("LoadBaseStart") == 1, 120, "menu of " + id);
+		Engine.Run(1);
+	}
+
+	static void Folder(string folder)
+	{
+		Directory.CreateDirectory(folder);
+		System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", folder);
+	}
+
+	int Received(string path)
+	{
+		lock (server.State) return server.State.Received.Count(r => r.Path == path);
+	}
+}
