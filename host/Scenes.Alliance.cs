@@ -21,11 +21,13 @@ public static partial class Scenes
 				Set(control, "minInfoJoin", new[] { 0, 1000, 5000, 10000, 50000 });
 				break;
 			case AllianceUI ui:
-				Set(ui, "prefabPanel", Row("PanelAlliance"));
-				Set(ui, "prefabPlayer", Row("PanelPlayer"));
-				Set(ui, "prefabButtonIcon", Row("ButtonIcon"));
+				Set(ui, "prefabPanel", AllianceRow("PanelAlliance"));
+				Set(ui, "prefabPlayer", AllianceRow("PanelPlayer"));
+				Set(ui, "prefabButtonIcon", AllianceRow("ButtonIcon"));
 				// The details: name, description, type, minimums, wins, members, creator, info.
-				ui.moreText = Texts(ui, "moreText", 8);
+				ui.moreText = new Text[8];
+				for (int i = 0; i < 8; i++)
+					ui.moreText[i] = StandIn.Engine.Placeholder("moreText_" + i, ui.transform, true).AddComponent<Text>();
 				// The location choice: the player's own country, and all countries.
 				foreach (string country in new[] { "", "ALL" })
 				{
@@ -36,14 +38,20 @@ public static partial class Scenes
 				break;
 			case AllianceBank bank:
 				// The bank panel sits in the menu's inventory, which looks it up by name.
-				GameObject panel = StandIn.Engine.Find<MainMenu>().inventary.transform.Find("PanelAllianceBank").gameObject;
+				MainMenu main = StandIn.Engine.Find<MainMenu>();
+				GameObject panel = main.inventary.transform.Find("PanelAllianceBank").gameObject;
 				panel.SetActive(false);
 				Set(bank, "panel", panel);
+				// The bank view (MainMenu.OpenInventaryPlayer(2)) shows the base storage in the
+				// player grid's place: the second player-side grid, unless the menu holds one.
+				InventoryArray[] players = (InventoryArray[])typeof(MainMenu).GetField("arrayInventaryPlayer", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(main);
+				if (players.Length == 1)
+					Set(main, "arrayInventaryPlayer", new[] { players[0], BankGrid(main.inventary.transform) });
 				break;
 			case UIChat chat:
-				chat.prefabMessage = Row("PanelMessage");
-				chat.prefabMesBattle = Row("PanelMessageBattle");
-				chat.prefabMesWarning = Row("PanelMessageAdmin");
+				chat.prefabMessage = AllianceRow("PanelMessage");
+				chat.prefabMesBattle = AllianceRow("PanelMessageBattle");
+				chat.prefabMesWarning = AllianceRow("PanelMessageAdmin");
 				// The admin message field sits in its form inside the window that opens and closes.
 				Transform window = StandIn.Engine.Placeholder("PanelAdminMessage", chat.transform, false).transform;
 				chat.inputAdmin.transform.SetParent(StandIn.Engine.Placeholder("Form", window, true).transform, false);
@@ -52,24 +60,35 @@ public static partial class Scenes
 					chat._dropdown.options.Add(new Dropdown.OptionData());
 				break;
 			case LeaderboardUI board:
-				Set(board, "prefabPanel", Row("PanelRank"));
+				Set(board, "prefabPanel", AllianceRow("PanelRank"));
 				break;
 			case LeagueUI league:
-				Set(league, "prefabPanel", Row("PanelRank"));
-				Set(league, "prefabAward", Row("PanelPlace"));
+				Set(league, "prefabPanel", AllianceRow("PanelRank"));
+				Set(league, "prefabAward", AllianceRow("PanelPlace"));
 				break;
 		}
 	}
 
-	static Text[] Texts(Component owner, string name, int count)
+	/// <summary>The base storage's 12 cells, named by their index as the items read them.</summary>
+	static InventoryArray BankGrid(Transform inventary)
 	{
-		Text[] parts = new Text[count];
-		for (int i = 0; i < count; i++)
-			parts[i] = StandIn.Engine.Placeholder(name + "_" + i, owner.transform, true).AddComponent<Text>();
-		return parts;
+		InventoryArray grid = new GameObject("BaseBank").AddComponent<InventoryArray>();
+		grid.transform.SetParent(inventary, false);
+		grid.nameInventary = "InventaryBase_";
+		grid.WordName = "Base";
+		grid.localization = false;
+		for (int i = 0; i < 12; i++)
+		{
+			Transform cell = new GameObject(i.ToString()).transform;
+			cell.SetParent(grid.transform, false);
+			cell.localPosition = new Vector3(i * 100, -600, 0);
+			grid.cells.Add(new InventoryArray.Cell { cell = cell, onlyName = "" });
+		}
+		return grid;
 	}
 
-	static GameObject Row(string name) { return Resources.Load<GameObject>("UI/Alliance/" + name); }
+	/// <summary>A row prefab of the alliance screens' lists.</summary>
+	static GameObject AllianceRow(string name) { return Resources.Load<GameObject>("UI/Alliance/" + name); }
 
 	static partial void PrefabAlliance(string name, List<Type> parts)
 	{

@@ -12,7 +12,7 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-	/// <summary>The first room, 10 x 10 m around the origin: a partition across it leaves a 1 m way
+	/// <summary>The first room, 10 x 10 m around the origin: a partition across it leaves a 0.8 m way
 	/// on the east side from the teleport (south) to the console and the server (north).</summary>
 	static readonly Dictionary<string, (Vector3 center, Vector3 size)> walls = new Dictionary<string, (Vector3, Vector3)>
 	{
@@ -20,7 +20,7 @@ public static partial class Scenes
 		{ "South", (new Vector3(0, 1.5f, -5), new Vector3(10, 3, 0.2f)) },
 		{ "East", (new Vector3(5, 1.5f, 0), new Vector3(0.2f, 3, 10)) },
 		{ "West", (new Vector3(-5, 1.5f, 0), new Vector3(0.2f, 3, 10)) },
-		{ "Middle", (new Vector3(-0.55f, 1.5f, 0), new Vector3(8.9f, 3, 0.2f)) },
+		{ "Middle", (new Vector3(-0.45f, 1.5f, 0), new Vector3(9.1f, 3, 0.2f)) },
 	};
 
 	/// <summary>Where the scene's default base stands in the first room.</summary>
@@ -68,6 +68,9 @@ public static partial class Scenes
 		}
 		foreach (string wall in walls.Keys)
 			content.Add(("Base/Rooms/0/" + wall + "/Wall", new[] { typeof(BoxCollider) }));
+		// The inventory of the menu: the player's cells and the base's.
+		content.Add(("CanvasMenu/Inventary", new[] { typeof(Inventary) }));
+		content.Add(("CanvasMenu/Inventary/PanelAllianceBank", new Type[0]));
 		// CreatePathEnemy draws the guard's route with the line beside it.
 		content.Add(("CanvasChange/PositionObject", new[] { typeof(LineRenderer) }));
 	}
@@ -112,7 +115,7 @@ public static partial class Scenes
 				ArrangeEditorPrefabs();
 				break;
 			case BaseSaveControl control:
-				control.objsBase = basePlaces.Keys.Select(k => GameObject.Find("Base").transform.Find(k).GetComponent<ObjBase>()).ToList();
+				control.objsBase = basePlaces.Keys.Select(k => UnityEngine.Object.FindObjectOfType<BaseObject>().transform.Find(k).GetComponent<ObjBase>()).ToList();
 				break;
 			case PositionObject position:
 				Set(position, "layer", Mask("Button"));
@@ -150,6 +153,35 @@ public static partial class Scenes
 				Engine.Placeholder("Select", point.transform, false, true);
 				Set(path, "prefab", point);
 				break;
+			case MainMenu main:
+				Transform inventary = c.transform.parent.Find("Inventary");
+				InventoryArray player = Grid(inventary, "Player", "InventaryPlayer_", ControlGame.cellVip, 0);
+				InventoryArray stock = Grid(inventary, "Base", "InventaryBase_", 12, -300);
+				main.inventary = inventary.GetComponent<Inventary>();
+				main.inventary.cells = player;
+				main.inventary.cellsBox = stock;
+				Set(main, "arrayInventary", new[] { stock });
+				Set(main, "arrayInventaryPlayer", new[] { player });
+				break;
+			case MoreUIControl more:
+				Set(more, "inventary", c.transform.parent.Find("Inventary").GetComponent<Inventary>());
+				// Seven stat rows, as many as a rifle turret shows.
+				Set(more, "improvementName", Enumerable.Range(0, 7).Select(i => Engine.Placeholder("Stat" + i, c.transform, true).AddComponent<Text>()).ToArray());
+				Set(more, "improvementValue", Enumerable.Range(0, 7).Select(i => Engine.Placeholder("Value" + i, c.transform, true).AddComponent<Text>()).ToArray());
+				// The previews of a guard, a rifle turret, a laser turret and a big guard; the drag
+				// turns the one shown, which is named after its unit.
+				Transform[] spawns = Enumerable.Range(0, 4).Select(i => new GameObject("Spawn" + i).transform).ToArray();
+				UIRotation rotation = Engine.Placeholder("Preview", c.transform, true).AddComponent<UIRotation>();
+				foreach (Transform spawn in spawns) spawn.SetParent(rotation.transform, false);
+				Set(more, "spawnObjUI", spawns);
+				rotation.spawn = spawns;
+				Set(rotation, "nameChild", "");
+				Set(rotation, "namesChild", new[] { "Enemy", "Turret", "TurretLaser", "EnemyBig" });
+				break;
+			case InstallTexture skins:
+				// The skin icons lie in a scroll list whose view is hidden while they load.
+				Set(skins, "parent", Path(c.transform, "Skins/Scroll/View/Content"));
+				break;
 			case MenuFind find:
 				// Console, laboratory, (none), nearest server, drone base, and one more.
 				Set(find, "groupButtons", Buttons(c, 6));
@@ -163,6 +195,8 @@ public static partial class Scenes
 			case DecalController decals:
 				Set(decals, "layerFloor", Mask("Floor"));
 				Set(decals, "layerDecal", Mask("Water"));
+				// The icons lie in a list whose container is hidden while they load.
+				Set(decals, "parent", Path(c.transform, "Graffiti/List/Content"));
 				break;
 		}
 	}
@@ -189,6 +223,24 @@ public static partial class Scenes
 				break;
 		}
 		if (name.StartsWith("planbase_")) parts.Add(typeof(PlanBase));
+		if (System.Text.RegularExpressions.Regex.IsMatch(name, "^Item[0-9]+$")) parts.AddRange(new[] { typeof(Image), typeof(InventaryItem), typeof(Reference.CallReference) });
+		switch (name)
+		{
+			case "SelectInstall":
+				parts.Add(typeof(PanelSelectInstall));
+				break;
+			case "playerui":
+				parts.Add(typeof(PlayerUI));
+				break;
+			case "enemyui":
+			case "enemybigui":
+				parts.AddRange(new[] { typeof(Animator), typeof(UIEnemy) });
+				break;
+			case "turretui":
+			case "turretlaserui":
+				parts.Add(typeof(TurretUI));
+				break;
+		}
 	}
 
 	/// <summary>What the prefabs of the base objects (bundle scene_objs) and of their placement
@@ -213,6 +265,19 @@ public static partial class Scenes
 		Set(d, "layerWall", Mask("Wall"));
 		Set(d, "ignoreFloor", Mask("Wall"));
 		Set(d, "ignoreWall", Mask("Floor"));
+		// The inventory items: what each kind is (the cell value of a gun is its level).
+		for (int i = 0; i < 44; i++)
+		{
+			InventaryItem item = RuntimeResources.Load("UI/ItemInventary/Item" + i).GetComponent<InventaryItem>();
+			item.nameItem = i == 24 || i == 25 || i == 38 || i == 39 ? "EnemyGun" : i >= 11 && i <= 14 ? "DroneGun" : i >= 33 && i <= 37 ? "DroneModul" : "";
+			item.use = item.nameItem != "";
+			item.gun = item.nameItem != "" && item.nameItem != "DroneModul" || i >= 40 || i == 20 || i == 26;
+			item.drone = i == 10 || i >= 27 && i <= 32;
+			Set(item, "flash", i == 20);
+			Set(item, "battary", i == 26);
+		}
+		UIEnemy big = RuntimeResources.assets["model_ui"].LoadAsset<GameObject>("enemybigui").GetComponent<UIEnemy>();
+		big._type = UIEnemy.Type.EnemyBig;
 		// The room plans of the four bases, ten rooms each.
 		for (int n = 0; n < 4; n++)
 		{
@@ -250,6 +315,34 @@ public static partial class Scenes
 		// A turret shows its own fire zone while it is moved; other objects have none.
 		UnityEngine.Object.DestroyImmediate(img.field.gameObject);
 		img.field = kind.button == "TurretButton" ? Zone(box.transform, "Zone", false) : null;
+	}
+
+	/// <summary>An inventory grid: its cells, named by their index as the items read them, in a row
+	/// 100 units apart.</summary>
+	static InventoryArray Grid(Transform root, string name, string inventory, int count, float y)
+	{
+		GameObject grid = new GameObject(name);
+		grid.transform.SetParent(root, false);
+		InventoryArray array = grid.AddComponent<InventoryArray>();
+		array.WordName = name;
+		array.nameInventary = inventory;
+		array.localization = false;
+		for (int i = 0; i < count; i++)
+		{
+			Transform cell = new GameObject(i.ToString()).transform;
+			cell.SetParent(grid.transform, false);
+			cell.localPosition = new Vector3(i * 100, y, 0);
+			array.cells.Add(new InventoryArray.Cell { cell = cell, onlyName = "" });
+		}
+		return array;
+	}
+
+	/// <summary>Placeholder objects along a path under a scene object; the last one is returned.</summary>
+	static Transform Path(Transform root, string path)
+	{
+		foreach (string part in path.Split('/'))
+			root = Engine.Placeholder(part, root, true).transform;
+		return root;
 	}
 
 	static FieldOfView Zone(Transform parent, string name, bool active)

@@ -21,14 +21,15 @@ public static partial class Scenes
 		switch (c)
 		{
 			case BlackMarcket bm:
-				// One tab a kind: consumables, guards and the server, furniture, guns; the drones'
-				// tab (4) has sub-tabs of its own; the tabs hold a few tiles each. A tile without a price is priced by its purchases.
+				// Tabs by kind: consumables, guards and the server, furniture, then guns and the
+				// drones' tab (4, with sub-tabs of its own), left empty here. A tile without a price
+				// is priced by its purchases.
 				RectTransform[] tabs = ShopGet<RectTransform[]>(bm, "panelsType");
 				ItemBlackMarcket[][] tiles =
 				{
-					new[] { Tile(tabs[0], T.Consumable, "BM_SoundGrenade", "Item0", 50, 0, 0), Tile(tabs[0], T.Battary, "BM_Battary", "Item26", 500, 0, 0) },
-					new[] { Tile(tabs[1], T.Enemy, "BM_Enemy"), Tile(tabs[1], T.Server, "BM_Server", goldBuyNow: 10) },
-					new[] { Tile(tabs[2], T.Generator, "BM_Generator") },
+					new[] { ShopTile(tabs[0], T.Battary, "BM_Battary", "Item26", 500, 0, 0) },
+					new[] { ShopTile(tabs[1], T.Enemy, "BM_Enemy"), ShopTile(tabs[1], T.Server, "BM_Server", goldBuyNow: 10) },
+					new[] { ShopTile(tabs[2], T.Generator, "BM_Generator") },
 					new ItemBlackMarcket[0],
 					new ItemBlackMarcket[0],
 				};
@@ -36,18 +37,22 @@ public static partial class Scenes
 				Set(bm, "itemBMDrone", ShopGet<RectTransform[]>(bm, "panelsDrone").Select(p => new BlackMarcket.ItemBM { item = new ItemBlackMarcket[0] }).ToArray());
 				bm.itemList = tiles.SelectMany(t => t).ToList();
 				// The dialog's one-item and many-items pages sit in its window.
-				InPanels(bm.panelOne.transform, 1, bm.panelBuy.transform);
+				ShopPanels(bm.panelOne.transform, 1, bm.panelBuy.transform);
 				bm.panelMoreItem.transform.SetParent(bm.panelOne.transform.parent, false);
 				break;
 			case GatchaController gatcha:
 				// A box holds three prizes, framed in the colours of basic, midlle and premium.
-				Set(gatcha, "item", Enumerable.Range(0, 3).Select(i => Prize(gatcha.transform, i)).ToArray());
+				Set(gatcha, "item", Enumerable.Range(0, 3).Select(i => ShopPrize(gatcha.transform, i)).ToArray());
 				gatcha.colorCategory = new[] { Color.green, Color.blue, Color.magenta };
 				break;
 			case EveryDayShop daily:
 				// Three cosmetics and a card, in one panel; a slot's price sits in its buy button.
 				Transform all = StandIn.Engine.Placeholder("Slots", c.transform, true).transform;
-				Set(daily, "slots", Enumerable.Range(0, 4).Select(i => Slot(all, i)).ToArray());
+				Set(daily, "slots", Enumerable.Range(0, 4).Select(i => ShopSlot(all, i)).ToArray());
+				break;
+			case UIMenu menu:
+				// The shop's tabs, one a ShopPanel.
+				menu.shopButtons = Enum.GetNames(typeof(UIMenu.ShopPanel)).Select(n => StandIn.Engine.Placeholder("Tab" + n, c.transform, true).AddComponent<Button>()).ToArray();
 				break;
 			case Purhaser shop:
 				// Gold and crypto a dollar, and crypto a gold as the two imply.
@@ -55,13 +60,13 @@ public static partial class Scenes
 				Set(shop, "courseCrypto", 10000f);
 				shop.cryptoToGold = 100f;
 				// The safe box's count is the label of its buy button.
-				InPanels(shop.cryptoSafeBox.transform, 1);
+				ShopPanels(shop.cryptoSafeBox.transform, 1);
 				break;
 		}
 	}
 
 	/// <summary>A black-market tile of the tab.</summary>
-	static ItemBlackMarcket Tile(RectTransform tab, T type, string lang, string item = "", int price = 0, int minutes = 0, float indexTime = 3, int goldBuyNow = 0)
+	static ItemBlackMarcket ShopTile(RectTransform tab, T type, string lang, string item = "", int price = 0, int minutes = 0, float indexTime = 3, int goldBuyNow = 0)
 	{
 		ItemBlackMarcket tile = StandIn.Engine.Placeholder(type.ToString(), tab, true).AddComponent<ItemBlackMarcket>();
 		tile.type = type;
@@ -76,19 +81,19 @@ public static partial class Scenes
 	}
 
 	/// <summary>A prize slot of the box: the prize's frame, and the models' spawns in the stage.</summary>
-	static GatchaItem Prize(Transform box, int i)
+	static GatchaItem ShopPrize(Transform box, int i)
 	{
 		GatchaItem prize = StandIn.Engine.Placeholder("Prize" + i, box, true).AddComponent<GatchaItem>();
-		InPanels(ShopGet<Transform>(prize, "parent"), 1);
-		InPanels(ShopGet<Transform>(prize, "spawnDrone"), 2);
+		ShopPanels(ShopGet<Transform>(prize, "parent"), 1);
+		ShopPanels(ShopGet<Transform>(prize, "spawnDrone"), 2);
 		return prize;
 	}
 
-	static EveryDayShop.Slot Slot(Transform all, int i)
+	static EveryDayShop.Slot ShopSlot(Transform all, int i)
 	{
 		Transform slot = StandIn.Engine.Placeholder("Slot" + i, all, true).transform;
 		Text price = StandIn.Engine.Placeholder("Price", slot, true).AddComponent<Text>();
-		InPanels(price.transform, 2);
+		ShopPanels(price.transform, 2);
 		return new EveryDayShop.Slot
 		{
 			typeImgObj = new[] { StandIn.Engine.Placeholder("Icon", slot, true), StandIn.Engine.Placeholder("Image", slot, true) },
@@ -101,7 +106,7 @@ public static partial class Scenes
 
 	/// <summary>Puts t in holders of its own (under parent, else under its parent), as a label
 	/// sits in its button or panel.</summary>
-	static void InPanels(Transform t, int depth, Transform parent = null)
+	static void ShopPanels(Transform t, int depth, Transform parent = null)
 	{
 		Transform holder = parent ?? t.parent;
 		for (int i = depth; i > 0; i--)

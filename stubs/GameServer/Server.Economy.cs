@@ -119,10 +119,10 @@ namespace GameServer
 			Paths["/Replica/Gatcha/getShop.php"] = r =>
 			{
 				var p = State.Player(r["id"]);
-				var rnd = new Random(DateTime.UtcNow.DayOfYear);
+				var rnd = new Random(Utc.DayOfYear);
 				var data = new JsonArray { Prize(true, rnd, "basic"), Prize(true, rnd, "midlle"), Prize(true, rnd, "premium") };
 				data.Add(new JsonObject { ["type"] = "card", ["category"] = "basic", ["lang"] = "no", ["item"] = Cards[rnd.Next(Cards.Length)], ["count"] = rnd.Next(3).ToString() });
-				long midnight = new DateTimeOffset(DateTime.UtcNow.Date.AddDays(1)).ToUnixTimeSeconds();
+				long midnight = new DateTimeOffset(Utc.Date.AddDays(1)).ToUnixTimeSeconds();
 				return Reply.Json(new JsonObject { ["points"] = I(p.Get("BPoints")), ["data"] = data, ["time_now"] = Now.ToString(), ["time"] = midnight.ToString() });
 			};
 			Paths["/Replica/Gatcha/buyShop.php"] = r =>

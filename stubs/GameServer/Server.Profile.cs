@@ -145,7 +145,7 @@ namespace GameServer
 				["invite_alliance"] = p.Get("InviteAlliance"),
 				["beginner"] = p.Get("StatusInAlliance"),
 				["alliance"] = AllianceInfo(State.AllianceOf(p)),
-				["day_year"] = DateTime.UtcNow.DayOfYear.ToString(),
+				["day_year"] = Utc.DayOfYear.ToString(),
 				["utc_time"] = Now.ToString(),
 				["crypto_restart"] = I(p.Get("CryptoRestart")),
 				["rang"] = I(p.Get("Rang")),

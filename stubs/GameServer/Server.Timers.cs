@@ -5,6 +5,13 @@ using System.Text.Json.Nodes;
 
 namespace GameServer
 {
+	public partial class State
+	{
+		/// <summary>Seconds the server's clock runs ahead of the wall clock: a test moves it on
+		/// to let time pass on the server.</summary>
+		public long Clock;
+	}
+
 	public partial class Player
 	{
 		/// <summary>Timer ends by type name; a VIP award adds to "Vip".</summary>

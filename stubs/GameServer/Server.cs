@@ -142,7 +142,9 @@ namespace GameServer
 
 		// Shared helpers of the handlers.
 
-		static long Now => DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		/// <summary>The server's clock: the wall clock moved on by State.Clock seconds.</summary>
+		long Now => DateTimeOffset.UtcNow.ToUnixTimeSeconds() + State.Clock;
+		DateTime Utc => DateTimeOffset.FromUnixTimeSeconds(Now).UtcDateTime;
 		static string Date(long unix) => DateTimeOffset.FromUnixTimeSeconds(unix).UtcDateTime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 
 		/// <summary>A number the client sent or the state keeps; anything unreadable is 0.</summary>

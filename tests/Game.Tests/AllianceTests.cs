@@ -5,6 +5,8 @@ using System.IO;
 using System.Linq;
 using NetworkAsync.Alliance;
 using NetworkAsync.Chat;
+using NetworkAsync.Leaderboard;
+using NetworkAsync.League;
 using StandIn;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -147,7 +149,8 @@ public class AllianceTests : GameTest
 		string id = Seed("Bears", "open", "1000", "1001");
 		Enter("1000", () => InventaryControll.SetCell("InventaryBase_", 0, "Item1", 3));
 		OpenBank();
-		Tap(MainMenu.instance.inventary.item.Single(i => i.activeInHierarchy));
+		Transform bankView = Get<InventoryArray[]>(MainMenu.instance, "arrayInventaryPlayer")[1].transform;
+		Tap(MainMenu.instance.inventary.item.Single(i => i.transform.parent.parent == bankView));
 		AllianceBank.instance.Put();
 		AllianceBank.instance.NextItem(true);
 		AllianceBank.instance.NextItem(true);
@@ -268,12 +271,12 @@ public class AllianceTests : GameTest
 		for (int i = 0; i < 12; i++)
 			lock (server.State) server.State.Player((2000 + i).ToString()).Values["Info"] = (1000 - 10 * i).ToString();
 		Enter("1000");
-		NetworkAsync.Leaderboard.LeaderboardUI board = NetworkAsync.Leaderboard.LeaderboardUI.instance;
+		LeaderboardUI board = LeaderboardUI.instance;
 		board.DefaultLenght();
 		board.Open(false);
 		Until(() => Ranks().Count == 5, 10, "first page");
 		Assert.Equal(new[] { "2000", "2001", "2002", "2003", "2004" }, Ranks().Select(r => Get<string>(r, "id")));
-		Assert.Equal(("5 / 13", "13"), (Get<Text>(board, "textCount").text, Get<Text>(Get<NetworkAsync.Leaderboard.PanelRank>(board, "panelPlayer"), "rank").text));
+		Assert.Equal(("5 / 13", "13"), (Get<Text>(board, "textCount").text, Get<Text>(Get<PanelRank>(board, "panelPlayer"), "rank").text));
 		board.Next();
 		Until(() => Get<string>(Ranks()[0], "id") == "2005", 10, "second page");
 		board.Next();
@@ -295,13 +298,13 @@ public class AllianceTests : GameTest
 			server.State.Player("1000").Values["Shadow"] = "70";
 		}
 		Enter("1000");
-		NetworkAsync.Leaderboard.LeaderboardUI board = NetworkAsync.Leaderboard.LeaderboardUI.instance;
+		LeaderboardUI board = LeaderboardUI.instance;
 		board.DefaultLenght();
 		board.OpenAlliance(false);
 		Until(() => Ranks().Count == 2, 10, "alliance board");
 		Assert.Equal(new[] { "Crows", "Ants" }, Ranks().Select(r => Get<Text>(r, "_name").text));
-		Assert.True(Get<NetworkAsync.Leaderboard.PanelRank>(board, "panelPlayer").gameObject.activeSelf);
-		Assert.Equal("2", Get<Text>(Get<NetworkAsync.Leaderboard.PanelRank>(board, "panelPlayer"), "rank").text);
+		Assert.True(Get<PanelRank>(board, "panelPlayer").gameObject.activeSelf);
+		Assert.Equal("2", Get<Text>(Get<PanelRank>(board, "panelPlayer"), "rank").text);
 		board.OpenShadow(false);
 		Until(() => Ranks().Count == 2 && Get<Text>(Ranks()[0], "_name").text == "Alpha", 10, "shadow board");
 		Assert.Equal("70", Get<Text>(Ranks()[0], "info").text);
@@ -318,20 +321,20 @@ public class AllianceTests : GameTest
 			lock (server.State) server.State.Player(member).Values["Info"] = (900 - 100 * i).ToString();
 		}
 		Enter("1000");
-		NetworkAsync.League.LeagueUI.instance.OpenAlliance();
+		LeagueUI.instance.OpenAlliance();
 		Until(() => Ranks(true).Count == 9, 10, "league rows");
-		Transform list = Get<RectTransform>(NetworkAsync.League.LeagueUI.instance, "parentList");
+		Transform list = Get<RectTransform>(LeagueUI.instance, "parentList");
 		List<string> shown = new List<string>();
 		foreach (Transform t in list)
 		{
 			foreach (PanelPlace award in t.gameObject.GetComponents<PanelPlace>())
 				shown.Add("award " + Get<Text>(award, "crypto").text + "/" + Get<Text>(award, "gold").text + (Get<GameObject>(award, "cupImg").activeSelf ? " cup" : ""));
-			foreach (NetworkAsync.Leaderboard.PanelRank rank in t.gameObject.GetComponents<NetworkAsync.Leaderboard.PanelRank>())
+			foreach (PanelRank rank in t.gameObject.GetComponents<PanelRank>())
 				shown.Add(Get<Text>(rank, "rank").text);
 		}
 		Assert.Equal(new[] { "award 4000/40 cup", "1", "2", "3", "award 2000/20", "4", "5", "6", "7", "award 0/0", "8", "9" }, shown);
-		Assert.Equal(Word("LeagueAlliance_0"), Get<Text>(NetworkAsync.League.LeagueUI.instance, "textNameLeagueAlliance").text);
-		Assert.Equal(NetworkAsync.League.LeagueUI.instance.colorYourRank, Ranks(true)[4].GetComponent<Image>().color);
+		Assert.Equal(Word("LeagueAlliance_0"), Get<Text>(LeagueUI.instance, "textNameLeagueAlliance").text);
+		Assert.Equal(LeagueUI.instance.colorYourRank, Ranks(true)[4].GetComponent<Image>().color);
 	}
 
 	[Fact]
@@ -344,25 +347,23 @@ public class AllianceTests : GameTest
 			server.State.Player("1000").Values["Info"] = "300";
 			server.State.Player("1001").Values["Info"] = "100";
 			server.State.Player("1002").Values["Info"] = "200";
-			server.State.Player("1000").Values.Add("Batlle", "1");
-			server.State.Player("1000").Values.Add("PercentBattle", "50");
-			server.State.Player("1000").Values.Add("PlaceAlliance", "2");
-			server.State.Player("1000").Values.Add("Crypto", "1000");
+			foreach ((string column, string value) in new[] { ("Batlle", "1"), ("PercentBattle", "50"), ("PlaceAlliance", "2"), ("Crypto", "1000") })
+				server.State.Player("1000").Values[column] = value;
 			server.State.Alliances[ants].FinishLeague = "1";
 		}
 		Enter("1000");
 		Until(() => EncriptValue.GetInt("Crypto") == 3500, 10, "battle award");
-		Assert.Equal(Word("WinBatlleAlliance"), Get<Text>(NetworkAsync.League.LeagueUI.instance, "labelAward").text);
-		NetworkAsync.League.LeagueUI.instance.OkAward();
+		Assert.Equal(Word("WinBatlleAlliance"), Get<Text>(LeagueUI.instance, "labelAward").text);
+		LeagueUI.instance.OkAward();
 		Until(() => EncriptValue.GetInt("Crypto") == 7500, 10, "league award");
 		Engine.Run(3);
 		lock (server.State) Assert.Equal(("0", "0"), (server.State.Player("1000").Values["Batlle"], server.State.Player("1000").Values["PlaceAlliance"]));
 
-		NetworkAsync.League.LeagueUI.instance.OpenBatlle();
-		Until(() => Get<GameObject>(NetworkAsync.League.LeagueUI.instance, "panelBatlle").activeSelf, 10, "battle shown");
-		Assert.Equal(new[] { "Ants", "Crows", "400", "200" }, Get<Text[]>(NetworkAsync.League.LeagueUI.instance, "dataBatlle").Take(4).Select(t => t.text));
-		Assert.Equal("75.0 %", Get<Text>(NetworkAsync.League.LeagueUI.instance, "yourContribution").text);
-		GameObject[] days = Get<GameObject[]>(NetworkAsync.League.LeagueUI.instance, "winLose");
+		LeagueUI.instance.OpenBatlle();
+		Until(() => Get<GameObject>(LeagueUI.instance, "panelBatlle").activeSelf, 10, "battle shown");
+		Assert.Equal(new[] { "Ants", "Crows", "400", "200" }, Get<Text[]>(LeagueUI.instance, "dataBatlle").Take(4).Select(t => t.text));
+		Assert.Equal("75.0 %", Get<Text>(LeagueUI.instance, "yourContribution").text);
+		GameObject[] days = Get<GameObject[]>(LeagueUI.instance, "winLose");
 		Assert.Equal(new[] { true, false, true, false }, new[] { days[0].transform.Find("Win").gameObject.activeSelf, days[0].transform.Find("Lose").gameObject.activeSelf, days[1].transform.Find("Lose").gameObject.activeSelf, days[2].activeSelf });
 	}
 
@@ -374,10 +375,10 @@ public class AllianceTests : GameTest
 		Enter("1000", level: 5);
 		Until(() => PlayerSave.GetInt("LevelSetToLeague") == 1, 10, "league opened");
 		lock (server.State) Assert.Equal("0", server.State.Player("1000").League);
-		NetworkAsync.League.LeagueUI.instance.DefaultLenght();
-		NetworkAsync.League.LeagueUI.instance.Open();
-		Until(() => NetworkAsync.League.League.instance.count == 8, 10, "league page");
-		NetworkAsync.League.LeagueUI.instance.Next();
+		LeagueUI.instance.DefaultLenght();
+		LeagueUI.instance.Open();
+		Until(() => League.instance.count == 8, 10, "league page");
+		LeagueUI.instance.Next();
 		Engine.Run(1);
 		lock (server.State) Assert.Equal(new[] { "5", "8" }, server.State.Received.Where(r => r.Path == "/Leaderboard/League/getPlayer.php").Select(r => r["Current"]));
 	}
@@ -390,9 +391,9 @@ public class AllianceTests : GameTest
 
 	static List<PanelMessage> Messages() { return Rows<PanelMessage>(UIChat.instance.parentPanel); }
 
-	static List<NetworkAsync.Leaderboard.PanelRank> Ranks(bool league = false)
+	static List<PanelRank> Ranks(bool league = false)
 	{
-		return Rows<NetworkAsync.Leaderboard.PanelRank>(league ? (Transform)Get<RectTransform>(NetworkAsync.League.LeagueUI.instance, "parentList") : Get<RectTransform>(NetworkAsync.Leaderboard.LeaderboardUI.instance, "parentList"));
+		return Rows<PanelRank>(league ? (Transform)Get<RectTransform>(LeagueUI.instance, "parentList") : Get<RectTransform>(LeaderboardUI.instance, "parentList"));
 	}
 
 	/// <summary>A request that another player's client makes.</summary>
@@ -515,37 +516,6 @@ public class AllianceTests : GameTest
 		Boot();
 		Until(() => ControlGame.instance != null && !ControlGame.instance.waitLoadSave && NetworkAsync.Profile.ProfilePlayer.allData != null, 120, "menu entered");
 		Engine.Run(3);
-		MenuGrids();
-	}
-
-	/// <summary>
-	/// The menu inventory's grids as the scene holds them, where the host's scene leaves them
-	/// blank: the player's and the base storage, which the bank view shows beside the bank.
-	/// </summary>
-	static void MenuGrids()
-	{
-		Inventary inventary = MainMenu.instance.inventary;
-		InventoryArray[] boxes = Get<InventoryArray[]>(MainMenu.instance, "arrayInventary"), players = Get<InventoryArray[]>(MainMenu.instance, "arrayInventaryPlayer");
-		if (inventary.cells.cells.Count > 0) return;
-		inventary.cells = players[0] = Grid(inventary.transform, "InventaryPlayer_", "Player", 500);
-		players[1] = Grid(inventary.transform, "InventaryBase_", "Base", 0);
-		// The box grids share a panel of their own.
-		boxes[0] = Grid(StandIn.Engine.Placeholder("Boxes", inventary.transform, true).transform, "InventaryBase_", "Base", 1000);
-	}
-
-	static InventoryArray Grid(Transform parent, string name, string word, float y)
-	{
-		InventoryArray grid = StandIn.Engine.Placeholder(word, parent, true).AddComponent<InventoryArray>();
-		grid.nameInventary = name;
-		grid.WordName = word;
-		grid.localization = false;
-		for (int i = 0; i < 12; i++)
-		{
-			Transform cell = StandIn.Engine.Placeholder(i.ToString(), grid.transform, true).transform;
-			cell.localPosition = new Vector3(i * 100, y, 0);
-			grid.cells.Add(new InventoryArray.Cell { cell = cell, onlyName = "" });
-		}
-		return grid;
 	}
 
 	int Requests(string path)

@@ -31,6 +31,11 @@ public class EditorTests : GameTest
 		Assert.Equal(lab.position, BaseSave.GetPosition("Laboratory3pos"));
 		Assert.Equal(lab.eulerAngles.y, BaseSave.GetPosition("Laboratory3rot").y, 2);
 		Assert.Equal(1, Requests("/Replica/Saves/setBaseNew.php") - uploads);
+
+		MainMenu.instance.ChangeBase();
+		PositionObject.instance.TestBase();
+		Until(() => Engine.ActiveScene == "Scene_1" && ControlGame._typeGame == ControlGame.TypeGame.TestBase && ControlGame.instance != null && !ControlGame.instance.waitLoadSave, 60, "base under test");
+		Assert.Equal(BaseSave.GetPosition("Laboratory3pos"), Obj("Laboratory").position);
 	}
 
 	[Fact]
@@ -256,6 +261,203 @@ public class EditorTests : GameTest
 		Assert.Equal(new[] { true, true, false }, buttons.Select(b => b.interactable).ToArray());
 	}
 
+	[Fact]
+	public void InventoryItemsSplitMoveStackAndGoToTheBaseForGold()
+	{
+		lock (server.State) server.State.Player("1000").Values["Gold"] = "10";
+		InventaryControll.SetCell("InventaryPlayer_", 0, "Item0", 4);
+		Menu();
+		MainMenu.instance.OpenInventary(0);
+		Inventary inv = MainMenu.instance.inventary;
+		InventaryItem stack = Item(inv, "InventaryPlayer_", 0);
+		Drop(stack, stack.transform.parent);
+		inv.Divide();
+		Assert.Equal(2, InventaryControll.GetCellValue("InventaryPlayer_", 0));
+		Assert.Equal(2, InventaryControll.GetCellValue("InventaryPlayer_", 1));
+
+		Drop(Item(inv, "InventaryPlayer_", 1), inv.cellsBox.cells[3].cell);
+		Assert.Equal("", InventaryControll.GetCellName("InventaryPlayer_", 1));
+		Assert.Equal("Item0", InventaryControll.GetCellName("InventaryBase_", 3));
+		Assert.Equal(2, InventaryControll.GetCellValue("InventaryBase_", 3));
+
+		Drop(Item(inv, "InventaryBase_", 3), inv.cells.cells[0].cell);
+		Assert.Equal(4, InventaryControll.GetCellValue("InventaryPlayer_", 0));
+		Assert.Equal("", InventaryControll.GetCellName("InventaryBase_", 3));
+
+		Drop(stack, stack.transform.parent);
+		inv.MoveToBase();
+		Assert.Equal("", InventaryControll.GetCellName("InventaryPlayer_", 0));
+		Assert.Equal(4, InventaryControll.GetCellValue("InventaryBase_", 0));
+		Assert.Equal(5, EncriptValue.GetInt("Gold"));
+	}
+
+	[Fact]
+	public void AGunFromTheInventoryIsInstalledOnTheGuardPicked()
+	{
+		Editor();
+		string guard = Place("Enemy", new Vector3(-2, 0, -1.5f)).GetComponent<ObjBase>().id;
+		SaveEditor();
+		InventaryControll.SetCell("InventaryPlayer_", 2, "Item24", 3);
+		MainMenu.instance.OpenInventary(0);
+		Inventary inv = MainMenu.instance.inventary;
+		Drop(Item(inv, "InventaryPlayer_", 2), inv.cells.cells[2].cell);
+		inv.Use();
+		PanelSelectInstall target = Engine.Find<PanelSelectInstall>();
+		target.Click();
+		Assert.True(target.select.activeSelf);
+		InstallModul.instance.Install();
+		Assert.Equal("Item24", BaseInventary.GetInventaryName("InventaryEnemy_" + guard + "_Gun_0"));
+		Assert.Equal(3, BaseInventary.GetInventaryValue("InventaryEnemy_" + guard + "_Gun_0"));
+		Assert.Equal("", InventaryControll.GetCellName("InventaryPlayer_", 2));
+	}
+
+	[Fact]
+	public void TheUnitPanelInstallsAGunFromTheBaseAndTakesItOff()
+	{
+		Editor();
+		Transform guard = Place("Enemy", new Vector3(-2, 0, -1.5f));
+		string id = guard.GetComponent<ObjBase>().id;
+		SaveEditor();
+		InventaryControll.SetCell("InventaryBase_", 4, "Item25", 2);
+		Tap(guard.position + Vector3.up);
+		Assert.Equal(BaseSaveControl.GetName(id), ((UnityEngine.UI.Text)Field(MoreUIControl.instance, "nameEnemy")).text);
+		Assert.True(MoreUIControl.instance.buttonInstall.activeSelf);
+		MoreUIControl.instance.SelectOpen();
+		Engine.Run(1);
+		CellSelectItem cell = Engine.Find<CellSelectItem>();
+		cell.Click();
+		MoreUIControl.instance.Install();
+		Assert.Equal("Item25", BaseInventary.GetInventaryName("InventaryEnemy_" + id + "_Gun_0"));
+		Assert.Equal("", InventaryControll.GetCellName("InventaryBase_", 4));
+		Assert.False(MoreUIControl.instance.buttonInstall.activeSelf);
+
+		MoreUIControl.instance.TakeOff();
+		Assert.Equal("", BaseInventary.GetInventaryName("InventaryEnemy_" + id + "_Gun_0"));
+		Assert.Equal("Item25", InventaryControll.GetCellName("InventaryBase_", 0));
+		Assert.Equal(2, InventaryControll.GetCellValue("InventaryBase_", 0));
+	}
+
+	[Fact]
+	public void AGuardsSkinIsPickedInItsPreview()
+	{
+		Editor();
+		Transform guard = Place("Enemy", new Vector3(-2, 0, -1.5f));
+		string id = guard.GetComponent<ObjBase>().id;
+		SaveEditor();
+		PlayerSave.SetInt("TextureShowenemy3", 1);
+		Tap(guard.position + Vector3.up);
+		Engine.Run(1.5f);
+		UIEnemy preview = Engine.Find<UIEnemy>();
+		InstallTexture.instance.Open(1);
+		Engine.Run(2);
+		Select icon = Engine.Objects().Where(o => o.name == "3").SelectMany(o => o.GetComponents<Select>()).Single();
+		icon.SelectTextureDrone();
+		InstallTexture.instance.Set();
+		Assert.Equal(3, BaseSave.GetInt("Enemy_texture_" + id));
+		Assert.Equal("3", ((SkinnedMeshRenderer)Field(preview, "mesh")).material.GetTexture("_MainTex").name);
+	}
+
+	[Fact]
+	public void ThePreviewsShowTheUnitsGunsAndSkinsAndTurnWithADrag()
+	{
+		Editor();
+		string guard = Place("Enemy", new Vector3(-2, 0, -1.5f)).GetComponent<ObjBase>().id;
+		Transform turret = Place("Turret", new Vector3(2, 0, -1.5f));
+		SaveEditor();
+		BaseInventary.SetInventary("InventaryEnemy_" + guard + "_Gun_0", "Item25", 1);
+		BaseSave.SetInt("Turret_texture_" + turret.GetComponent<ObjBase>().id, 4);
+		InventaryControll.SetCell("InventaryPlayer_", 5, "Item41", 1);
+		PlayerSave.SetInt("Player_texture_", 2);
+
+		Tap(Obj("Enemy").position + Vector3.up);
+		Engine.Run(1.5f);
+		UIEnemy enemy = Engine.Find<UIEnemy>();
+		Assert.Equal("gun_1(Clone)", enemy.transform.parent.GetComponentsInChildren<Transform>().Select(t => t.name).Single(n => n.StartsWith("gun_")));
+		Assert.True(enemy.GetComponent<Animator>().GetBool("HaveGun"));
+		Device.axes["Mouse X"] = 1;
+		MoreUIControl.instance.transform.Find("Preview").GetComponent<UIRotation>().OnDrag(new PointerEventData(null));
+		Assert.NotEqual(0, Mathf.Round(enemy.transform.eulerAngles.y));
+
+		Tap(turret.position + Vector3.up);
+		Engine.Run(1.5f);
+		Assert.Equal("4", ((MeshRenderer[])Field(Engine.Find<TurretUI>(), "_mesh"))[0].material.GetTexture("_MainTex").name);
+
+		ControlGame.instance.SetPlayerUI(ControlGame.instance.transform);
+		Engine.Run(1);
+		PlayerUI player = ControlGame.playerUIobj.GetComponent<PlayerUI>();
+		Assert.Equal("gun_1(Clone)", ((Transform)Field(player, "spawn")).GetChild(0).name);
+		Assert.Equal("2", ((SkinnedMeshRenderer)Field(player, "mesh")).material.GetTexture("_MainTex").name);
+	}
+
+	[Fact]
+	public void RestartingTheGameRestoresThePlayersServerCopy()
+	{
+		Menu();
+		Until(() => { lock (server.State) return server.State.Player("1000").Save != null; }, 10, "player save uploaded");
+		PlayerSave.SetInt("ChipSlot", 7, true);
+		MainMenu.instance.RestoreSave();
+		Assert.Equal(LocalizationManager.GetWord("YouAreRestore"), PanelOk.text);
+		MainMenu.instance.RestartGame();
+		Until(() => Engine.ActiveScene == "load", 10, "restart");
+		Assert.Equal(0, PlayerSave.GetInt("ChipSlot"));
+		Until(() => Engine.ActiveScene == "Scene_1" && ControlGame.instance != null && !ControlGame.instance.waitLoadSave, 120, "menu entered again");
+		Assert.Equal(ControlGame.TypeGame.Menu, ControlGame._typeGame);
+	}
+
+	[Fact]
+	public void WithoutAServerCopyTheRestartKeepsTheLocalSave()
+	{
+		Menu();
+		lock (server.State) server.State.Player("1000").Save = null;
+		PlayerSave.SetInt("ChipSlot", 7, true);
+		MainMenu.instance.RestartGame();
+		Engine.Run(2);
+		Assert.Equal(LocalizationManager.GetWord("NotConnection"), PanelOk.text);
+		Assert.Equal("Scene_1", Engine.ActiveScene);
+		Assert.Equal(7, PlayerSave.GetInt("ChipSlot"));
+	}
+
+	[Fact]
+	public void ACameraWithoutACameraConsoleIsRefusedAndItsGhostSnapsToTheNearestWall()
+	{
+		Editor();
+		BlackMarcket.instance.BuyItemForDebug("Camera");
+		Look(new Vector3(4, 0, -2));
+		Warehouse().Use();
+		Engine.Run(1);
+		Assert.True(PositionObject.instance.limitRoom);
+		CreateFurniture.instance.Install();
+		Engine.Run(1);
+		Assert.DoesNotContain(BaseSaveControl.instance.objsBase, o => o != null && o.name == "Camera");
+
+		ObjectImgPosition ghost = CreateFurniture.instance.ImgGhost();
+		Vector3 at = ghost.transform.parent.position;
+		ghost.SetPosCamera();
+		Assert.Equal(new Vector3(4.9f, 0, at.z), ghost.transform.parent.position);
+		Assert.Equal(90, ghost.transform.parent.eulerAngles.y, 1);
+	}
+
+	[Fact]
+	public void AMovedTurretShowsItsZoneCutByTheWalls()
+	{
+		Editor();
+		Transform turret = Place("Turret", new Vector3(2, 0, -1.5f));
+		Tap(turret.position + Vector3.up);
+		PositionObject.instance.SelectType(true);
+		ObjectImgPosition img = PositionObject.instance.ImgOject();
+		Assert.True(img.field.gameObject.activeSelf);
+		LineRenderer zone = (LineRenderer)Field(img.field, "line");
+		// 73 rays, 5 degrees apart from behind: ahead (north) it stops at the partition, east and
+		// behind at the room's walls; to the west it reaches its 5 m.
+		Assert.Equal(73, zone.positionCount);
+		Assert.Equal(-0.1f, zone.GetPosition(36).z, 2);
+		Assert.Equal(4.9f, zone.GetPosition(54).x, 2);
+		Assert.Equal(-4.9f, zone.GetPosition(0).z, 2);
+		Assert.Equal(turret.position.x - 5, zone.GetPosition(18).x, 2);
+		Assert.True(FieldOfView.instance.gameObject.activeSelf);
+		Assert.Equal(Obj("Teleport"), FieldOfView.instance.transform.parent);
+	}
+
 	int uploads;
 
 	/// <summary>A returning player in the main scene's Menu mode, with the default base saved and
@@ -283,6 +485,22 @@ public class EditorTests : GameTest
 		Menu();
 		MainMenu.instance.ChangeBase();
 		Engine.Run(1);
+	}
+
+	/// <summary>The item shown in a cell of an inventory.</summary>
+	static InventaryItem Item(Inventary inv, string inventory, int cell)
+	{
+		return inv.item.Where(i => i != null).Select(i => i.GetComponent<InventaryItem>()).First(i => i.inventaryArray.nameInventary == inventory && i.cellNum == cell);
+	}
+
+	/// <summary>Picks an item up and drops it on a cell.</summary>
+	static void Drop(InventaryItem item, Transform cell)
+	{
+		PointerEventData pointer = new PointerEventData(null) { position = cell.position };
+		item.OnPointerDown(pointer);
+		item.OnDrag(pointer);
+		item.OnPointerUp(pointer);
+		Engine.Frame();
 	}
 
 	/// <summary>Buys an object at the black market and places it from the warehouse at a spot.</summary>

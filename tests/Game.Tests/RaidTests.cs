@@ -253,13 +253,8 @@ public class RaidTests : GameTest
 	public void Scratch()
 	{
 		Raider("1000");
-		MainMenu.instance.ChangeBase();
-		Engine.Run(1);
-		PositionObject.instance.TestBase();
-		Until(() => Engine.ActiveScene == "load", 5, "x");
-		Until(() => ControlGame._typeGame == ControlGame.TypeGame.TestBase && ControlGame.instance != null && !ControlGame.instance.waitLoadSave && PlayerController.instance != null, 60, "test level");
-		System.Console.Error.WriteLine("HERO " + PlayerController.instance.transform.position);
-		foreach (var b in Engine.Objects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<ButtonItem>())) System.Console.Error.WriteLine("BI " + b.name + " parent " + b.transform.parent?.name + " " + (b.hackingObj != null ? b.hackingObj.name : "") + (b.itemFind != null ? b.itemFind.name : ""));
+		Taps.Run(new[] { "MainMenu.ChangeBase@ControlGame.instance.isActiveAndEnabled", "PositionObject.TestBase@PositionObject.isActiveAndEnabled", "LevelMenu.SetGun@Teleport.startTimer", "Device.axes.set_Item('Horizontal',0.87)@PlayerController.instance.haveGun", "Device.axes.set_Item('Vertical',0.5)@PlayerController.instance.haveGun", "Device.axes.Clear()@ButtonItem.isActiveAndEnabled", "ButtonItem.Click@ButtonItem.isActiveAndEnabled", "LevelMenu.ItemEnemy(false)@LevelUI.instance.panelItemEnemy.activeSelf", "Device.axes.set_Item('Horizontal',-0.87)@ButtonItem.isActiveAndEnabled", "Device.axes.set_Item('Vertical',-0.5)@ButtonItem.isActiveAndEnabled", "Device.axes.Clear()@CanvasFallow.finishButton.activeSelf", "Teleport.Finish@CanvasFallow.finishButton.activeSelf", "FinishAnimationEvent.TotalScoreFinish@LevelUI.instance.panelFinish.activeSelf" }, 100);
+		System.Console.Error.WriteLine("RESULT " + LevelUI.instance.panelFinish.activeSelf + " " + ControlGame._typeGame);
 	}
 
 	/// <summary>A rival whose own game, on its first Menu-mode visit (in a data folder of its own),

@@ -65,7 +65,9 @@ public class ShopTests : GameTest
 		Click(Tile(T.Server).button);
 		bm.Buy();
 		Until(() => PanelOk.text == LocalizationManager.GetWord("BM_ShippingProduct"), 5, "one shipping at a time");
-		// The shipping's button now asks gold: (minutes left + 1) / (2 minutes / 4 gold).
+		// The shipping's button asks gold: (minutes left + 1) / (2 minutes / 4 gold).
+		Engine.Run(2);
+		Assert.Equal("5", Label(enemy));
 		Click(enemy.button);
 		Until(() => PlayerSave.GetString("IdFurniture_0") != "", 10, "delivery");
 		Assert.Equal("5", Last("/Replica/BM/setGold.php")["Gold"]);
@@ -113,13 +115,17 @@ public class ShopTests : GameTest
 		bm.Buy();
 		Until(() => bm.shippingItem != -1, 10, "shipping");
 		int shipping = bm.shippingItem;
+		// Away from the game until 20 s of the shipping are left on the server's clock.
+		PlayerSave.SetString("UtcTimeBlackMarcketTime", (DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 20).ToString());
+		PlayerSave.Save();
 		Restart();
 		PlayerSave.Load();
 		Boot();
 		Until(() => BlackMarcket.instance != null && BlackMarcket.instance.shippingItem == shipping, 120, "shipping read back");
-		Until(() => PlayerSave.GetString("IdFurniture_0") != "", 150, "delivery");
+		Engine.Run(10);
+		Assert.Equal("", PlayerSave.GetString("IdFurniture_0"));
+		Until(() => PlayerSave.GetString("IdFurniture_0") != "", 20, "delivery");
 		Assert.Equal("Enemy", BaseSaveSystem.BaseSaveControl.GetNamePrefab(PlayerSave.GetString("IdFurniture_0")));
-		Assert.True(DateTimeOffset.UtcNow.ToUnixTimeSeconds() >= long.Parse(PlayerSave.GetString("UtcTimeBlackMarcketTime")) - 5);
 	}
 
 	[Fact]
@@ -193,7 +199,7 @@ public class ShopTests : GameTest
 		UIMenu.OpenShop(UIMenu.ShopPanel.EveryDay);
 		EveryDayShop shop = EveryDayShop.instance;
 		shop.Open();
-		Until(() => shop.MyPoints() == 100, 10, "shop loaded");
+		Until(() => Field<Text>(shop, "myPoints").text == "100", 10, "shop loaded");
 		LitJson.JsonData card = Field<LitJson.JsonData>(shop, "jd")["data"][3];
 		int price = (int.Parse(card["count"].ToString()) + 1) * 10;
 		shop.Buy(3);
