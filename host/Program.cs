@@ -1,6 +1,7 @@
 // The start of the game outside Unity. It does the engine's part and no more: it starts the
 // game-server stand-in on a free loopback port, points the game's server setting at it, uses
-// the persistent-data folder of the setting GAME_DATA_PATH (or --data), loads the first scene,
+// the persistent-data folder of the setting GAME_DATA_PATH (or --data), keeps the server's state
+// in a file between runs (--server, default ./server.json), loads the first scene,
 // `load`, through the stand-in engine and runs frames, doing the player's taps given as
 // arguments when they are reached, until the game waits for the player or the time limit
 // passes. It prints the game's log and, at the end, the active scene.
@@ -16,10 +17,12 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		float seconds = 600f;
+		string state = "server.json";
 		List<string> taps = new List<string>();
 		for (int i = 0; i < args.Length; i++)
 		{
 			if (args[i] == "--data") Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.GetFullPath(args[++i]));
+			else if (args[i] == "--server") state = args[++i];
 			else if (args[i] == "--seconds") seconds = float.Parse(args[++i], CultureInfo.InvariantCulture);
 			else taps.Add(args[i]);
 		}
@@ -27,6 +30,7 @@ public static class Program
 			Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.GetFullPath("data"));
 		using (GameServer.Server server = new GameServer.Server())
 		{
+			server.State = GameServer.State.Load(state);
 			server.Start();
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
 			Console.WriteLine("[host] server stand-in at " + server.Url + ", data in " + Environment.GetEnvironmentVariable("GAME_DATA_PATH"));
@@ -34,6 +38,7 @@ public static class Program
 			SceneManager.LoadScene("load");
 			Taps.Run(taps, seconds);
 			UnityEngine.PlayerPrefs.Save();
+			lock (server.State) server.State.Save(state);
 		}
 		Console.WriteLine("[host] active scene: " + Engine.ActiveScene);
 		return 0;

@@ -126,10 +126,12 @@ public static partial class Scenes
 			PlayerAnimator animator = hero.GetComponent<PlayerAnimator>();
 			animator.aimRight.SetParent(StandIn.Engine.Placeholder("AimPivot", hero.transform, true, true).transform, false);
 		}
-		GameObject guard = bundle.LoadAsset<GameObject>("enemy");
-		if (guard.tag != "Enemy")
+		foreach (string name in new[] { "enemy", "enemybig" })
 		{
+			GameObject guard = bundle.LoadAsset<GameObject>(name);
+			if (guard.tag == "Enemy") continue;
 			guard.tag = "Enemy";
+			guard.GetComponent<EnemyController>()._typeEnemy = name == "enemy" ? UIEnemy.Type.Enemy : UIEnemy.Type.EnemyBig;
 			guard.GetComponent<CapsuleCollider>().center = new Vector3(0, 1, 0);
 			SphereCollider sight = (SphereCollider)Field(guard.GetComponent<AI>(), "sphereAI");
 			sight.isTrigger = true;
@@ -226,6 +228,7 @@ public static partial class Scenes
 				parts.AddRange(new[] { typeof(BoxCollider), typeof(BaseDrones), typeof(ObjBase) });
 				break;
 			case "enemy":
+			case "enemybig":
 				parts.AddRange(new[] { typeof(CapsuleCollider), typeof(UnityEngine.AI.NavMeshAgent), typeof(Animator), typeof(AudioSource), typeof(EnemyController), typeof(EnemyAnimator), typeof(AI), typeof(TargetForGun), typeof(ObjBase) });
 				break;
 		}

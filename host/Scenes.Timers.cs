@@ -10,13 +10,13 @@ using UnityEngine.UI;
 public static partial class Scenes
 {
 	// The drones by item, in the order FindEnemy.ImgDrone numbers them.
-	static readonly string[] drones = { "Item10", "Item27", "Item28", "Item29", "Item30", "Item31", "Item32" };
+	static readonly string[] droneItems = { "Item10", "Item27", "Item28", "Item29", "Item30", "Item31", "Item32" };
 
 	static partial void ArrangeTimers(Component c)
 	{
 		switch (c)
 		{
-			case Improvement imp:
+			case Improvement _:
 				// An upgrade's card shows the items of its recipe in a row of slots (the tables
 				// ask for one item at most).
 				PanelImprovement panel = ((GameObject)Resources.Load("UI/Imp/PanelImprove")).GetComponent<PanelImprovement>();
@@ -37,6 +37,7 @@ public static partial class Scenes
 				Set(transcript, "drawningChance", Enumerable.Range(0, 10).Select(i => (float)(512 >> i)).ToArray());
 				break;
 			case LaboratoryMenu lab:
+				// The cards' button first (the tutorial points at it), then the locked info's.
 				Set(lab, "nameKey", new[] { "Cards", "LockedFlash", "", "", "" });
 				break;
 			case ServerGameMenu server:
@@ -69,21 +70,23 @@ public static partial class Scenes
 			case BaseDronesUI ui:
 				// An icon a kind of drone, with its energy fill; three features (health, speed,
 				// energy); a picture, a stage and a spawn of the model a kind.
-				Set(ui, "prefabs", drones.Select(d => new BaseDronesUI.PrefabsGameObject { namePrefab = d, prefab = StandIn.Engine.Placeholder("Icon" + d, c.transform, true, true) }).ToArray());
+				Set(ui, "prefabs", droneItems.Select(d => new BaseDronesUI.PrefabsGameObject { namePrefab = d, prefab = StandIn.Engine.Placeholder("Icon" + d, c.transform, true, true) }).ToArray());
 				Set(ui, "featuresDrone", TimerGet<Text[]>(ui, "featuresDrone").Take(3).ToArray());
 				Set(ui, "langFeatures", TimerGet<Text[]>(ui, "langFeatures").Take(3).ToArray());
-				Set(ui, "imgDrones", drones.Select(d => StandIn.Engine.Placeholder("Img" + d, c.transform, false)).ToArray());
-				Set(ui, "spawnDrones", drones.Select(d => StandIn.Engine.Placeholder("Spawn" + d, c.transform, true).transform).ToArray());
+				Set(ui, "imgDrones", droneItems.Select(d => StandIn.Engine.Placeholder("Img" + d, c.transform, false)).ToArray());
+				Set(ui, "spawnDrones", droneItems.Select(d => StandIn.Engine.Placeholder("Spawn" + d, c.transform, true).transform).ToArray());
+				// A bomb drone's timer, in seconds (a new drone's is 5).
+				Slider bomb = TimerGet<Slider>(ui, "_sliderTimer");
+				bomb.minValue = 1;
+				bomb.maxValue = 10;
 				// The model of each kind, shown in the options.
 				foreach (UiDrone.Type type in Enum.GetValues(typeof(UiDrone.Type)))
 					RuntimeResources.assets["model_ui"].LoadAsset<GameObject>("drone_" + type).GetComponent<UiDrone>()._type = type;
 				break;
 			case Vip vip:
-				// Four tiers bought for gold, as long as the money packs' tiers.
+				// Four tiers for gold, as long as the four sold for money (Purhaser.minuteVip).
 				vip.minuteVip = new[] { 900, 3600, 28800, 86400 };
 				vip.goldPuchase = new[] { 50, 150, 1000, 2500 };
-				Set(vip, "discountGold", new int[4]);
-				Set(vip, "price", TimerGet<Text[]>(vip, "price").Take(4).ToArray());
 				break;
 		}
 	}

@@ -18,6 +18,8 @@ public static partial class Scenes
 	static partial void AddAlliance(string scene, List<(string, Type[])> content);
 	static partial void AddTutorial(string scene, List<(string, Type[])> content);
 	static partial void AddTools(string scene, List<(string, Type[])> content);
+	static partial void AddDefences(string scene, List<(string, Type[])> content);
+	static partial void AddHacking(string scene, List<(string, Type[])> content);
 	static partial void ArrangeMenu(Component c);
 	static partial void ArrangeTimers(Component c);
 	static partial void ArrangeEditor(Component c);
@@ -26,6 +28,8 @@ public static partial class Scenes
 	static partial void ArrangeAlliance(Component c);
 	static partial void ArrangeTutorial(Component c);
 	static partial void ArrangeTools(Component c);
+	static partial void ArrangeDefences(Component c);
+	static partial void ArrangeHacking(Component c);
 	static partial void PrefabMenu(string name, List<Type> parts);
 	static partial void PrefabTimers(string name, List<Type> parts);
 	static partial void PrefabEditor(string name, List<Type> parts);
@@ -34,6 +38,8 @@ public static partial class Scenes
 	static partial void PrefabAlliance(string name, List<Type> parts);
 	static partial void PrefabTutorial(string name, List<Type> parts);
 	static partial void PrefabTools(string name, List<Type> parts);
+	static partial void PrefabDefences(string name, List<Type> parts);
+	static partial void PrefabHacking(string name, List<Type> parts);
 
 	public static void Use()
 	{
@@ -55,6 +61,8 @@ public static partial class Scenes
 		AddAlliance(name, content);
 		AddTutorial(name, content);
 		AddTools(name, content);
+		AddDefences(name, content);
+		AddHacking(name, content);
 		return content.Count > 0 ? content : null;
 	}
 
@@ -69,6 +77,8 @@ public static partial class Scenes
 		PrefabAlliance(name, parts);
 		PrefabTutorial(name, parts);
 		PrefabTools(name, parts);
+		PrefabDefences(name, parts);
+		PrefabHacking(name, parts);
 		return parts.Count > 0 ? parts.ToArray() : null;
 	}
 
@@ -128,6 +138,8 @@ public static partial class Scenes
 		ArrangeAlliance(c);
 		ArrangeTutorial(c);
 		ArrangeTools(c);
+		ArrangeDefences(c);
+		ArrangeHacking(c);
 		switch (c)
 		{
 			case Camera cam:

@@ -11,7 +11,9 @@ using UnityEngine;
 /// player back as end times in server UTC seconds, together with the server's clock. Once a
 /// second the time left goes to the screen that owns the timer, and the finish once it has run
 /// out. The decode (transcript) and black-market shipping times come from their own server calls
-/// as seconds left (utcTranscript, utcBM) and are counted down here too.
+/// as seconds left (utcTranscript, utcBM) and are counted down here too. The league's and the
+/// currency sale's countdowns (LeagueUI.SetTimerLeague, Purhaser.TimerSale) are not driven:
+/// nothing the server sends gives their end.
 /// </summary>
 public class ServerTimer : MonoBehaviour
 {

@@ -211,6 +211,7 @@ public class Vip : MonoBehaviour
         if (_end)
         {
             PlayerSave.SetInt("VIP", 1);
+            PlayerSave.Save(true);
             Vip.cooming = false;
             if (instance.panelOpenOk) PanelOk.Open(LocalizationManager.GetWord("YouBuyVip"));
             Analytics.CustomEvent("Buy VIP "+instance.xx.ToString(), new Dictionary<string, object>

@@ -19,6 +19,7 @@ namespace GameServer
 		/// <summary>The pinned admin message by table name.</summary>
 		public Dictionary<string, string> ChatAdmin = new Dictionary<string, string>();
 		/// <summary>Every request, in order; read it under lock (State) while the server runs.</summary>
+		[System.Text.Json.Serialization.JsonIgnore]
 		public List<Request> Received = new List<Request>();
 		public List<Mail> Mails = new List<Mail>();
 		public int NextPlayerId = 1000;
@@ -34,6 +35,14 @@ namespace GameServer
 				Players[id] = p = new Player { Id = id };
 			return p;
 		}
+
+		/// <summary>Keeps the state in a file, so that separate runs of the start program share one
+		/// server (a player's base stays there for the next run, or for another player's raid).</summary>
+		public void Save(string file) => File.WriteAllText(file, System.Text.Json.JsonSerializer.Serialize(this, FileFormat));
+
+		public static State Load(string file) => File.Exists(file) ? System.Text.Json.JsonSerializer.Deserialize<State>(File.ReadAllText(file), FileFormat) : new State();
+
+		static System.Text.Json.JsonSerializerOptions FileFormat = new System.Text.Json.JsonSerializerOptions { IncludeFields = true };
 
 		public Alliance AllianceOf(Player p) => p != null && p.AllianceId != "" && Alliances.TryGetValue(p.AllianceId, out var a) ? a : null;
 	}

@@ -49,6 +49,26 @@ public class RaidTests : GameTest
 	}
 
 	[Fact]
+	public void PagingTheRivalsCostsCryptoAndWithoutItOpensTheCryptoShop()
+	{
+		Victim("2000");
+		Victim("3000");
+		lock (server.State) server.State.Player("1000").Values["Crypto"] = "200";
+		Raider("1000");
+		FindEnemy.instance.Open();
+		Engine.Run(1);
+		UnityEngine.UI.Text name = Field<UnityEngine.UI.Text[]>(FindEnemy.instance, "_text")[0];
+		string first = name.text;
+		FindEnemy.instance.Next();
+		Assert.Equal(50, EncriptValue.GetInt("Crypto"));
+		Assert.NotEqual(first, name.text);
+		FindEnemy.instance.Back();
+		Assert.Equal(50, EncriptValue.GetInt("Crypto"));
+		Assert.NotEqual(first, name.text);
+		Assert.True(Field<GameObject>(UIMenu.instance, "cryptoShopPanel").activeSelf);
+	}
+
+	[Fact]
 	public void TheGlobeSpinsDownAndDropsTheTargetButtonsFacingTheCamera()
 	{
 		Victim("2000");
@@ -209,12 +229,13 @@ public class RaidTests : GameTest
 	}
 
 	[Fact]
-	public void AShadowHidesTheHeroAndANoiseRingFadesAway()
+	public void AShadowZoneHidesTheHeroOnlyNearItsCentre()
 	{
 		Victim("2000");
 		Raider("1000");
+		// Within a metre of a zone's centre counts as hidden (the saved ShadowDistance).
 		PlayerSave.SetFloat("ShadowDistance", 1);
-		Attack(true);
+		Attack();
 		LevelMenu.instance.SetGun();
 		Walk(new Vector3(-3.5f, 0, -1.5f));
 		Assert.True(PlayerController.instance.shadow);
@@ -249,12 +270,30 @@ public class RaidTests : GameTest
 		Assert.Equal("2000", ProfileBase.idEnemy);
 	}
 
-	[Fact]
-	public void Scratch()
+	/// <summary>The start program's taps of a raid (README.md): a lone player has no rival, so it
+	/// raids its own base from the base editor's test: the stick to the wardrobe, its button, the
+	/// stick back to the teleport, its finish button, the results' intro.</summary>
+	public static readonly string[] RaidTaps =
 	{
-		Raider("1000");
-		Taps.Run(new[] { "MainMenu.ChangeBase@ControlGame.instance.isActiveAndEnabled", "PositionObject.TestBase@PositionObject.isActiveAndEnabled", "LevelMenu.SetGun@Teleport.startTimer", "Device.axes.set_Item('Horizontal',0.87)@PlayerController.instance.haveGun", "Device.axes.set_Item('Vertical',0.5)@PlayerController.instance.haveGun", "Device.axes.Clear()@ButtonItem.isActiveAndEnabled", "ButtonItem.Click@ButtonItem.isActiveAndEnabled", "LevelMenu.ItemEnemy(false)@LevelUI.instance.panelItemEnemy.activeSelf", "Device.axes.set_Item('Horizontal',-0.87)@ButtonItem.isActiveAndEnabled", "Device.axes.set_Item('Vertical',-0.5)@ButtonItem.isActiveAndEnabled", "Device.axes.Clear()@CanvasFallow.finishButton.activeSelf", "Teleport.Finish@CanvasFallow.finishButton.activeSelf", "FinishAnimationEvent.TotalScoreFinish@LevelUI.instance.panelFinish.activeSelf" }, 100);
-		System.Console.Error.WriteLine("RESULT " + LevelUI.instance.panelFinish.activeSelf + " " + ControlGame._typeGame);
+		"Device.axes.Clear()@UIMenu.isActiveAndEnabled", "MainMenu.ChangeBase@ControlGame.instance.isActiveAndEnabled",
+		"PositionObject.TestBase@PositionObject.isActiveAndEnabled", "LevelMenu.SetGun@Teleport.startTimer",
+		"Device.axes.set_Item('Horizontal',0.87)@PlayerController.instance.haveGun", "Device.axes.set_Item('Vertical',0.5)@PlayerController.instance.haveGun",
+		"Device.axes.Clear()@ButtonItem.isActiveAndEnabled", "ButtonItem.Click@ButtonItem.isActiveAndEnabled",
+		"LevelMenu.ItemEnemy(false)@LevelUI.instance.panelItemEnemy.activeSelf",
+		"Device.axes.set_Item('Horizontal',-0.87)@ButtonItem.isActiveAndEnabled", "Device.axes.set_Item('Vertical',-0.5)@ButtonItem.isActiveAndEnabled",
+		"Device.axes.Clear()@CanvasFallow.finishButton.activeSelf", "Teleport.Finish@CanvasFallow.finishButton.activeSelf",
+		"FinishAnimationEvent.TotalScoreFinish@LevelUI.instance.panelFinish.activeSelf",
+	};
+
+	[Fact]
+	public void TheStartProgramsRaidTapsRunFromTheMenuToTheResults()
+	{
+		Menu("1000");
+		Taps.Run(RaidTaps, 120);
+		Assert.Equal(ControlGame.TypeGame.TestBase, ControlGame._typeGame);
+		Assert.True(LevelUI.instance.panelFinish.activeSelf);
+		Assert.True(Find<FinishAnimationEvent>().totalScoreFinish);
+		Assert.False(PlayerController.instance.gameObject.activeSelf);
 	}
 
 	/// <summary>A rival whose own game, on its first Menu-mode visit (in a data folder of its own),

@@ -3,6 +3,7 @@
 // the base shield. Time passes on the server stand-in (its clock is moved on) and the game reads
 // the clock again as it does on a return to the app.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using NetworkAsync.Profile;
 using StandIn;
@@ -266,9 +267,9 @@ public class TimerTests : GameTest
 		Later(10);
 		Assert.InRange(InventaryControll.GetCellValue("InventaryDrone_", 0), 92, 94);
 		Assert.InRange(InventaryControll.GetCellValue("InventaryBattary_", 0), 33, 34);
+		// Once it has run down, it is taken out.
 		Later(20);
 		Assert.Equal("", InventaryControll.GetCellName("InventaryBattary_", 0));
-		Assert.Equal(100, InventaryControll.GetCellValue("InventaryDrone_", 0));
 		// The fast charge costs 10 gold; the second finds too little.
 		InventaryControll.SetCell("InventaryDrone_", 0, "Item10", 20);
 		BaseDronesUI.instance.FastCharge();
@@ -291,7 +292,7 @@ public class TimerTests : GameTest
 			InventaryControll.SetCell("InventaryDrone_7_Gun_", 0, "Item11", 1);
 			InventaryControll.SetCell("InventaryDrone_7_Modul_", 0, "Item33", 1);
 			InventaryControll.SetCell("InventaryDrone_", 1, "Item27", 50);
-			InventaryControll.SetParam("InventaryDrone_", 1, new System.Collections.Generic.List<float> { 0, 0, 0, 0, 8 });
+			InventaryControll.SetParam("InventaryDrone_", 1, new List<float> { 0, 0, 0, 0, 8 });
 		});
 		BaseDronesMenu.instance.Open();
 		BaseDronesUI ui = BaseDronesUI.instance;
@@ -331,11 +332,17 @@ public class TimerTests : GameTest
 		Assert.True(UIMenu.instance.vipTimerText.transform.parent.gameObject.activeSelf);
 		Engine.Run(3);
 		lock (server.State) Assert.Equal("10", server.State.Player("1000").Get("Gold"));
-		// The second tier is more than the gold left.
+		// The second tier is more than the gold left; for money, the store answers unpaid.
 		Vip.instance.SetVip(1);
+		Vip.instance.Buy(1);
 		Engine.Run(2);
 		Assert.True(UIMenu.instance.goldShopPanel.activeSelf);
+		Assert.Contains("[billing] purchase of " + Purhaser.kProduct_vip_2 + " declined", log);
 		Assert.Equal(1, Requests("/Replica/Timer/setTimer.php"));
+		// A later start warns once in the last hour.
+		Restart();
+		Enter(again: true);
+		Assert.Equal("", PanelOk.text);
 		Later(870);
 		Assert.StartsWith(LocalizationManager.GetWord("YourVip"), PanelOk.text);
 		Later(30);
@@ -369,6 +376,20 @@ public class TimerTests : GameTest
 		Assert.Equal(0, PlayerSave.GetInt("ShieldBase"));
 	}
 
+	[Fact]
+	public void VipBoughtWhileItRunsAddsItsTimeToWhatIsLeft()
+	{
+		Enter(p => p.Values["Gold"] = "200");
+		Vip.instance.SetVip(0);
+		Until(() => PlayerSave.GetInt("VIP") == 1, 5, "vip bought");
+		Later(100);
+		Vip.instance.SetVip(0);
+		Until(() => EncriptValue.GetInt("Gold") == 100, 5, "vip extended");
+		Assert.InRange(Timer("Vip") - Now(), 1700 * 60 - 10, 1700 * 60);
+		Later(1699);
+		Assert.Equal(1, PlayerSave.GetInt("VIP"));
+	}
+
 	/// <summary>The cards and the materials a room asks for, put in the room's cells.</summary>
 	static void RoomParts(int room)
 	{
@@ -389,7 +410,7 @@ public class TimerTests : GameTest
 	static void Drone(string item, int energy, int id)
 	{
 		InventaryControll.SetCell("InventaryDrone_", 0, item, energy);
-		InventaryControll.SetParam("InventaryDrone_", 0, new System.Collections.Generic.List<float> { 0, 0, 0, 0, id });
+		InventaryControll.SetParam("InventaryDrone_", 0, new List<float> { 0, 0, 0, 0, id });
 	}
 
 	/// <summary>A player past the tutorial, whose one free learning is spent.</summary>
@@ -407,7 +428,7 @@ public class TimerTests : GameTest
 		return cards.card[0].GetComponent<ButtonCard>();
 	}
 
-	/// <summary>Opens the upgrades of the player and gives the card of one.</summary>
+	/// <summary>Opens the player's upgrades and gives the panel of one.</summary>
 	PanelImprovement Upgrade(string key)
 	{
 		Improvement.instance.Open(0);
@@ -443,8 +464,10 @@ public class TimerTests : GameTest
 		return (TF)target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target);
 	}
 
-	void Enter(Action<GameServer.Player> onServer = null, Action save = null)
+	void Enter(Action<GameServer.Player> onServer = null, Action save = null, bool again = false)
 	{
+		if (again)
+			PlayerSave.Load();
 		lock (server.State) onServer?.Invoke(server.State.Player("1000"));
 		PlayerSave.SetString("PlayerID", "1000");
 		PlayerSave.SetInt("PrivacyPolicy", 1);

@@ -149,6 +149,10 @@ namespace StandIn
 
 		internal static void Wake(MonoBehaviour mb)
 		{
+			// A script whose object is already being destroyed (e.g. the second copy of a kept
+			// canvas, which destroys itself in its first Awake) is not woken.
+			for (Transform t = mb.transform; t != null; t = t.parentValue)
+				if (toDestroy.Exists(d => d.Key == t.gameObject && d.Value <= time)) return;
 			if (!mb.awoken)
 			{
 				mb.awoken = true;
