@@ -1,8 +1,9 @@
 // The player's taps for the start program: each tap names the handler to call, as a scene's
 // button would, e.g. "LoadGame.AcceptOk", "TextEffect.Next(LoadGame.panelStory)" or
-// "UpdateGameInfo.panel.SetActive(false)"; an "@condition" (a bool member path) says when it is
-// reached, e.g. "TextEffect.Next(LoadGame.panelStory)@TextEffect.button.activeSelf". Without a
-// condition a tap is done when its object is active and the game has been quiet for a while.
+// "UpdateGameInfo.panel.SetActive(false)"; an "@condition" (a member path that is true or set,
+// "!" before it for false or unset) says when it is reached, e.g.
+// "TextEffect.Next(LoadGame.panelStory)@TextEffect.button.activeSelf". Without a condition a
+// tap is done when its object is active and the game has been quiet for a while.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -53,7 +54,13 @@ public static class Taps
 		string[] parts = tap.Split('@');
 		if (parts.Length > 1)
 		{
-			try { return Evaluate(parts[1]) is bool b && b; }
+			bool not = parts[1].StartsWith("!");
+			try
+			{
+				object value = Evaluate(parts[1].TrimStart('!'));
+				bool holds = value is bool b ? b : value is Object o ? o != null : value != null;
+				return holds != not;
+			}
 			catch (Exception) { return false; }
 		}
 		string typeName = parts[0].Split('.', '(')[0];

@@ -30,7 +30,7 @@ public class CameraEnemy : MonoBehaviour
     private List<Transform> targets = new List<Transform>();
     private bool find;
     private bool shieldOff;
-    private bool power = true;
+    private bool power;
     private bool off;
     private float sweep;
     private float direction = 1f;
@@ -47,6 +47,9 @@ public class CameraEnemy : MonoBehaviour
     void Start()
     {
         ControlGame.instance.SetCamera(this);
+        // Powered while a camera console is; a console that gains or loses power later tells
+        // every camera (GameControllInLevel.CameraEnemyOff).
+        power = ControlGame.instance.consoleCameraList.Exists(c => c != null && c.active);
         _Start();
         if (ControlGame._typeGame == ControlGame.TypeGame.Game || ControlGame._typeGame == ControlGame.TypeGame.TestBase)
         {
@@ -181,7 +184,7 @@ public class CameraEnemy : MonoBehaviour
                 if (!find)
                 {
                     find = true;
-                    GameControllInLevel.instance.Alarm(targets[i], targets[i].GetComponent<EnemyController>() != null ? 1 : 0);
+                    GameControllInLevel.instance.Alarm(targets[i], targets[i].CompareTag("Enemy") ? 1 : 0);
                 }
                 // The head holds still on what it sees.
                 return;
@@ -207,7 +210,7 @@ public class CameraEnemy : MonoBehaviour
     bool See(Transform target)
     {
         if (target == null) return false;
-        if (target.GetComponent<EnemyController>() != null && target.GetComponent<EnemyController>().enabled) return false;
+        if (target.CompareTag("Enemy") && target.GetComponent<EnemyController>().enabled) return false;
 
         Vector3 point = target.position;
         if (target == PlayerController.instance.transform)

@@ -130,9 +130,9 @@ public class Grenade : MonoBehaviour
 
         foreach (GameObject obj in Roots(radius))
         {
-            EnemyController enemy = obj.GetComponent<EnemyController>();
-            if (enemy != null)
+            if (obj.CompareTag("Enemy"))
             {
+                EnemyController enemy = obj.GetComponent<EnemyController>();
                 if (enemy.enabled)
                 {
                     enemy.Life(power, transform.position);
@@ -144,29 +144,20 @@ public class Grenade : MonoBehaviour
                     PlayerController.instance.Annihilator();
                 }
             }
-            if (obj.GetComponent<PlayerController>() != null)
+            else if (obj.CompareTag("Player"))
             {
                 obj.GetComponent<PlayerController>().PlayerLive(power);
             }
-            if (obj.GetComponent<DroneController>() != null)
+            else if (obj.CompareTag("Drone"))
             {
                 obj.GetComponent<DroneController>().Life(power);
             }
-            if (obj.GetComponent<Turret>() != null)
+            else
             {
-                obj.GetComponent<Turret>().MinusLife(power);
-            }
-            if (obj.GetComponent<Generator>() != null)
-            {
-                obj.GetComponent<Generator>().MinusLife(power);
-            }
-            if (obj.GetComponent<Barrel>() != null)
-            {
-                obj.GetComponent<Barrel>().Explosion();
-            }
-            if (obj.GetComponent<Velcro>() != null && obj.GetComponent<Velcro>().enabled)
-            {
-                obj.GetComponent<Velcro>().Explosion();
+                if (obj.GetComponent<Turret>() != null) obj.GetComponent<Turret>().MinusLife(power);
+                if (obj.GetComponent<Generator>() != null) obj.GetComponent<Generator>().MinusLife(power);
+                if (obj.GetComponent<Barrel>() != null) obj.GetComponent<Barrel>().Explosion();
+                if (obj.GetComponent<Velcro>() != null && obj.GetComponent<Velcro>().enabled) obj.GetComponent<Velcro>().Explosion();
             }
         }
     }
@@ -175,10 +166,9 @@ public class Grenade : MonoBehaviour
     {
         foreach (GameObject obj in Roots(radius))
         {
-            EnemyController enemy = obj.GetComponent<EnemyController>();
-            if (enemy != null && enemy.enabled)
+            if (obj.CompareTag("Enemy") && obj.GetComponent<EnemyController>().enabled)
             {
-                enemy.ai.FindSound(transform.position);
+                obj.GetComponent<EnemyController>().ai.FindSound(transform.position);
             }
         }
     }
@@ -187,17 +177,17 @@ public class Grenade : MonoBehaviour
     {
         foreach (GameObject obj in Roots(radius))
         {
-            if (obj.GetComponent<EnemyController>() != null && obj.GetComponent<EnemyController>().enabled)
+            if (obj.CompareTag("Enemy"))
             {
-                CanvasFallow.instance.CreateArrow(obj.GetComponent<EnemyController>().head, FallowImg.TypeImg.Enemy);
+                if (obj.GetComponent<EnemyController>().enabled)
+                {
+                    CanvasFallow.instance.CreateArrow(obj.GetComponent<EnemyController>().head, FallowImg.TypeImg.Enemy);
+                }
             }
-            if (obj.GetComponent<Turret>() != null)
+            else if (!obj.CompareTag("Player") && !obj.CompareTag("Drone"))
             {
-                CanvasFallow.instance.CreateArrow(obj.GetComponent<Turret>().head, FallowImg.TypeImg.Enemy);
-            }
-            if (obj.GetComponent<CameraEnemy>() != null)
-            {
-                CanvasFallow.instance.CreateArrow(obj.GetComponent<CameraEnemy>().Head(), FallowImg.TypeImg.Camera);
+                if (obj.GetComponent<Turret>() != null) CanvasFallow.instance.CreateArrow(obj.GetComponent<Turret>().head, FallowImg.TypeImg.Enemy);
+                if (obj.GetComponent<CameraEnemy>() != null) CanvasFallow.instance.CreateArrow(obj.GetComponent<CameraEnemy>().Head(), FallowImg.TypeImg.Camera);
             }
         }
     }
@@ -206,16 +196,22 @@ public class Grenade : MonoBehaviour
     {
         foreach (GameObject obj in Roots(radius))
         {
-            if (obj.GetComponent<Turret>() != null) obj.GetComponent<Turret>().Electro(time);
-            if (obj.GetComponent<CameraEnemy>() != null) obj.GetComponent<CameraEnemy>().Electro(time);
-            if (obj.GetComponent<Laser>() != null) obj.GetComponent<Laser>().Electro(time);
-            if (obj.GetComponent<Velcro>() != null) obj.GetComponent<Velcro>().Electro(time);
-            if (obj.GetComponent<Pillar>() != null) obj.GetComponent<Pillar>().Electro(time);
-            EnemyController enemy = obj.GetComponent<EnemyController>();
-            if (enemy != null && enemy.enabled)
+            if (obj.CompareTag("Enemy"))
             {
-                // Run by the guard, since this grenade is destroyed at once.
-                enemy.StartCoroutine(Stun(enemy, time));
+                EnemyController enemy = obj.GetComponent<EnemyController>();
+                if (enemy.enabled)
+                {
+                    // Run by the guard, since this grenade is destroyed at once.
+                    enemy.StartCoroutine(Stun(enemy, time));
+                }
+            }
+            else if (!obj.CompareTag("Player") && !obj.CompareTag("Drone"))
+            {
+                if (obj.GetComponent<Turret>() != null) obj.GetComponent<Turret>().Electro(time);
+                if (obj.GetComponent<CameraEnemy>() != null) obj.GetComponent<CameraEnemy>().Electro(time);
+                if (obj.GetComponent<Laser>() != null) obj.GetComponent<Laser>().Electro(time);
+                if (obj.GetComponent<Velcro>() != null) obj.GetComponent<Velcro>().Electro(time);
+                if (obj.GetComponent<Pillar>() != null) obj.GetComponent<Pillar>().Electro(time);
             }
         }
     }
@@ -237,7 +233,7 @@ public class Grenade : MonoBehaviour
 
     /// <summary>
     /// The objects (scene roots, as the damage code elsewhere uses) with a collider in the radius,
-    /// each once, without this one.
+    /// each once, without this one. Guards, the player and the drone are told by their tags.
     /// </summary>
     List<GameObject> Roots(float radius)
     {

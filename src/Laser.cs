@@ -274,6 +274,7 @@ public class Laser : MonoBehaviour
         listGenerator.Remove(obj);
         if (listGenerator.Count <= 0)
         {
+            active = false;
             for (int i = 0; i < point.Length; i++)
             {
                 point[i].gameObject.SetActive(false);

@@ -447,13 +447,11 @@ public class EditorTests : GameTest
 		ObjectImgPosition img = PositionObject.instance.ImgOject();
 		Assert.True(img.field.gameObject.activeSelf);
 		LineRenderer zone = (LineRenderer)Field(img.field, "line");
-		// 73 rays, 5 degrees apart from behind: ahead (north) it stops at the partition, east and
-		// behind at the room's walls; to the west it reaches its 5 m.
-		Assert.Equal(73, zone.positionCount);
-		Assert.Equal(-0.1f, zone.GetPosition(36).z, 2);
-		Assert.Equal(4.9f, zone.GetPosition(54).x, 2);
-		Assert.Equal(-4.9f, zone.GetPosition(0).z, 2);
-		Assert.Equal(turret.position.x - 5, zone.GetPosition(18).x, 2);
+		// The turret's cone (35 degrees, 10 m): eight rays, 5 degrees apart, between two ends at the
+		// turret; ahead (north) each stops at the partition.
+		Assert.Equal(10, zone.positionCount);
+		Assert.Equal(turret.position, zone.GetPosition(0));
+		for (int i = 1; i <= 8; i++) Assert.Equal(-0.1f, zone.GetPosition(i).z, 2);
 		Assert.True(FieldOfView.instance.gameObject.activeSelf);
 		Assert.Equal(Obj("Teleport"), FieldOfView.instance.transform.parent);
 	}

@@ -37,6 +37,8 @@ public abstract class GameTest : IDisposable
 			Reset(a);
 		Engine.Output = (text, type) => { lock (log) log.Add(text); };
 		Scenes.Use();
+		// The game's dice roll the same way in every run.
+		UnityEngine.Random.InitState(1);
 	}
 
 	/// <summary>Sets every static field of the assembly back to its start value.</summary>

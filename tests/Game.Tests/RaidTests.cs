@@ -270,30 +270,28 @@ public class RaidTests : GameTest
 		Assert.Equal("2000", ProfileBase.idEnemy);
 	}
 
-	/// <summary>The start program's taps of a raid (README.md): a lone player has no rival, so it
-	/// raids its own base from the base editor's test: the stick to the wardrobe, its button, the
-	/// stick back to the teleport, its finish button, the results' intro.</summary>
+	/// <summary>The start program's taps of a raid (README.md): the rival browser and Attack, the
+	/// stick to the wardrobe, its button, the stick back to the teleport, its finish button, the
+	/// results' intro and Next.</summary>
 	public static readonly string[] RaidTaps =
 	{
-		"Device.axes.Clear()@UIMenu.isActiveAndEnabled", "MainMenu.ChangeBase@ControlGame.instance.isActiveAndEnabled",
-		"PositionObject.TestBase@PositionObject.isActiveAndEnabled", "LevelMenu.SetGun@Teleport.startTimer",
+		"FindEnemy.Open@ProfilePlayer.allData", "FindEnemy.Attack@FindEnemy.isActiveAndEnabled", "LevelMenu.SetGun@Teleport.startTimer",
 		"Device.axes.set_Item('Horizontal',0.87)@PlayerController.instance.haveGun", "Device.axes.set_Item('Vertical',0.5)@PlayerController.instance.haveGun",
 		"Device.axes.Clear()@ButtonItem.isActiveAndEnabled", "ButtonItem.Click@ButtonItem.isActiveAndEnabled",
 		"LevelMenu.ItemEnemy(false)@LevelUI.instance.panelItemEnemy.activeSelf",
 		"Device.axes.set_Item('Horizontal',-0.87)@ButtonItem.isActiveAndEnabled", "Device.axes.set_Item('Vertical',-0.5)@ButtonItem.isActiveAndEnabled",
 		"Device.axes.Clear()@CanvasFallow.finishButton.activeSelf", "Teleport.Finish@CanvasFallow.finishButton.activeSelf",
-		"FinishAnimationEvent.TotalScoreFinish@LevelUI.instance.panelFinish.activeSelf",
+		"FinishAnimationEvent.TotalScoreFinish@LevelUI.instance.panelFinish.activeSelf", "LevelMenu.Next@LevelUI.instance.panelFinish.activeSelf",
 	};
 
 	[Fact]
 	public void TheStartProgramsRaidTapsRunFromTheMenuToTheResults()
 	{
-		Menu("1000");
-		Taps.Run(RaidTaps, 120);
-		Assert.Equal(ControlGame.TypeGame.TestBase, ControlGame._typeGame);
-		Assert.True(LevelUI.instance.panelFinish.activeSelf);
-		Assert.True(Find<FinishAnimationEvent>().totalScoreFinish);
-		Assert.False(PlayerController.instance.gameObject.activeSelf);
+		Victim("2000");
+		Raider("1000");
+		Taps.Run(RaidTaps, 200);
+		Assert.Equal(1, Received("/Replica/Attack/setAfterHacking_new.php"));
+		Until(() => ControlGame._typeGame == ControlGame.TypeGame.Menu && ControlGame.instance != null && !ControlGame.instance.waitLoadSave, 60, "back in the menu");
 	}
 
 	/// <summary>A rival whose own game, on its first Menu-mode visit (in a data folder of its own),

@@ -138,6 +138,11 @@ namespace StandIn
 			return go;
 		}
 
+		/// <summary>Marks a prefab whose parts are all known (the host's table gave them): asked
+		/// for a part it lacks, it answers null as a real prefab would, instead of growing a blank
+		/// one.</summary>
+		public static void Complete(GameObject prefab) { prefab.placeholder = false; }
+
 		internal static GameObject Prefab(string name)
 		{
 			GameObject go = Placeholder(name, null, true, true);

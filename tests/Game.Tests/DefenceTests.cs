@@ -1,0 +1,345 @@
+// Raids, part 2: a rival's base with its guards and defences (placed by the rival's own game and
+// uploaded), raided by a hero with a gun, throwables and a drone: guards see, raise the alarm and
+// fire; a generator powers and, destroyed, switches off the defences around it; grenades and the
+// drone's scan and bombs act in their radius.
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using BaseSaveSystem;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+public class DefenceTests : GameTest
+{
+	[Fact]
+	public void AGuardThatSeesTheHeroRaisesTheAlarmAndFires()
+	{
+		// The guard faces the hero from beside the hero's aim.
+		Victim(("Enemy", new Vector3(1.5f, 0, -1), 211));
+		Raid();
+		EnemyController guard = GameControllInLevel.instance.enemyController.Single();
+		Until(() => guard.ai.alarm, 10, "the alarm");
+		Until(() => PlayerController.instance.live < PlayerController.instance.liveStart, 5, "the hero hit");
+		Assert.NotNull(guard.gun);
+		Assert.True(GameControllInLevel.instance.see > 0);
+	}
+
+	[Fact]
+	public void ADestroyedGeneratorTurnsOffTheCamerasLasersAndTurretsInItsRadius()
+	{
+		// The hero's gun faces the generator ahead; a second generator far off powers a turret of
+		// its own.
+		Victim(("Generator", new Vector3(0, 0, -1.5f), 0), ("Turret", new Vector3(3.5f, 0, -1), 180), ("Laser", new Vector3(-2, 0, -1), 0),
+			("CameraConsole", new Vector3(-3.5f, 0, -4.5f), 0), ("Camera", new Vector3(-4.5f, 0, -1), 90), ("Generator", new Vector3(0, 0, 40), 0), ("Turret", new Vector3(0, 0, 42), 0));
+		Raid(gunMode: false);
+		Turret near = ControlGame.instance.turret.Single(t => t.transform.position.z < 0), far = ControlGame.instance.turret.Single(t => t != near);
+		Laser laser = ControlGame.instance.laser.Single();
+		CameraEnemy camera = ControlGame.instance.camEnemy.Single();
+		// The camera comes on when the teleport's shield drops, powered through its console.
+		Until(() => Field<GameObject>(camera, "lightActive").activeSelf, 15, "the camera on");
+		Assert.True(Field<GameObject>(near, "lightActive").activeSelf);
+		Assert.True(laser.enabled);
+		LevelMenu.instance.SetGun();
+		Generator generator = ControlGame.instance.generator.Single(g => g.transform.position.z < 0);
+		Until(() => !generator.enabled, 10, "the generator shot down");
+		// A flicker of the laser under way when it went off does not bring its beams back.
+		Engine.Run(0.5f);
+		Assert.False(near.enabled);
+		Assert.False(Field<GameObject>(near, "lightActive").activeSelf);
+		Assert.False(laser.enabled);
+		Assert.All(Field<Transform[]>(laser, "point"), p => Assert.False(p.gameObject.activeSelf));
+		Assert.False(Field<GameObject>(camera, "lightActive").activeSelf);
+		Assert.True(far.enabled);
+		Assert.True(Field<GameObject>(far, "lightActive").activeSelf);
+	}
+
+	[Fact]
+	public void AGrenadeDamagesAndAlertsWithinItsRadiusAndNotBeyond()
+	{
+		// Both guards face north, away from the hero; the far one stands beyond the partition.
+		Victim(("Enemy", new Vector3(-2, 0, -1), 0), ("Enemy", new Vector3(4.5f, 0, 4), 0));
+		Raid(gunMode: false);
+		InventaryControll.SetCell("InventaryPlayer_", 0, "Item1", 2, true);
+		EnemyController near = GameControllInLevel.instance.enemyController.Single(e => e.transform.position.z < 0);
+		EnemyController far = GameControllInLevel.instance.enemyController.Single(e => e != near);
+		Vector3 spot = new Vector3(-2, 0, -1.5f);
+		Throw(spot);
+		Assert.Equal(near.startLife - 50, near.life);
+		Assert.Equal(spot.x, near.ai.lastPoint.x, 1);
+		Assert.Equal(far.startLife, far.life);
+		Assert.Equal(Vector3.zero, far.ai.lastPoint);
+		Assert.Equal(1, InventaryControll.GetCellValue("InventaryPlayer_", 0));
+	}
+
+	[Fact]
+	public void TheDronesScanMarksTheEnemiesInRange()
+	{
+		Victim(("Enemy", new Vector3(-2, 0, -1), 0), ("Enemy", new Vector3(4.5f, 0, 4.8f), 0));
+		Raid("Item28");
+		EnemyController near = GameControllInLevel.instance.enemyController.Single(e => e.transform.position.z < 0);
+		EnemyController far = GameControllInLevel.instance.enemyController.Single(e => e != near);
+		Assert.Equal(DroneController.Type.scan, DroneController.instance._type);
+		LevelMenu.instance.Ability(0);
+		Engine.Run(0.5f);
+		List<Transform> marked = Engine.Objects().SelectMany(g => g.GetComponents<FallowImg>()).Select(f => f.target).ToList();
+		Assert.Contains(marked, t => t == near.head);
+		Assert.DoesNotContain(marked, t => t == far.head);
+		// The scan runs down its time (seven seconds) and switches itself off.
+		Engine.Run(8);
+		Assert.False(DroneController.instance.projectorScan.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void TheDronesGunTurnsToAGuardInRangeAndFiresOnAutomaticFire()
+	{
+		gun = null;
+		Victim(("Enemy", new Vector3(-3, 0, -1), 0));
+		Raid("Item10", "Item11");
+		EnemyController guard = GameControllInLevel.instance.enemyController.Single();
+		DroneController drone = DroneController.instance;
+		LevelMenu.instance.Ability(0);
+		Engine.Run(1);
+		Vector3 way = guard.transform.position - drone.transform.position;
+		Assert.True(Vector3.Angle(drone.transform.forward, new Vector3(way.x, 0, way.z)) < 5);
+		Assert.True(drone.droneGun.currentOverheat < drone.droneGun.startOverheat);
+	}
+
+	[Fact]
+	public void ABombDronesBombExplodesAfterItsTimer()
+	{
+		Victim(("Enemy", new Vector3(1.5f, 0, -3), 0));
+		Raid("Item27");
+		EnemyController guard = GameControllInLevel.instance.enemyController.Single();
+		// The drone's bomb timer is three seconds (BombDroneCustom of this drone).
+		LevelMenu.instance.Ability(0);
+		BombDrone bomb = Engine.Find<BombDrone>();
+		Assert.Null(bomb.transform.parent);
+		Engine.Run(2.5f);
+		Assert.Equal(guard.startLife, guard.life);
+		Engine.Run(1);
+		Assert.Equal(guard.startLife - 70, guard.life);
+		Assert.False(bomb.enabled);
+		Engine.Run(3);
+		Assert.True(bomb == null);
+	}
+
+	[Fact]
+	public void AWallBetweenAGuardAndTheHeroHidesHim()
+	{
+		// The guard beyond the partition faces the hero, five metres off.
+		Victim(("Enemy", new Vector3(0, 0, 1.5f), 180));
+		Raid();
+		Engine.Run(5);
+		Assert.False(GameControllInLevel.instance.enemyController.Single().ai.alarm);
+		Assert.Equal(0, GameControllInLevel.instance.see);
+	}
+
+	[Fact]
+	public void AGuardStruckFromBehindDiesAndTheGuardsNearItComeToLook()
+	{
+		gun = null;
+		Victim(("Enemy", new Vector3(-2, 0, -1), 0), ("Enemy", new Vector3(-4.5f, 0, -1), 0));
+		Raid();
+		EnemyController victim = GameControllInLevel.instance.enemyController.Single(e => e.transform.position.x == -2);
+		EnemyController other = GameControllInLevel.instance.enemyController.Single(e => e != victim);
+		// Sneaking (walking, not running) up beside it, then sideways to its back, clear of the
+		// gun's aim.
+		LevelMenu.instance.SetWalking();
+		Walk(new Vector3(0, 0, -2));
+		Walk(new Vector3(-1.2f, 0, -2));
+		Assert.True(LevelUI.instance.buttonAttack.activeSelf);
+		LevelMenu.instance.AttackPlayer();
+		// The strike's animation events.
+		EnemyAnimator body = victim.GetComponent<EnemyAnimator>();
+		body.DeadFromBack(0);
+		body.DeadFromBack(1);
+		Engine.Run(0.5f);
+		Assert.False(victim.enabled);
+		Assert.False(victim.ai.enabled);
+		Assert.True(victim.transform.Find("TriggerEvent").gameObject.activeSelf);
+		Assert.Equal(victim.transform.position.x, other.ai.lastPoint.x, 1);
+		Assert.False(other.ai.alarm);
+	}
+
+	[Fact]
+	public void ACameraThatSeesTheHeroRaisesTheAlarmOnceTheShieldIsDown()
+	{
+		gun = null;
+		Victim(("Generator", new Vector3(-3, 0, -1), 0), ("CameraConsole", new Vector3(-3.5f, 0, -4.5f), 0), ("Camera", new Vector3(-4.5f, 0, -3.5f), 90), ("Enemy", new Vector3(3.5f, 0, 3), 0));
+		Raid();
+		EnemyController guard = GameControllInLevel.instance.enemyController.Single();
+		Engine.Run(5);
+		Assert.False(guard.ai.alarm);
+		Until(() => guard.ai.alarm, 8, "the camera's alarm");
+		Assert.True(Field<GameObject>(LevelUI.instance, "panelFound").activeSelf);
+	}
+
+	[Fact]
+	public void AnElectroGrenadeStunsATurretForItsTime()
+	{
+		Victim(("Generator", new Vector3(-3, 0, -1.5f), 0), ("Turret", new Vector3(3, 0, -1.5f), 236));
+		Raid();
+		InventaryControll.SetCell("InventaryPlayer_", 0, "Item3", 1, true);
+		Turret turret = ControlGame.instance.turret.Single();
+		Until(() => PlayerController.instance.live < PlayerController.instance.liveStart, 5, "the turret firing");
+		// Let go from the gun stance, it drops at the hero's feet and goes off on its fuse.
+		LevelMenu.instance.ThrowOpen(4);
+		PlayerController.instance.ThrowFromGun();
+		Until(() => !Flying(), 3, "the grenade gone off");
+		Engine.Run(1);
+		Assert.False(Field<GameObject>(turret, "lightActive").activeSelf);
+		float live = PlayerController.instance.live;
+		Engine.Run(5);
+		Assert.Equal(live, PlayerController.instance.live);
+		Until(() => Field<GameObject>(turret, "lightActive").activeSelf, 5, "the stun over");
+		Until(() => PlayerController.instance.live < live, 5, "the turret firing again");
+		Assert.Equal(0, InventaryControll.GetCellValue("InventaryPlayer_", 0));
+	}
+
+	[Fact]
+	public void ABarrelSetOffByAGrenadeHurtsWhatItsBlastReaches()
+	{
+		gun = null;
+		// The guard stands beyond the grenade's three metres, within the barrel's four.
+		Victim(("Barrel_Explosion", new Vector3(-3.5f, 0, -1.5f), 0), ("Enemy", new Vector3(-4.5f, 0, -4.5f), 0));
+		Raid(gunMode: false);
+		InventaryControll.SetCell("InventaryPlayer_", 0, "Item1", 2, true);
+		EnemyController guard = GameControllInLevel.instance.enemyController.Single();
+		Barrel barrel = ControlGame.instance.barrel.Single();
+		Throw(new Vector3(-2, 0, -1.5f));
+		Engine.Run(1);
+		Assert.Equal(guard.startLife - 70, guard.life);
+		Assert.False(Field<GameObject>(barrel, "body").activeSelf);
+	}
+
+	[Fact]
+	public void AGuardsFreezeGunFreezesTheHeroUntilItOverheats()
+	{
+		gun = "Item39";
+		Victim(("Enemy", new Vector3(1.5f, 0, -1), 211));
+		Raid();
+		FreezeObject ice = PlayerController.instance.ice;
+		Until(() => ice.gameObject.activeSelf, 5, "the hero frozen");
+		Assert.Equal(0, PlayerAnimator.instance._animator.speed);
+		// Three seconds of spraying overheat the gun; the ice thaws three seconds after the last hit.
+		Until(() => !ice.gameObject.activeSelf, 8, "the hero thawed");
+		Assert.Equal(1, PlayerAnimator.instance._animator.speed);
+		Until(() => ice.gameObject.activeSelf, 5, "frozen again once the gun has cooled");
+	}
+
+	/// <summary>The gun the rival gives its guards (none: unarmed).</summary>
+	string gun = "Item24";
+
+	/// <summary>A rival whose own game, on its first Menu-mode visit (in a data folder of its own),
+	/// placed these objects as its editor does (a guard with the gun given) and uploaded its base.</summary>
+	void Victim(params (string prefab, Vector3 at, float heading)[] objs)
+	{
+		Folder(Path.Combine(data, "2000"));
+		Menu("2000");
+		foreach ((string prefab, Vector3 at, float heading) in objs)
+		{
+			int n = BaseSaveControl.GetFreeId();
+			BaseSaveControl.SetObj(n, prefab, prefab + " " + n, BlackMarcket.instance.ListParametr((BlackMarcket.TypeShop)System.Enum.Parse(typeof(BlackMarcket.TypeShop), prefab)));
+			if (prefab == "Enemy" && gun != null) BaseInventary.SetInventary("InventaryEnemy_" + n + "_Gun_0", gun, 1);
+			// Its commands, as the editor sets them: on alarm and after losing sight, hold the post.
+			BaseSave.SetInt("EnemyCommandAlarm_" + n, 1);
+			BaseSave.SetInt("EnemyCommandSee_" + n, 1);
+			GameObject obj = BaseSaveControl.CreateObj(n);
+			obj.transform.position = at;
+			obj.transform.rotation = Quaternion.Euler(0, heading, 0);
+		}
+		Engine.Run(0.5f);
+		int uploads = Received("/Replica/Saves/setBaseNew.php");
+		BaseSaveControl.Save(ControlGame.instance);
+		Until(() => Received("/Replica/Saves/setBaseNew.php") > uploads, 10, "base uploaded");
+		Restart();
+		Folder(data);
+	}
+
+	/// <summary>The raider, with a gun (and the drone and its gun given), attacks the rival up to the
+	/// loaded level; in gun mode the hero stands in the open.</summary>
+	void Raid(string drone = null, string droneGun = null, bool gunMode = true)
+	{
+		Menu("1000");
+		InventaryControll.SetCell("InventaryPlayer_", 5, "Item40", 1, true);
+		if (drone != null)
+		{
+			InventaryControll.SetCell("InventaryPlayer_", 4, drone, 150, true);
+			InventaryControll.SetParam("InventaryPlayer_", 4, new List<float> { 0, 0, 0, 0, 7 }, true);
+			PlayerSave.SetFloat("BombDroneCustom7", 3);
+			if (droneGun != null) InventaryControll.SetCell("InventaryDrone_7_Gun_", 0, droneGun, 1, true);
+		}
+		FindEnemy.instance.Open();
+		Engine.Run(1);
+		FindEnemy.instance.Attack();
+		Until(() => ControlGame._typeGame == ControlGame.TypeGame.Game && ControlGame.instance != null && !ControlGame.instance.waitLoadSave && PlayerController.instance != null, 60, "level loaded");
+		Engine.Run(1);
+		if (gunMode) LevelMenu.instance.SetGun();
+	}
+
+	/// <summary>Throws a combat grenade at the spot: aimed with a tap on the floor, thrown, let go by
+	/// the throw's animation, until it has gone off.</summary>
+	void Throw(Vector3 spot)
+	{
+		LevelMenu.instance.ThrowOpen(2);
+		Engine.Run(0.5f);
+		Device.mousePosition = Camera.main.WorldToScreenPoint(spot);
+		Device.mouseDown[0] = true;
+		Engine.Run(0.5f);
+		LevelMenu.instance.Throw();
+		PlayerController.instance.ThrowEvent();
+		Until(() => !Flying(), 5, "the grenade gone off");
+	}
+
+	static bool Flying()
+	{
+		return Engine.Objects().Any(g => g.name.StartsWith("Grenade_"));
+	}
+
+	/// <summary>Holds the stick toward the point until the hero stands on it.</summary>
+	void Walk(Vector3 to)
+	{
+		Until(() =>
+		{
+			Vector3 way = to - PlayerController.instance.transform.position;
+			way.y = 0;
+			Device.axes["Horizontal"] = Mathf.Clamp(way.x * 4, -1, 1);
+			Device.axes["Vertical"] = Mathf.Clamp(way.z * 4, -1, 1);
+			return way.magnitude < 0.1f;
+		}, 20, "hero at " + to);
+		Device.axes.Clear();
+		Engine.Run(0.5f);
+	}
+
+	void Menu(string id)
+	{
+		lock (server.State) server.State.Player(id).Values["Scene"] = "1";
+		PlayerSave.SetString("PlayerID", id);
+		PlayerSave.SetInt("PrivacyPolicy", 1);
+		PlayerSave.SetInt("PanelBeta", 1);
+		PlayerSave.SetString("AplicationVersion", Application.version);
+		PlayerSave.SetInt("Tutorial", 1);
+		PlayerSave.SetInt("SceneGamePlayer", 1);
+		PlayerSave.Save();
+		Boot();
+		Until(() => ControlGame.instance != null && !ControlGame.instance.waitLoadSave && PlayerSave.GetInt("LoadBaseStart") == 1, 120, "menu of " + id);
+		Engine.Run(1);
+	}
+
+	static void Folder(string folder)
+	{
+		Directory.CreateDirectory(folder);
+		System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", folder);
+	}
+
+	int Received(string path)
+	{
+		lock (server.State) return server.State.Received.Count(r => r.Path == path);
+	}
+
+	static T Field<T>(object target, string field)
+	{
+		return (T)target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target);
+	}
+}
