@@ -44,7 +44,7 @@ public static partial class Scenes
 				Set(bank, "panel", panel);
 				// The bank view (MainMenu.OpenInventaryPlayer(2)) shows the base storage in the
 				// player grid's place: the second player-side grid, unless the menu holds one.
-				InventoryArray[] players = (InventoryArray[])typeof(MainMenu).GetField("arrayInventaryPlayer", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(main);
+				InventoryArray[] players = Get<InventoryArray[]>(main, "arrayInventaryPlayer");
 				if (players.Length == 1)
 					Set(main, "arrayInventaryPlayer", new[] { players[0], BankGrid(main.inventary.transform) });
 				break;

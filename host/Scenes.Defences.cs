@@ -36,15 +36,13 @@ public static partial class Scenes
 		if (name.StartsWith("Grenade_")) parts.Add(typeof(Grenade));
 	}
 
-	static int DefenceLayer(string name) { return LayerMask.NameToLayer(name); }
-	static T DefenceGet<T>(object target, string field) { return (T)Field(target, field); }
 
 	static partial void ArrangeDefences(Component c)
 	{
 		if (!(c is ControlGame) || !RuntimeResources.assets.ContainsKey("scene_objs")) return;
 		AssetBundle objs = RuntimeResources.assets["scene_objs"];
 		GameObject generator = objs.LoadAsset<GameObject>("generator");
-		int body = DefenceLayer("Defence"), sensor = DefenceLayer("Trigger");
+		int body = Layer("Defence"), sensor = Layer("Trigger");
 		// The hero's gun aims through the sensors (the raid part sets its aim line at each load).
 		for (int i = 0; i < 4; i++)
 			Set(RuntimeResources.assets["player_gun"].LoadAsset<GameObject>("gun_" + i).GetComponent<PlayerGun>(), "layer", (LayerMask)(Physics.DefaultRaycastLayers & ~(1 << sensor)));
@@ -53,10 +51,10 @@ public static partial class Scenes
 		// blasts stop at.
 		LayerMask shots = LayerMask.GetMask("Player", "Wall", "Floor", "Defence");
 		PlayerController hero = objs.LoadAsset<GameObject>("player").GetComponent<PlayerController>();
-		foreach (CapsuleCollider capsule in DefenceGet<CapsuleCollider[]>(hero, "capsule"))
+		foreach (CapsuleCollider capsule in Get<CapsuleCollider[]>(hero, "capsule"))
 		{
 			capsule.gameObject.tag = "PlayerCollider";
-			capsule.gameObject.layer = DefenceLayer("Player");
+			capsule.gameObject.layer = Layer("Player");
 			capsule.center = new Vector3(0, 1, 0);
 		}
 		Set(hero.trajectory, "maskFloor", (LayerMask)LayerMask.GetMask("Floor"));
@@ -66,11 +64,11 @@ public static partial class Scenes
 		foreach (string name in new[] { "enemy", "enemybig" })
 		{
 			GameObject guard = objs.LoadAsset<GameObject>(name);
-			guard.layer = DefenceLayer("Enemy");
+			guard.layer = Layer("Enemy");
 			Set(guard.GetComponent<AI>(), "obstacleMask", (LayerMask)LayerMask.GetMask("Wall"));
 			GameObject hit = Engine.Placeholder("Body", guard.transform, true, true);
 			hit.tag = "EnemyCollider";
-			hit.layer = DefenceLayer("EnemyBody");
+			hit.layer = Layer("EnemyBody");
 			hit.AddComponent<CapsuleCollider>().center = new Vector3(0, 1, 0);
 			// A metre behind it, the trigger where the hero can strike it from behind.
 			GameObject back = guard.transform.Find("BackAttack").gameObject;
@@ -82,15 +80,15 @@ public static partial class Scenes
 		}
 		// The hero's bullets hit bodies, defences and walls.
 		for (int i = 0; i < 4; i++)
-			Set(DefenceGet<GameObject>(RuntimeResources.assets["player_gun"].LoadAsset<GameObject>("gun_" + i).GetComponent<PlayerGun>(), "prefabBullet").GetComponent<EnemyBullet>(), "mask", (LayerMask)LayerMask.GetMask("EnemyBody", "Wall", "Floor", "Defence"));
+			Set(Get<GameObject>(RuntimeResources.assets["player_gun"].LoadAsset<GameObject>("gun_" + i).GetComponent<PlayerGun>(), "prefabBullet").GetComponent<EnemyBullet>(), "mask", (LayerMask)LayerMask.GetMask("EnemyBody", "Wall", "Floor", "Defence"));
 		// The guards' guns: gun_0..3 are the riffle, shotgun, firegun and freezegun; the muzzle at
 		// chest height ahead of the hand.
 		for (int i = 0; i < 4; i++)
 		{
 			EnemyGun gun = RuntimeResources.assets["enemy_gun"].LoadAsset<GameObject>("gun_" + i).GetComponent<EnemyGun>();
 			Set(gun, "_type", (EnemyGun.Type)i);
-			DefenceGet<Transform>(gun, "spawn").localPosition = new Vector3(0, 1.2f, 0.6f);
-			Set(DefenceGet<GameObject>(gun, "prefabBullet").GetComponent<EnemyBullet>(), "mask", shots);
+			Get<Transform>(gun, "spawn").localPosition = new Vector3(0, 1.2f, 0.6f);
+			Set(Get<GameObject>(gun, "prefabBullet").GetComponent<EnemyBullet>(), "mask", shots);
 		}
 		// Powered defences: the root box on layer Defence, which the generator's blast finds; their
 		// sensors (generator zone, sight spheres, view volumes) on layer Trigger.
@@ -98,7 +96,7 @@ public static partial class Scenes
 		{
 			GameObject prefab = objs.LoadAsset<GameObject>(name);
 			// The velcro trap's root is its pull sphere, which only blasts reach.
-			prefab.layer = name == "velcro" ? DefenceLayer("Velcro") : body;
+			prefab.layer = name == "velcro" ? Layer("Velcro") : body;
 			foreach (Collider collider in prefab.GetComponents<Collider>().Take(1))
 				collider.isTrigger = name == "cameraconsole" || name == "velcro";
 			foreach (BoxCollider box in prefab.GetComponents<BoxCollider>()) box.center = new Vector3(0, 0.5f, 0);
@@ -106,7 +104,7 @@ public static partial class Scenes
 		}
 		generator.tag = "Generator";
 		Set(generator.GetComponent<Generator>(), "targetMask", (LayerMask)LayerMask.GetMask("Defence"));
-		CapsuleCollider zone = DefenceGet<CapsuleCollider>(generator.GetComponent<Generator>(), "generatorZone");
+		CapsuleCollider zone = Get<CapsuleCollider>(generator.GetComponent<Generator>(), "generatorZone");
 		zone.gameObject.tag = "GeneratorZone";
 		zone.gameObject.layer = sensor;
 		zone.isTrigger = true;
@@ -117,20 +115,20 @@ public static partial class Scenes
 			Turret turret = prefab.GetComponent<Turret>();
 			turret._type = name == "turret" ? TurretUI.Type.Riffle : TurretUI.Type.Laser;
 			// The head turns on its base; the two barrels at its sides, a metre up.
-			Transform y = DefenceGet<Transform>(turret, "baseObjY"), x = DefenceGet<Transform>(turret, "baseObjX");
+			Transform y = Get<Transform>(turret, "baseObjY"), x = Get<Transform>(turret, "baseObjX");
 			y.localPosition = new Vector3(0, 1, 0);
 			x.SetParent(y, false);
 			turret.head.SetParent(x, false);
-			DefenceGet<Transform>(turret, "gun1").SetParent(x, false);
-			DefenceGet<Transform>(turret, "gun2").SetParent(x, false);
+			Get<Transform>(turret, "gun1").SetParent(x, false);
+			Get<Transform>(turret, "gun2").SetParent(x, false);
 			Set(turret, "obstacleMask", (LayerMask)LayerMask.GetMask("Wall"));
 			Set(turret, "enemyMask", (LayerMask)LayerMask.GetMask("Enemy"));
 			Set(turret, "layerLaser", shots);
-			SphereCollider sight = DefenceGet<SphereCollider>(turret, "aiCollider");
+			SphereCollider sight = Get<SphereCollider>(turret, "aiCollider");
 			sight.isTrigger = true;
 			sight.gameObject.layer = sensor;
 			Set(sight.gameObject.AddComponent<AICollider>(), "_type", AICollider.Type.Turret);
-			if (turret._type == TurretUI.Type.Riffle) Set(DefenceGet<GameObject>(turret, "prefabBullet").GetComponent<EnemyBullet>(), "mask", shots);
+			if (turret._type == TurretUI.Type.Riffle) Set(Get<GameObject>(turret, "prefabBullet").GetComponent<EnemyBullet>(), "mask", shots);
 		}
 		Laser laser = objs.LoadAsset<GameObject>("laser").GetComponent<Laser>();
 		// Flicker ranges by stability level (1..10): the steadier, the longer each beam stays on.
@@ -138,7 +136,7 @@ public static partial class Scenes
 		Set(laser, "timeRandomFinish", Enumerable.Range(0, 12).Select(i => i + 1f).ToArray());
 		Set(laser, "maskTarget", shots);
 		// Its beams, one above another from knee to head height.
-		Transform[] points = DefenceGet<Transform[]>(laser, "point");
+		Transform[] points = Get<Transform[]>(laser, "point");
 		for (int i = 0; i < points.Length; i++) points[i].localPosition = new Vector3(0, 0.25f + 0.3f * i, 0);
 		Pillar pillar = objs.LoadAsset<GameObject>("pillar").GetComponent<Pillar>();
 		Set(pillar, "mask", (LayerMask)LayerMask.GetMask("Wall"));
@@ -150,7 +148,7 @@ public static partial class Scenes
 		eye.rotationObj.localPosition = new Vector3(0, 2, 0);
 		eye.lightAnchored.SetParent(eye.rotationObj, false);
 		Set(eye, "obstacleMask", (LayerMask)LayerMask.GetMask("Wall"));
-		TriggerCamera view = DefenceGet<TriggerCamera>(eye, "triggerCamera");
+		TriggerCamera view = Get<TriggerCamera>(eye, "triggerCamera");
 		view.transform.SetParent(eye.rotationObj, false);
 		view.gameObject.layer = sensor;
 		BoxCollider volume = view.gameObject.AddComponent<BoxCollider>();
@@ -163,10 +161,10 @@ public static partial class Scenes
 		feel.layer = sensor;
 		feel.AddComponent<BoxCollider>().isTrigger = true;
 		TriggerCameraConsole trigger = feel.AddComponent<TriggerCameraConsole>();
-		UnityEngine.Object.DestroyImmediate(DefenceGet<ConsoleCamera>(trigger, "cc").gameObject);
+		UnityEngine.Object.DestroyImmediate(Get<ConsoleCamera>(trigger, "cc").gameObject);
 		Set(trigger, "cc", console.GetComponent<ConsoleCamera>());
 		// The barrel's body holds its collider, which is gone once it has blown up.
-		GameObject barrel = DefenceGet<GameObject>(objs.LoadAsset<GameObject>("barrel_explosion").GetComponent<Barrel>(), "body");
+		GameObject barrel = Get<GameObject>(objs.LoadAsset<GameObject>("barrel_explosion").GetComponent<Barrel>(), "body");
 		barrel.SetActive(true);
 		barrel.tag = "Barrel";
 		barrel.layer = body;
@@ -197,7 +195,7 @@ public static partial class Scenes
 			Set(gun, "layerLaser", shots);
 			Set(gun, "targetMask", (LayerMask)LayerMask.GetMask("Enemy", "Defence"));
 			Set(gun, "obstacleMask", (LayerMask)LayerMask.GetMask("Wall"));
-			Set(DefenceGet<GameObject>(gun, "prefabBullet").GetComponent<EnemyBullet>(), "mask", shots);
+			Set(Get<GameObject>(gun, "prefabBullet").GetComponent<EnemyBullet>(), "mask", shots);
 		}
 		GameObject line = Engine.Placeholder("LootLine", null, true, true);
 		line.AddComponent<LineRenderer>();
@@ -211,7 +209,7 @@ public static partial class Scenes
 		{
 			GameObject drone = RuntimeResources.assets["drones"].LoadAsset<GameObject>("drone_" + type);
 			drone.tag = "Drone";
-			drone.layer = DefenceLayer("Drone");
+			drone.layer = Layer("Drone");
 			drone.AddComponent<Rigidbody>().isKinematic = true;
 			DroneController controller = drone.AddComponent<DroneController>();
 			drone.AddComponent<DroneAbility>();
@@ -226,7 +224,7 @@ public static partial class Scenes
 			controller.projectorScan.orthographicSize = 8;
 			if (type == DroneController.Type.scan)
 			{
-				UnityEngine.Object.DestroyImmediate(DefenceGet<GameObject>(controller, "objAbility"));
+				UnityEngine.Object.DestroyImmediate(Get<GameObject>(controller, "objAbility"));
 				Set(controller, "objAbility", controller.projectorScan.gameObject);
 				controller.projectorScan.gameObject.SetActive(false);
 			}

@@ -54,8 +54,6 @@ public static partial class Scenes
 		{ "Velcro", ("BarExButton", false, false, false, false, false, false) },
 	};
 
-	static int Layer(string name) { return LayerMask.NameToLayer(name); }
-	static object EditorGet(object target, string field) { return target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target); }
 	static LayerMask Mask(params string[] names) { return LayerMask.GetMask(names); }
 
 	static partial void AddEditor(string scene, List<(string, Type[])> content)
@@ -124,7 +122,7 @@ public static partial class Scenes
 				Set(position, "layerWall", Mask("Wall"));
 				Set(position, "maskFloor", Mask("Default", "Floor", "Wall"));
 				// The editor's labels Change_0..3.
-				Set(position, "lang", ((Text[])EditorGet(position, "lang")).Take(4).ToArray());
+				Set(position, "lang", Get<Text[]>(position, "lang").Take(4).ToArray());
 				break;
 			case CreateFurniture furniture:
 				Set(furniture, "layerCreate", Mask("Floor", "TeleportZone"));
@@ -145,7 +143,7 @@ public static partial class Scenes
 				Set(path, "pointMask", Mask("PathPoint"));
 				Set(path, "roomMask", Mask("Floor"));
 				// The route point: a sphere to tap, with its selection mark.
-				UnityEngine.Object.DestroyImmediate((GameObject)EditorGet(path, "prefab"));
+				UnityEngine.Object.DestroyImmediate(Get<GameObject>(path, "prefab"));
 				GameObject point = Engine.Placeholder("PathPoint", null, true, true);
 				point.layer = Layer("PathPoint");
 				point.AddComponent<SphereCollider>().isTrigger = true;
@@ -335,14 +333,6 @@ public static partial class Scenes
 			array.cells.Add(new InventoryArray.Cell { cell = cell, onlyName = "" });
 		}
 		return array;
-	}
-
-	/// <summary>Placeholder objects along a path under a scene object; the last one is returned.</summary>
-	static Transform Path(Transform root, string path)
-	{
-		foreach (string part in path.Split('/'))
-			root = Engine.Placeholder(part, root, true).transform;
-		return root;
 	}
 
 	static FieldOfView Zone(Transform parent, string name, bool active)

@@ -19,7 +19,7 @@ public static partial class Scenes
 			case HackingGameController game:
 				// The lines stand side by side, each 200 high (ten times the zone of a first-level
 				// console or server); the point crosses them at their middle.
-				RectTransform[] lines = (RectTransform[])Field(game, "lines");
+				RectTransform[] lines = Get<RectTransform[]>(game, "lines");
 				for (int i = 0; i < lines.Length; i++)
 				{
 					lines[i].sizeDelta = new Vector2(100, 200);
@@ -31,7 +31,7 @@ public static partial class Scenes
 				door.room = 1;
 				c.transform.position = new Vector3(3, 0, 5);
 				c.GetComponent<BoxCollider>().isTrigger = true;
-				((GameObject)Field(door, "doorObj")).SetActive(true);
+				Get<GameObject>(door, "doorObj").SetActive(true);
 				break;
 		}
 	}

@@ -60,7 +60,7 @@ public static partial class Scenes
 				break;
 			case Hacking hacking:
 				// The retry price sits in the restart button, which Hacking finds two parents up.
-				Hold(((Text)Field(hacking, "goldAttempt")).transform, 2);
+				Hold(Get<Text>(hacking, "goldAttempt").transform, 2);
 				break;
 			case ScoreLevel score:
 				// Every action of a raid is worth a hundred points, as the bonuses of StartEffect
@@ -74,7 +74,7 @@ public static partial class Scenes
 				Set(globe, "speedStop", 10000f);
 				int land = LayerMask.NameToLayer("Globe");
 				Set(globe, "mask", (LayerMask)(1 << land));
-				Transform sphere = (Transform)Field(globe, "sphere");
+				Transform sphere = Get<Transform>(globe, "sphere");
 				for (int i = 0; i < 6; i++)
 				{
 					Vector3 side = Quaternion.Euler(i < 4 ? 0 : 90 * (i * 2 - 9), 90 * i, 0) * Vector3.forward;
@@ -83,7 +83,7 @@ public static partial class Scenes
 					face.transform.localPosition = side;
 					face.size = Vector3.one * 2 - new Vector3(Mathf.Abs(side.x), Mathf.Abs(side.y), Mathf.Abs(side.z)) * 1.9f;
 				}
-				((Camera)Field(globe, "_camera")).transform.localPosition = new Vector3(0, 0, -10);
+				Get<Camera>(globe, "_camera").transform.localPosition = new Vector3(0, 0, -10);
 				break;
 			case MapController map:
 				// The plan, one image a room, in the map panel that LevelMenu.OpenMap shows.
@@ -120,7 +120,7 @@ public static partial class Scenes
 			for (int i = 0; i < capsules.Length; i++)
 				capsules[i] = StandIn.Engine.Placeholder("Capsule" + i, hero.transform, true, true).GetComponent<CapsuleCollider>();
 			Set(pc, "capsule", capsules);
-			CapsuleCollider trigger = (CapsuleCollider)Field(pc, "playerEvent");
+			CapsuleCollider trigger = Get<CapsuleCollider>(pc, "playerEvent");
 			trigger.gameObject.tag = "PlayerEvent";
 			trigger.isTrigger = true;
 			PlayerAnimator animator = hero.GetComponent<PlayerAnimator>();
@@ -133,28 +133,23 @@ public static partial class Scenes
 			guard.tag = "Enemy";
 			guard.GetComponent<EnemyController>()._typeEnemy = name == "enemy" ? UIEnemy.Type.Enemy : UIEnemy.Type.EnemyBig;
 			guard.GetComponent<CapsuleCollider>().center = new Vector3(0, 1, 0);
-			SphereCollider sight = (SphereCollider)Field(guard.GetComponent<AI>(), "sphereAI");
+			SphereCollider sight = Get<SphereCollider>(guard.GetComponent<AI>(), "sphereAI");
 			sight.isTrigger = true;
 			sight.gameObject.AddComponent<AICollider>();
 			EnemyAnimator body = guard.GetComponent<EnemyAnimator>();
 			body.lookAtObj = null;
-			((Transform)Field(body, "aimRight")).SetParent(StandIn.Engine.Placeholder("AimPivot", guard.transform, true, true).transform, false);
+			Get<Transform>(body, "aimRight").SetParent(StandIn.Engine.Placeholder("AimPivot", guard.transform, true, true).transform, false);
 		}
 	}
 
 	/// <summary>A gun's muzzle at chest height and its aim line ten metres ahead, hitting anything.</summary>
 	static void ArrangeGun(PlayerGun gun)
 	{
-		Transform[] spawn = (Transform[])Field(gun, "spawn");
+		Transform[] spawn = Get<Transform[]>(gun, "spawn");
 		spawn[0].localPosition = new Vector3(0, 0.8f, 0);
 		spawn[1].localPosition = new Vector3(0, 0.8f, 0.5f);
-		((Transform)Field(gun, "targetLine")).localPosition = new Vector3(0, 0.8f, 10);
+		Get<Transform>(gun, "targetLine").localPosition = new Vector3(0, 0.8f, 10);
 		Set(gun, "layer", (LayerMask)Physics.DefaultRaycastLayers);
-	}
-
-	static object Field(object target, string field)
-	{
-		return target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target);
 	}
 
 	/// <summary>An inventory grid of the panel, its cells named by their index as the items read
@@ -200,9 +195,7 @@ public static partial class Scenes
 	/// <summary>An object at a path under root holding T, with the objects on the way.</summary>
 	static T Nested<T>(Transform root, string path) where T : Component
 	{
-		foreach (string part in path.Split('/'))
-			root = StandIn.Engine.Placeholder(part, root, true).transform;
-		return root.gameObject.GetComponent<T>();
+		return Path(root, path).gameObject.GetComponent<T>();
 	}
 
 	static partial void PrefabLevel(string name, List<Type> parts)

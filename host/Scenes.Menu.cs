@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -67,7 +66,7 @@ public static partial class Scenes
 						_typeAward = once ? TypeQuest.TypeAward.Gold : TypeQuest.TypeAward.BPoints, award = once ? 10 : 100, category = once ? 0 : 1 });
 				}
 				// A quest's row asks for the gender from a list: none chosen, then the two.
-				Dropdown sex = MenuGet<Dropdown>(((GameObject)Resources.Load("UI/QuestPanel")).GetComponent<QuestPanel>(), "dropdown");
+				Dropdown sex = Get<Dropdown>(((GameObject)Resources.Load("UI/QuestPanel")).GetComponent<QuestPanel>(), "dropdown");
 				if (sex.options.Count == 0)
 					for (int i = 0; i < 3; i++)
 						sex.options.Add(new Dropdown.OptionData());
@@ -83,15 +82,15 @@ public static partial class Scenes
 				break;
 			case MainMenu main:
 				// The quit question shown on Escape.
-				QuitPanel quit = MenuGet<GameObject>(main, "quit").AddComponent<QuitPanel>();
-				Set(quit, "lang", MenuGet<Text[]>(quit, "lang").Take(3).ToArray());
+				QuitPanel quit = Get<GameObject>(main, "quit").AddComponent<QuitPanel>();
+				Set(quit, "lang", Get<Text[]>(quit, "lang").Take(3).ToArray());
 				break;
 			case SettingMenu.Settings settings:
 				Nest(settings, "soundSlider");
 				break;
 			case ScaleButton scale:
 				// The size slider, from half to twice a button's size.
-				Slider size = MenuGet<Slider>(scale, "slider");
+				Slider size = Get<Slider>(scale, "slider");
 				size.minValue = 0.5f;
 				size.maxValue = 2f;
 				break;
@@ -121,7 +120,7 @@ public static partial class Scenes
 			case ShopLevel level:
 				// The level shop shows the packs 2-5 of Purhaser's five.
 				foreach (string f in new[] { "textPrice", "textFree", "saleText" })
-					Set(level, f, MenuGet<Text[]>(level, f).Take(4).ToArray());
+					Set(level, f, Get<Text[]>(level, f).Take(4).ToArray());
 				for (int i = 0; i < 4; i++)
 					Nest(level, "saleText", 1, i);
 				break;
@@ -134,7 +133,7 @@ public static partial class Scenes
 				Nest(transcript, "imgTopTrans");
 				break;
 			case NetworkAsync.Chat.UIChat chat:
-				Set(chat, "_lang", MenuGet<Text[]>(chat, "_lang").Take(3).ToArray());
+				Set(chat, "_lang", Get<Text[]>(chat, "_lang").Take(3).ToArray());
 				break;
 		}
 	}
@@ -154,7 +153,7 @@ public static partial class Scenes
 	/// through .parent then reaches that panel, not the object that holds the whole screen.</summary>
 	static void Nest(Component owner, string field, int depth = 1, int index = -1)
 	{
-		object value = MenuGet<object>(owner, field);
+		object value = Get<object>(owner, field);
 		if (index >= 0) value = ((Array)value).GetValue(index);
 		Transform t = value is GameObject go ? go.transform : ((Component)value).transform;
 		Transform holder = t.parent;
@@ -167,14 +166,9 @@ public static partial class Scenes
 	/// <summary>Lengthens an array field of blank parts to count, with more placeholders.</summary>
 	static void Grow<T>(Component owner, string field, int count) where T : Component
 	{
-		List<T> parts = MenuGet<T[]>(owner, field).ToList();
+		List<T> parts = Get<T[]>(owner, field).ToList();
 		while (parts.Count < count)
 			parts.Add(StandIn.Engine.Placeholder(field + "_" + parts.Count, owner.transform, true).GetComponent<T>());
 		Set(owner, field, parts.ToArray());
-	}
-
-	static T MenuGet<T>(object target, string field)
-	{
-		return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
 	}
 }

@@ -24,7 +24,7 @@ public static partial class Scenes
 				// Tabs by kind: consumables, guards and the server, furniture, then guns and the
 				// drones' tab (4, with sub-tabs of its own), left empty here. A tile without a price
 				// is priced by its purchases.
-				RectTransform[] tabs = ShopGet<RectTransform[]>(bm, "panelsType");
+				RectTransform[] tabs = Get<RectTransform[]>(bm, "panelsType");
 				ItemBlackMarcket[][] tiles =
 				{
 					new[] { ShopTile(tabs[0], T.Battary, "BM_Battary", "Item26", 500, 0, 0) },
@@ -34,7 +34,7 @@ public static partial class Scenes
 					new ItemBlackMarcket[0],
 				};
 				Set(bm, "itemBM", tiles.Select(t => new BlackMarcket.ItemBM { item = t }).ToArray());
-				Set(bm, "itemBMDrone", ShopGet<RectTransform[]>(bm, "panelsDrone").Select(p => new BlackMarcket.ItemBM { item = new ItemBlackMarcket[0] }).ToArray());
+				Set(bm, "itemBMDrone", Get<RectTransform[]>(bm, "panelsDrone").Select(p => new BlackMarcket.ItemBM { item = new ItemBlackMarcket[0] }).ToArray());
 				bm.itemList = tiles.SelectMany(t => t).ToList();
 				// The dialog's one-item and many-items pages sit in its window.
 				ShopPanels(bm.panelOne.transform, 1, bm.panelBuy.transform);
@@ -84,8 +84,8 @@ public static partial class Scenes
 	static GatchaItem ShopPrize(Transform box, int i)
 	{
 		GatchaItem prize = StandIn.Engine.Placeholder("Prize" + i, box, true).AddComponent<GatchaItem>();
-		ShopPanels(ShopGet<Transform>(prize, "parent"), 1);
-		ShopPanels(ShopGet<Transform>(prize, "spawnDrone"), 2);
+		ShopPanels(Get<Transform>(prize, "parent"), 1);
+		ShopPanels(Get<Transform>(prize, "spawnDrone"), 2);
 		return prize;
 	}
 
@@ -112,10 +112,5 @@ public static partial class Scenes
 		for (int i = depth; i > 0; i--)
 			holder = StandIn.Engine.Placeholder(t.name + "Panel" + i, holder, true).transform;
 		t.SetParent(holder, false);
-	}
-
-	static TV ShopGet<TV>(object target, string field)
-	{
-		return (TV)target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target);
 	}
 }

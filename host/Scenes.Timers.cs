@@ -20,7 +20,7 @@ public static partial class Scenes
 				// An upgrade's card shows the items of its recipe in a row of slots (the tables
 				// ask for one item at most).
 				PanelImprovement panel = ((GameObject)Resources.Load("UI/Imp/PanelImprove")).GetComponent<PanelImprovement>();
-				if (TimerGet<PanelImprovement.Craft[]>(panel, "listItem").Length > 0) break;
+				if (Get<PanelImprovement.Craft[]>(panel, "listItem").Length > 0) break;
 				Transform row = StandIn.Engine.Placeholder("Items", panel.transform, true, true).transform;
 				Set(panel, "listItem", Enumerable.Range(0, 3).Select(i => ItemSlot(row, i)).ToArray());
 				break;
@@ -53,7 +53,7 @@ public static partial class Scenes
 					Set(editor, field, index);
 				Set(editor, "levelOpenRoom", new int[11]);
 				// A room's cells: four cards, then the metal, power units, coils and nitrogen it asks for.
-				InventoryArray parts = TimerGet<InventoryArray>(editor, "inventary");
+				InventoryArray parts = Get<InventoryArray>(editor, "inventary");
 				for (int i = 0; i < 8; i++)
 				{
 					Transform cell = StandIn.Engine.Placeholder(i.ToString(), parts.transform, true).transform;
@@ -71,12 +71,12 @@ public static partial class Scenes
 				// An icon a kind of drone, with its energy fill; three features (health, speed,
 				// energy); a picture, a stage and a spawn of the model a kind.
 				Set(ui, "prefabs", droneItems.Select(d => new BaseDronesUI.PrefabsGameObject { namePrefab = d, prefab = StandIn.Engine.Placeholder("Icon" + d, c.transform, true, true) }).ToArray());
-				Set(ui, "featuresDrone", TimerGet<Text[]>(ui, "featuresDrone").Take(3).ToArray());
-				Set(ui, "langFeatures", TimerGet<Text[]>(ui, "langFeatures").Take(3).ToArray());
+				Set(ui, "featuresDrone", Get<Text[]>(ui, "featuresDrone").Take(3).ToArray());
+				Set(ui, "langFeatures", Get<Text[]>(ui, "langFeatures").Take(3).ToArray());
 				Set(ui, "imgDrones", droneItems.Select(d => StandIn.Engine.Placeholder("Img" + d, c.transform, false)).ToArray());
 				Set(ui, "spawnDrones", droneItems.Select(d => StandIn.Engine.Placeholder("Spawn" + d, c.transform, true).transform).ToArray());
 				// A bomb drone's timer, in seconds (a new drone's is 5).
-				Slider bomb = TimerGet<Slider>(ui, "_sliderTimer");
+				Slider bomb = Get<Slider>(ui, "_sliderTimer");
 				bomb.minValue = 1;
 				bomb.maxValue = 10;
 				// The model of each kind, shown in the options.
@@ -106,10 +106,5 @@ public static partial class Scenes
 	{
 		Transform slot = StandIn.Engine.Placeholder("Item" + i, row, true, true).transform;
 		return new PanelImprovement.Craft { parent = slot, numberText = StandIn.Engine.Placeholder("Number", slot, true, true).AddComponent<Text>() };
-	}
-
-	static TV TimerGet<TV>(object target, string field)
-	{
-		return (TV)target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target);
 	}
 }

@@ -71,16 +71,16 @@ public static partial class Scenes
 				Tooltip();
 				Set(first, "door", c.transform.Find("Door"));
 				Set(first, "door2", c.transform.Find("Door2"));
-				Transform[] enemies = Held<Transform[]>(first, "startPosEnemy").Take(3).ToArray();
+				Transform[] enemies = Get<Transform[]>(first, "startPosEnemy").Take(3).ToArray();
 				enemies[0].position = new Vector3(-1, 0, 1.5f);
 				enemies[1].position = new Vector3(2, 0, 1.5f);
 				enemies[2].position = new Vector3(-3.5f, 0, 4);
 				Set(first, "startPosEnemy", enemies);
-				Held<Transform>(first, "checkPoint").position = new Vector3(2, 0, -2);
+				Get<Transform>(first, "checkPoint").position = new Vector3(2, 0, -2);
 				break;
 			case MiniTutorial mini:
 				Tooltip();
-				Held<Transform>(mini, "spawnEnemy").position = new Vector3(-2, 0, 2);
+				Get<Transform>(mini, "spawnEnemy").position = new Vector3(-2, 0, 2);
 				Set(mini, "wardrobe", GameObject.Find("Level").transform.Find("Wardrobe"));
 				break;
 			case TutorialMainMenu:
@@ -118,10 +118,10 @@ public static partial class Scenes
 				break;
 			case EnterName name:
 				// The name panel, hidden until opened, holds the field, the age list and the OK button.
-				GameObject panel = Held<GameObject>(name, "panelName");
+				GameObject panel = Get<GameObject>(name, "panelName");
 				foreach (string part in new[] { "inputName", "age", "buttonOk" })
-					Held<Component>(name, part).transform.SetParent(panel.transform, false);
-				Dropdown age = Held<Dropdown>(name, "age");
+					Get<Component>(name, part).transform.SetParent(panel.transform, false);
+				Dropdown age = Get<Dropdown>(name, "age");
 				for (int years = 6; years <= 99; years++)
 					age.options.Add(new Dropdown.OptionData { text = years.ToString() });
 				age.captionText.text = age.options[0].text;
@@ -146,11 +146,6 @@ public static partial class Scenes
 		foreach (string part in new[] { "Panel", "Frame", "Back" })
 			t = Engine.Placeholder(part, t, true, true).transform;
 		tut.text.transform.SetParent(t, false);
-		Held<Transform>(tut, "arrowUI").gameObject.SetActive(false);
-	}
-
-	static T Held<T>(object target, string field)
-	{
-		return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
+		Get<Transform>(tut, "arrowUI").gameObject.SetActive(false);
 	}
 }

@@ -168,6 +168,23 @@ public static partial class Scenes
 		}
 	}
 
+	/// <summary>A serialized field, as the scene holds it.</summary>
+	static T Get<T>(object target, string field)
+	{
+		return (T)target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target);
+	}
+
+	/// <summary>Placeholder objects along a path under a scene object; the last one is returned.</summary>
+	static Transform Path(Transform root, string path)
+	{
+		foreach (string part in path.Split('/'))
+			root = Engine.Placeholder(part, root, true).transform;
+		return root;
+	}
+
+	/// <summary>The layer of this name.</summary>
+	static int Layer(string name) { return LayerMask.NameToLayer(name); }
+
 	/// <summary>Sets a serialized field, as the scene would hold it.</summary>
 	static void Set(object target, string field, object value)
 	{

@@ -24,8 +24,8 @@ public class AllianceTests : GameTest
 		Create("Wolves", "open", () =>
 		{
 			AllianceControll.instance.OpenSelectIcon(true);
-			Until(() => Get<GameObject>(AllianceUI.instatnce, "panelIcon").activeSelf, 10, "icons listed");
-			Transform icon = Get<Transform>(AllianceUI.instatnce, "parentIcons").GetChild(7);
+			Until(() => Field<GameObject>(AllianceUI.instatnce, "panelIcon").activeSelf, 10, "icons listed");
+			Transform icon = Field<Transform>(AllianceUI.instatnce, "parentIcons").GetChild(7);
 			AllianceUI.instatnce.SelectIcon(int.Parse(icon.name), icon);
 			AllianceControll.instance.OpenSelectLocation(true);
 			AllianceControll.instance.OpenNameLocation(null);
@@ -99,7 +99,7 @@ public class AllianceTests : GameTest
 		lock (server.State) Assert.Equal(("close", "Night raids"), (server.State.Alliances[id].Type, server.State.Alliances[id].Description));
 
 		NetworkAsync.Profile.ProfilePlayerUI.instance.OpenProfilePlayer("1003");
-		Until(() => Get<GameObject>(NetworkAsync.Profile.ProfilePlayerUI.instance, "buttonInvite").activeSelf, 10, "invite button");
+		Until(() => Field<GameObject>(NetworkAsync.Profile.ProfilePlayerUI.instance, "buttonInvite").activeSelf, 10, "invite button");
 		NetworkAsync.Profile.ProfilePlayerUI.instance.Invite();
 		Until(() => PanelOk.text == Word("AllianceUI_InviteSent"), 10, "invited");
 		lock (server.State) Assert.Equal(new[] { id }, server.State.Player("1003").Invites);
@@ -107,8 +107,8 @@ public class AllianceTests : GameTest
 		lock (server.State) server.State.Player("1001").LastSeen = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 7230;
 		AllianceControll.instance.OpenUsersRemove(true);
 		Until(() => Rows<PanelPlayer>(AllianceUI.instatnce.parentListUsers).Count == 3, 10, "members listed");
-		Assert.StartsWith("2h 0m", Get<Text>(Listed("Beta"), "date").text);
-		Assert.False(Get<GameObject>(Listed("Alpha"), "buttonRemove").activeSelf);
+		Assert.StartsWith("2h 0m", Field<Text>(Listed("Beta"), "date").text);
+		Assert.False(Field<GameObject>(Listed("Alpha"), "buttonRemove").activeSelf);
 		Listed("Gamma").Remove();
 		AllianceControll.instance.RemoveYes();
 		Until(() => PanelOk.text == Word("AllianceUI_RemovedUser"), 10, "removed");
@@ -149,16 +149,16 @@ public class AllianceTests : GameTest
 		string id = Seed("Bears", "open", "1000", "1001");
 		Enter("1000", () => InventaryControll.SetCell("InventaryBase_", 0, "Item1", 3));
 		OpenBank();
-		Transform bankView = Get<InventoryArray[]>(MainMenu.instance, "arrayInventaryPlayer")[1].transform;
+		Transform bankView = Field<InventoryArray[]>(MainMenu.instance, "arrayInventaryPlayer")[1].transform;
 		Tap(MainMenu.instance.inventary.item.Single(i => i.transform.parent.parent == bankView));
 		AllianceBank.instance.Put();
 		AllianceBank.instance.NextItem(true);
 		AllianceBank.instance.NextItem(true);
-		Assert.Equal("2/3", Get<Text>(AllianceBank.instance, "textNumber").text);
+		Assert.Equal("2/3", Field<Text>(AllianceBank.instance, "textNumber").text);
 		AllianceBank.instance.Yes();
-		Until(() => Cells(Get<AllianceBankPanel>(AllianceBank.instance, "playerPanelBank")).Count == 1, 10, "own cell shown");
+		Until(() => Cells(Field<AllianceBankPanel>(AllianceBank.instance, "playerPanelBank")).Count == 1, 10, "own cell shown");
 		Assert.Equal(1, InventaryControll.GetCellValue("InventaryBase_", 0));
-		Assert.Equal(1f / AllianceBank.instance.maxCell, Get<Image>(Get<AllianceBankPanel>(AllianceBank.instance, "playerPanelBank"), "imgFull").fillAmount);
+		Assert.Equal(1f / AllianceBank.instance.maxCell, Field<Image>(Field<AllianceBankPanel>(AllianceBank.instance, "playerPanelBank"), "imgFull").fillAmount);
 
 		lock (server.State) server.State.Alliances[id].Bank["1001"] = new GameServer.BankEntry { Name = "Beta", ScoreTake = 1 };
 		Enter("1001");
@@ -228,14 +228,14 @@ public class AllianceTests : GameTest
 		OpenChat();
 		Until(() => Messages().Count == 20, 10, "first page");
 		PanelMessage battle = Messages()[0];
-		Assert.Equal(("Hawks", "Crows", 0.75f, Word("WinBatlleAlliance")), (Get<Text>(battle, "nameLeft").text, Get<Text>(battle, "nameRight").text, Get<Image>(battle, "imgScore").fillAmount, battle.message.text));
+		Assert.Equal(("Hawks", "Crows", 0.75f, Word("WinBatlleAlliance")), (Field<Text>(battle, "nameLeft").text, Field<Text>(battle, "nameRight").text, Field<Image>(battle, "imgScore").fillAmount, battle.message.text));
 		Assert.Equal("m23", Messages()[1].message.text);
 		Assert.Equal("20/25", UIChat.instance.lenghtMessage.text);
-		Assert.True(Get<GameObject>(UIChat.instance, "butNext").activeSelf);
+		Assert.True(Field<GameObject>(UIChat.instance, "butNext").activeSelf);
 		ChatControl.instance.Next(true);
 		Until(() => Messages().Any(m => m.message.text == "m0"), 10, "older page");
 		Assert.Equal("m19", Messages()[0].message.text);
-		Assert.True(Get<GameObject>(UIChat.instance, "butBack").activeSelf);
+		Assert.True(Field<GameObject>(UIChat.instance, "butBack").activeSelf);
 
 		Assert.True(UIChat.instance.buttonAdmin.activeSelf);
 		UIChat.instance.OpenAdminMessage();
@@ -275,16 +275,16 @@ public class AllianceTests : GameTest
 		board.DefaultLenght();
 		board.Open(false);
 		Until(() => Ranks().Count == 5, 10, "first page");
-		Assert.Equal(new[] { "2000", "2001", "2002", "2003", "2004" }, Ranks().Select(r => Get<string>(r, "id")));
-		Assert.Equal(("5 / 13", "13"), (Get<Text>(board, "textCount").text, Get<Text>(Get<PanelRank>(board, "panelPlayer"), "rank").text));
+		Assert.Equal(new[] { "2000", "2001", "2002", "2003", "2004" }, Ranks().Select(r => Field<string>(r, "id")));
+		Assert.Equal(("5 / 13", "13"), (Field<Text>(board, "textCount").text, Field<Text>(Field<PanelRank>(board, "panelPlayer"), "rank").text));
 		board.Next();
-		Until(() => Get<string>(Ranks()[0], "id") == "2005", 10, "second page");
+		Until(() => Field<string>(Ranks()[0], "id") == "2005", 10, "second page");
 		board.Next();
-		Until(() => Get<Text>(board, "textCount").text == "13 / 13", 10, "last page");
-		Assert.Equal(new[] { "2008", "2009", "2010", "2011", "1000" }, Ranks().Select(r => Get<string>(r, "id")));
+		Until(() => Field<Text>(board, "textCount").text == "13 / 13", 10, "last page");
+		Assert.Equal(new[] { "2008", "2009", "2010", "2011", "1000" }, Ranks().Select(r => Field<string>(r, "id")));
 		board.Back();
-		Until(() => Get<Text>(board, "textCount").text == "8 / 13", 10, "back a page");
-		Assert.Equal("4", Get<Text>(Ranks()[0], "rank").text);
+		Until(() => Field<Text>(board, "textCount").text == "8 / 13", 10, "back a page");
+		Assert.Equal("4", Field<Text>(Ranks()[0], "rank").text);
 	}
 
 	[Fact]
@@ -302,13 +302,13 @@ public class AllianceTests : GameTest
 		board.DefaultLenght();
 		board.OpenAlliance(false);
 		Until(() => Ranks().Count == 2, 10, "alliance board");
-		Assert.Equal(new[] { "Crows", "Ants" }, Ranks().Select(r => Get<Text>(r, "_name").text));
-		Assert.True(Get<PanelRank>(board, "panelPlayer").gameObject.activeSelf);
-		Assert.Equal("2", Get<Text>(Get<PanelRank>(board, "panelPlayer"), "rank").text);
+		Assert.Equal(new[] { "Crows", "Ants" }, Ranks().Select(r => Field<Text>(r, "_name").text));
+		Assert.True(Field<PanelRank>(board, "panelPlayer").gameObject.activeSelf);
+		Assert.Equal("2", Field<Text>(Field<PanelRank>(board, "panelPlayer"), "rank").text);
 		board.OpenShadow(false);
-		Until(() => Ranks().Count == 2 && Get<Text>(Ranks()[0], "_name").text == "Alpha", 10, "shadow board");
-		Assert.Equal("70", Get<Text>(Ranks()[0], "info").text);
-		Assert.True(Get<GameObject>(Ranks()[0], "shadowIcon").activeSelf);
+		Until(() => Ranks().Count == 2 && Field<Text>(Ranks()[0], "_name").text == "Alpha", 10, "shadow board");
+		Assert.Equal("70", Field<Text>(Ranks()[0], "info").text);
+		Assert.True(Field<GameObject>(Ranks()[0], "shadowIcon").activeSelf);
 	}
 
 	[Fact]
@@ -323,17 +323,17 @@ public class AllianceTests : GameTest
 		Enter("1000");
 		LeagueUI.instance.OpenAlliance();
 		Until(() => Ranks(true).Count == 9, 10, "league rows");
-		Transform list = Get<RectTransform>(LeagueUI.instance, "parentList");
+		Transform list = Field<RectTransform>(LeagueUI.instance, "parentList");
 		List<string> shown = new List<string>();
 		foreach (Transform t in list)
 		{
 			foreach (PanelPlace award in t.gameObject.GetComponents<PanelPlace>())
-				shown.Add("award " + Get<Text>(award, "crypto").text + "/" + Get<Text>(award, "gold").text + (Get<GameObject>(award, "cupImg").activeSelf ? " cup" : ""));
+				shown.Add("award " + Field<Text>(award, "crypto").text + "/" + Field<Text>(award, "gold").text + (Field<GameObject>(award, "cupImg").activeSelf ? " cup" : ""));
 			foreach (PanelRank rank in t.gameObject.GetComponents<PanelRank>())
-				shown.Add(Get<Text>(rank, "rank").text);
+				shown.Add(Field<Text>(rank, "rank").text);
 		}
 		Assert.Equal(new[] { "award 4000/40 cup", "1", "2", "3", "award 2000/20", "4", "5", "6", "7", "award 0/0", "8", "9" }, shown);
-		Assert.Equal(Word("LeagueAlliance_0"), Get<Text>(LeagueUI.instance, "textNameLeagueAlliance").text);
+		Assert.Equal(Word("LeagueAlliance_0"), Field<Text>(LeagueUI.instance, "textNameLeagueAlliance").text);
 		Assert.Equal(LeagueUI.instance.colorYourRank, Ranks(true)[4].GetComponent<Image>().color);
 	}
 
@@ -353,17 +353,17 @@ public class AllianceTests : GameTest
 		}
 		Enter("1000");
 		Until(() => EncriptValue.GetInt("Crypto") == 3500, 10, "battle award");
-		Assert.Equal(Word("WinBatlleAlliance"), Get<Text>(LeagueUI.instance, "labelAward").text);
+		Assert.Equal(Word("WinBatlleAlliance"), Field<Text>(LeagueUI.instance, "labelAward").text);
 		LeagueUI.instance.OkAward();
 		Until(() => EncriptValue.GetInt("Crypto") == 7500, 10, "league award");
 		Engine.Run(3);
 		lock (server.State) Assert.Equal(("0", "0"), (server.State.Player("1000").Values["Batlle"], server.State.Player("1000").Values["PlaceAlliance"]));
 
 		LeagueUI.instance.OpenBatlle();
-		Until(() => Get<GameObject>(LeagueUI.instance, "panelBatlle").activeSelf, 10, "battle shown");
-		Assert.Equal(new[] { "Ants", "Crows", "400", "200" }, Get<Text[]>(LeagueUI.instance, "dataBatlle").Take(4).Select(t => t.text));
-		Assert.Equal("75.0 %", Get<Text>(LeagueUI.instance, "yourContribution").text);
-		GameObject[] days = Get<GameObject[]>(LeagueUI.instance, "winLose");
+		Until(() => Field<GameObject>(LeagueUI.instance, "panelBatlle").activeSelf, 10, "battle shown");
+		Assert.Equal(new[] { "Ants", "Crows", "400", "200" }, Field<Text[]>(LeagueUI.instance, "dataBatlle").Take(4).Select(t => t.text));
+		Assert.Equal("75.0 %", Field<Text>(LeagueUI.instance, "yourContribution").text);
+		GameObject[] days = Field<GameObject[]>(LeagueUI.instance, "winLose");
 		Assert.Equal(new[] { true, false, true, false }, new[] { days[0].transform.Find("Win").gameObject.activeSelf, days[0].transform.Find("Lose").gameObject.activeSelf, days[1].transform.Find("Lose").gameObject.activeSelf, days[2].activeSelf });
 	}
 
@@ -393,7 +393,7 @@ public class AllianceTests : GameTest
 
 	static List<PanelRank> Ranks(bool league = false)
 	{
-		return Rows<PanelRank>(league ? (Transform)Get<RectTransform>(LeagueUI.instance, "parentList") : Get<RectTransform>(LeaderboardUI.instance, "parentList"));
+		return Rows<PanelRank>(league ? (Transform)Field<RectTransform>(LeagueUI.instance, "parentList") : Field<RectTransform>(LeaderboardUI.instance, "parentList"));
 	}
 
 	/// <summary>A request that another player's client makes.</summary>
@@ -412,7 +412,7 @@ public class AllianceTests : GameTest
 	void OpenBank()
 	{
 		MainMenu.instance.OpenInventaryPlayer(2);
-		Until(() => !Get<GameObject>(AllianceBank.instance, "imgLoad").activeSelf, 10, "bank loaded");
+		Until(() => !Field<GameObject>(AllianceBank.instance, "imgLoad").activeSelf, 10, "bank loaded");
 		Engine.Run(1);
 	}
 
@@ -446,13 +446,13 @@ public class AllianceTests : GameTest
 
 	static List<AllianceBankItem> Cells(AllianceBankPanel panel)
 	{
-		return Rows<AllianceBankItem>(Get<Transform>(panel, "parent"));
+		return Rows<AllianceBankItem>(Field<Transform>(panel, "parent"));
 	}
 
 	/// <summary>The cells of the other members' bank panels.</summary>
 	static List<AllianceBankItem> OtherCells()
 	{
-		return Rows<AllianceBankPanel>(Get<Transform>(AllianceBank.instance, "parent")).SelectMany(Cells).ToList();
+		return Rows<AllianceBankPanel>(Field<Transform>(AllianceBank.instance, "parent")).SelectMany(Cells).ToList();
 	}
 
 	/// <summary>The creator makes an alliance of this name and type from the create form.</summary>
@@ -496,53 +496,29 @@ public class AllianceTests : GameTest
 	/// (the first player on the test's own folder) and the all-data reply is read.</summary>
 	void Enter(string id, System.Action save = null, int level = 6)
 	{
-		string folder = id == "1000" ? data : Path.Combine(data, id);
-		Directory.CreateDirectory(folder);
-		System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", folder);
+		Folder(id == "1000" ? data : Path.Combine(data, id));
 		Restart();
-		lock (server.State) server.State.Player(id).Values["Name"] = NameOf(id);
 		PlayerSave.Load();
-		PlayerSave.SetString("PlayerID", id);
-		PlayerSave.SetInt("PrivacyPolicy", 1);
-		PlayerSave.SetInt("PanelBeta", 1);
-		PlayerSave.SetString("AplicationVersion", Application.version);
-		PlayerSave.SetInt("Tutorial", 1);
-		PlayerSave.SetInt("SceneGamePlayer", 1);
-		PlayerSave.SetInt("TutorialMenu", 8);
-		PlayerSave.SetInt("LevelPlayer", level);
-		PlayerSave.SetInt("LvlPlayerScore", level * level * 49 * 49);
-		save?.Invoke();
-		PlayerSave.Save();
-		Boot();
-		Until(() => ControlGame.instance != null && !ControlGame.instance.waitLoadSave && NetworkAsync.Profile.ProfilePlayer.allData != null, 120, "menu entered");
-		Engine.Run(3);
-	}
-
-	int Requests(string path)
-	{
-		lock (server.State) return server.State.Received.Count(r => r.Path == path);
+		Menu(p => p.Values["Name"] = NameOf(id), () =>
+		{
+			PlayerSave.SetInt("LevelPlayer", level);
+			PlayerSave.SetInt("LvlPlayerScore", level * level * 49 * 49);
+			save?.Invoke();
+		}, id);
 	}
 
 	static string Word(string key) { return LocalizationManager.GetWord(key); }
 
-	static string Label(GameObject button) { return button.transform.Find("Text").GetComponent<Text>().text; }
-
-	/// <summary>The OK button of the message panel.</summary>
-	static void Ok()
-	{
-		PanelOk.Panel().transform.Find("ButtonYes").GetComponent<Button>().onClick.Invoke();
-	}
-
 	/// <summary>The row of this player in the list of members or requests.</summary>
 	static PanelPlayer Listed(string name)
 	{
-		return Rows<PanelPlayer>(AllianceUI.instatnce.parentListUsers).Single(p => Get<Text>(p, "namePlayer").text == name);
+		return Rows<PanelPlayer>(AllianceUI.instatnce.parentListUsers).Single(p => Field<Text>(p, "namePlayer").text == name);
 	}
 
 	/// <summary>The names on the member rows of the alliance details.</summary>
 	static List<string> Members()
 	{
-		return Rows<PanelPlayer>(AllianceUI.instatnce.parentPanelPlayer).Select(p => Get<Text>(p, "namePlayer").text).ToList();
+		return Rows<PanelPlayer>(AllianceUI.instatnce.parentPanelPlayer).Select(p => Field<Text>(p, "namePlayer").text).ToList();
 	}
 
 	static List<T> Rows<T>(Transform parent) where T : Component
@@ -551,11 +527,6 @@ public class AllianceTests : GameTest
 		for (int i = 0; i < parent.childCount; i++)
 			rows.AddRange(parent.GetChild(i).gameObject.GetComponents<T>());
 		return rows;
-	}
-
-	static T Get<T>(object target, string field)
-	{
-		return (T)target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target);
 	}
 
 	static void Set(object target, string field, object value)

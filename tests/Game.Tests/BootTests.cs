@@ -1,6 +1,5 @@
 // The boot from scene "load": internet check, privacy, host choice, tables, story, getStart.php
 // and the scene that follows, for a new and a returning player.
-using System.Linq;
 using StandIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -67,25 +66,6 @@ public class BootTests : GameTest
 	{
 		LoadGame load = Engine.Find<LoadGame>();
 		if (load == null) return "";
-		GameObject panel = (GameObject)typeof(LoadGame).GetField("panel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(load);
-		UnityEngine.UI.Text text = (UnityEngine.UI.Text)typeof(LoadGame).GetField("panelText", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(load);
-		return panel.activeSelf ? text.text : "";
-	}
-
-	int Requests(string path)
-	{
-		lock (server.State) return server.State.Received.Count(r => r.Path.StartsWith(path));
-	}
-
-	void ReturningPlayer()
-	{
-		lock (server.State) server.State.Player("1000");
-		PlayerSave.SetString("PlayerID", "1000");
-		PlayerSave.SetInt("PrivacyPolicy", 1);
-		PlayerSave.SetInt("PanelBeta", 1);
-		PlayerSave.SetString("AplicationVersion", Application.version);
-		PlayerSave.SetInt("Tutorial", 1);
-		PlayerSave.SetInt("SceneGamePlayer", 1);
-		PlayerSave.Save();
+		return Field<GameObject>(load, "panel").activeSelf ? Field<UnityEngine.UI.Text>(load, "panelText").text : "";
 	}
 }

@@ -3,14 +3,13 @@
 // fire; a generator powers and, destroyed, switches off the defences around it; grenades and the
 // drone's scan and bombs act in their radius.
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using BaseSaveSystem;
 using StandIn;
 using UnityEngine;
 using Xunit;
 
-public class DefenceTests : GameTest
+public class DefenceTests : RaidTest
 {
 	[Fact]
 	public void AGuardThatSeesTheHeroRaisesTheAlarmAndFires()
@@ -231,38 +230,27 @@ public class DefenceTests : GameTest
 	/// <summary>The gun the rival gives its guards (none: unarmed).</summary>
 	string gun = "Item24";
 
-	/// <summary>A rival whose own game, on its first Menu-mode visit (in a data folder of its own),
-	/// placed these objects as its editor does (a guard with the gun given) and uploaded its base.</summary>
+	/// <summary>A rival that placed these objects as its editor does (a guard with the gun given).</summary>
 	void Victim(params (string prefab, Vector3 at, float heading)[] objs)
 	{
-		Folder(Path.Combine(data, "2000"));
-		Menu("2000");
-		foreach ((string prefab, Vector3 at, float heading) in objs)
+		Rival("2000", () =>
 		{
-			int n = BaseSaveControl.GetFreeId();
-			BaseSaveControl.SetObj(n, prefab, prefab + " " + n, BlackMarcket.instance.ListParametr((BlackMarcket.TypeShop)System.Enum.Parse(typeof(BlackMarcket.TypeShop), prefab)));
-			if (prefab == "Enemy" && gun != null) BaseInventary.SetInventary("InventaryEnemy_" + n + "_Gun_0", gun, 1);
-			// Its commands, as the editor sets them: on alarm and after losing sight, hold the post.
-			BaseSave.SetInt("EnemyCommandAlarm_" + n, 1);
-			BaseSave.SetInt("EnemyCommandSee_" + n, 1);
-			GameObject obj = BaseSaveControl.CreateObj(n);
-			obj.transform.position = at;
-			obj.transform.rotation = Quaternion.Euler(0, heading, 0);
-		}
-		Engine.Run(0.5f);
-		int uploads = Received("/Replica/Saves/setBaseNew.php");
-		BaseSaveControl.Save(ControlGame.instance);
-		Until(() => Received("/Replica/Saves/setBaseNew.php") > uploads, 10, "base uploaded");
-		Restart();
-		Folder(data);
+			foreach ((string prefab, Vector3 at, float heading) in objs)
+				Place(prefab, at, heading, n =>
+				{
+					if (prefab == "Enemy" && gun != null) BaseInventary.SetInventary("InventaryEnemy_" + n + "_Gun_0", gun, 1);
+					// Its commands, as the editor sets them: on alarm and after losing sight, hold the post.
+					BaseSave.SetInt("EnemyCommandAlarm_" + n, 1);
+					BaseSave.SetInt("EnemyCommandSee_" + n, 1);
+				});
+		});
 	}
 
 	/// <summary>The raider, with a gun (and the drone and its gun given), attacks the rival up to the
 	/// loaded level; in gun mode the hero stands in the open.</summary>
 	void Raid(string drone = null, string droneGun = null, bool gunMode = true)
 	{
-		Menu("1000");
-		InventaryControll.SetCell("InventaryPlayer_", 5, "Item40", 1, true);
+		Raider("1000");
 		if (drone != null)
 		{
 			InventaryControll.SetCell("InventaryPlayer_", 4, drone, 150, true);
@@ -270,11 +258,7 @@ public class DefenceTests : GameTest
 			PlayerSave.SetFloat("BombDroneCustom7", 3);
 			if (droneGun != null) InventaryControll.SetCell("InventaryDrone_7_Gun_", 0, droneGun, 1, true);
 		}
-		FindEnemy.instance.Open();
-		Engine.Run(1);
-		FindEnemy.instance.Attack();
-		Until(() => ControlGame._typeGame == ControlGame.TypeGame.Game && ControlGame.instance != null && !ControlGame.instance.waitLoadSave && PlayerController.instance != null, 60, "level loaded");
-		Engine.Run(1);
+		Attack();
 		if (gunMode) LevelMenu.instance.SetGun();
 	}
 
@@ -295,51 +279,5 @@ public class DefenceTests : GameTest
 	static bool Flying()
 	{
 		return Engine.Objects().Any(g => g.name.StartsWith("Grenade_"));
-	}
-
-	/// <summary>Holds the stick toward the point until the hero stands on it.</summary>
-	void Walk(Vector3 to)
-	{
-		Until(() =>
-		{
-			Vector3 way = to - PlayerController.instance.transform.position;
-			way.y = 0;
-			Device.axes["Horizontal"] = Mathf.Clamp(way.x * 4, -1, 1);
-			Device.axes["Vertical"] = Mathf.Clamp(way.z * 4, -1, 1);
-			return way.magnitude < 0.1f;
-		}, 20, "hero at " + to);
-		Device.axes.Clear();
-		Engine.Run(0.5f);
-	}
-
-	void Menu(string id)
-	{
-		lock (server.State) server.State.Player(id).Values["Scene"] = "1";
-		PlayerSave.SetString("PlayerID", id);
-		PlayerSave.SetInt("PrivacyPolicy", 1);
-		PlayerSave.SetInt("PanelBeta", 1);
-		PlayerSave.SetString("AplicationVersion", Application.version);
-		PlayerSave.SetInt("Tutorial", 1);
-		PlayerSave.SetInt("SceneGamePlayer", 1);
-		PlayerSave.Save();
-		Boot();
-		Until(() => ControlGame.instance != null && !ControlGame.instance.waitLoadSave && PlayerSave.GetInt("LoadBaseStart") == 1, 120, "menu of " + id);
-		Engine.Run(1);
-	}
-
-	static void Folder(string folder)
-	{
-		Directory.CreateDirectory(folder);
-		System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", folder);
-	}
-
-	int Received(string path)
-	{
-		lock (server.State) return server.State.Received.Count(r => r.Path == path);
-	}
-
-	static T Field<T>(object target, string field)
-	{
-		return (T)target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target);
 	}
 }

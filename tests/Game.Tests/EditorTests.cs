@@ -462,18 +462,7 @@ public class EditorTests : GameTest
 	/// uploaded once.</summary>
 	void Menu()
 	{
-		lock (server.State) server.State.Player("1000");
-		PlayerSave.SetString("PlayerID", "1000");
-		PlayerSave.SetInt("PrivacyPolicy", 1);
-		PlayerSave.SetInt("PanelBeta", 1);
-		PlayerSave.SetString("AplicationVersion", Application.version);
-		PlayerSave.SetInt("Tutorial", 1);
-		PlayerSave.SetInt("SceneGamePlayer", 1);
-		PlayerSave.SetInt("TutorialMenu", 8);
-		PlayerSave.Save();
-		Boot();
-		Until(() => ControlGame.instance != null && !ControlGame.instance.waitLoadSave && PlayerSave.GetInt("LoadBaseStart") == 1, 120, "menu entered");
-		Engine.Run(2);
+		base.Menu();
 		uploads = Requests("/Replica/Saves/setBaseNew.php");
 	}
 
@@ -489,16 +478,6 @@ public class EditorTests : GameTest
 	static InventaryItem Item(Inventary inv, string inventory, int cell)
 	{
 		return inv.item.Where(i => i != null).Select(i => i.GetComponent<InventaryItem>()).First(i => i.inventaryArray.nameInventary == inventory && i.cellNum == cell);
-	}
-
-	/// <summary>Picks an item up and drops it on a cell.</summary>
-	static void Drop(InventaryItem item, Transform cell)
-	{
-		PointerEventData pointer = new PointerEventData(null) { position = cell.position };
-		item.OnPointerDown(pointer);
-		item.OnDrag(pointer);
-		item.OnPointerUp(pointer);
-		Engine.Frame();
 	}
 
 	/// <summary>Buys an object at the black market and places it from the warehouse at a spot.</summary>
@@ -525,7 +504,7 @@ public class EditorTests : GameTest
 	/// <summary>A serialized field of a component, or a component on the object it holds.</summary>
 	static object Field(object target, string field, string part = null)
 	{
-		object value = target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target);
+		object value = Field<object>(target, field);
 		return part == null ? value : ((GameObject)value).GetComponents<Component>().First(c => c.GetType().Name == part);
 	}
 
@@ -588,10 +567,5 @@ public class EditorTests : GameTest
 		Engine.Frame();
 		Device.touches.Clear();
 		Engine.Frame();
-	}
-
-	int Requests(string path)
-	{
-		lock (server.State) return server.State.Received.Count(r => r.Path.StartsWith(path));
 	}
 }

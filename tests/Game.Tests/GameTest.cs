@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
 using StandIn;
@@ -21,8 +22,7 @@ public abstract class GameTest : IDisposable
 	protected GameTest()
 	{
 		data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(data);
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", data);
+		Folder(data);
 		server = new GameServer.Server();
 		server.Start();
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
@@ -74,6 +74,96 @@ public abstract class GameTest : IDisposable
 	}
 
 	protected T Find<T>() where T : Component { return Engine.Find<T>(); }
+
+	/// <summary>The persistent-data folder of the device the next start runs on.</summary>
+	protected static void Folder(string folder)
+	{
+		Directory.CreateDirectory(folder);
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", folder);
+	}
+
+	/// <summary>A returning player: the server's record of this id (which the caller may fill in) and
+	/// a save past the first tutorial, in scene 1, at this stage of the menu tutorial (8: done), with
+	/// what the caller adds.</summary>
+	protected void ReturningPlayer(string id = "1000", int tutorialMenu = 0, Action<GameServer.Player> onServer = null, Action save = null)
+	{
+		lock (server.State)
+		{
+			GameServer.Player player = server.State.Player(id);
+			onServer?.Invoke(player);
+		}
+		PlayerSave.SetString("PlayerID", id);
+		PlayerSave.SetInt("PrivacyPolicy", 1);
+		PlayerSave.SetInt("PanelBeta", 1);
+		PlayerSave.SetString("AplicationVersion", Application.version);
+		PlayerSave.SetInt("Tutorial", 1);
+		PlayerSave.SetInt("SceneGamePlayer", 1);
+		PlayerSave.SetInt("TutorialMenu", tutorialMenu);
+		save?.Invoke();
+		PlayerSave.Save();
+	}
+
+	/// <summary>The returning player (by default done with the menu tutorial) starts up to the main
+	/// scene's menu.</summary>
+	protected void Menu(Action<GameServer.Player> onServer = null, Action save = null, string id = "1000", int tutorialMenu = 8, float settle = 3)
+	{
+		ReturningPlayer(id, tutorialMenu, onServer, save);
+		Boot();
+		InMenu(settle);
+	}
+
+	/// <summary>The same device starts once more, up to the menu.</summary>
+	protected void MenuAgain()
+	{
+		Restart();
+		PlayerSave.Load();
+		Boot();
+		InMenu();
+	}
+
+	/// <summary>Waits until the main scene has loaded in Menu mode (the save, the all-data reply and
+	/// the base upload read), then lets it run for the seconds given.</summary>
+	protected void InMenu(float settle = 3)
+	{
+		Until(() => Engine.ActiveScene == "Scene_1" && ControlGame.instance != null && !ControlGame.instance.waitLoadSave && NetworkAsync.Profile.ProfilePlayer.allData != null && PlayerSave.GetInt("LoadBaseStart") == 1, 120, "menu entered");
+		Engine.Run(settle);
+	}
+
+	/// <summary>How many requests the server stand-in received on paths that start so.</summary>
+	protected int Requests(string path)
+	{
+		lock (server.State) return server.State.Received.Count(r => r.Path.StartsWith(path));
+	}
+
+	protected GameServer.Request Last(string path)
+	{
+		lock (server.State) return server.State.Received.Last(r => r.Path == path);
+	}
+
+	/// <summary>A serialized field of an object.</summary>
+	protected static T Field<T>(object target, string name)
+	{
+		return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
+	}
+
+	/// <summary>The OK button of the message panel.</summary>
+	protected static void Ok()
+	{
+		PanelOk.Panel().transform.Find("ButtonYes").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+	}
+
+	/// <summary>The text of a button's label.</summary>
+	protected static string Label(GameObject button) { return button.transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text; }
+
+	/// <summary>Picks an inventory item up and drops it on a cell, as a finger would.</summary>
+	protected static void Drop(InventaryItem item, Transform cell)
+	{
+		UnityEngine.EventSystems.PointerEventData finger = new UnityEngine.EventSystems.PointerEventData(null) { position = cell.position };
+		item.OnPointerDown(finger);
+		item.OnDrag(finger);
+		item.OnPointerUp(finger);
+		Engine.Frame();
+	}
 
 	public void Dispose()
 	{

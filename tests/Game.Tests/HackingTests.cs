@@ -1,7 +1,6 @@
 // Hacking in a raid: the console and the server of a rival's base hacked through the mini-game
 // that the action button over them opens, its payout, its restarts for gold or one video.
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using BaseSaveSystem;
 using StandIn;
@@ -9,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class HackingTests : GameTest
+public class HackingTests : RaidTest
 {
 	[Fact]
 	public void AWonHackOfTheServerPaysItsCryptoAndInfoIntoTheRaidAndTheHud()
@@ -107,7 +106,7 @@ public class HackingTests : GameTest
 		GameObject light = Field<GameObject>(camera, "lightActive");
 		Until(() => light.activeSelf, 15, "the camera on");
 		GameObject console = ControlGame.instance.consoleCamera.gameObject;
-		Walk(console.transform);
+		Walk(console.transform.position);
 		// Five seconds of hacking (its Time upgrade at level 0), counted down over the console.
 		List<GameObject> timers = Field<List<GameObject>>(CanvasFallow.instance, "timerPanelTarget");
 		HackingDraw draw = Field<List<HackingDraw>>(CanvasFallow.instance, "timerPanel")[timers.IndexOf(console)];
@@ -121,59 +120,21 @@ public class HackingTests : GameTest
 	/// after the given changes, raided by a player holding the given gold.</summary>
 	void Raid(int gold = 0, System.Action rival = null)
 	{
-		Folder(Path.Combine(data, "2000"));
-		Menu("2000");
-		rival?.Invoke();
-		Engine.Run(0.5f);
-		int uploads = Received("/Replica/Saves/setBaseNew.php");
-		BaseSaveControl.Save(ControlGame.instance);
-		Until(() => Received("/Replica/Saves/setBaseNew.php") > uploads, 10, "base uploaded");
-		Restart();
-		Folder(data);
-		Menu("1000");
+		Rival("2000", rival);
+		Raider("1000");
 		EncriptValue.SetInt("Gold", gold);
-		InventaryControll.SetCell("InventaryPlayer_", 5, "Item40", 1, true);
-		FindEnemy.instance.Open();
-		Engine.Run(1);
-		FindEnemy.instance.Attack();
-		Until(() => ControlGame._typeGame == ControlGame.TypeGame.Game && ControlGame.instance != null && !ControlGame.instance.waitLoadSave && PlayerController.instance != null, 60, "level loaded");
-		Engine.Run(1);
+		Attack();
 		LevelMenu.instance.SetGun();
-	}
-
-	/// <summary>An object the rival's game ships and places as its editor does.</summary>
-	static void Place(string prefab, Vector3 at, float heading)
-	{
-		int n = BaseSaveControl.GetFreeId();
-		BaseSaveControl.SetObj(n, prefab, prefab + " " + n, BlackMarcket.instance.ListParametr(prefab));
-		GameObject obj = BaseSaveControl.CreateObj(n);
-		obj.transform.position = at;
-		obj.transform.rotation = Quaternion.Euler(0, heading, 0);
 	}
 
 	/// <summary>Walks the hero onto the object and presses the action button over it.</summary>
 	HackingObj Open(string name)
 	{
 		Transform target = GameObject.Find(name).transform;
-		Walk(target);
+		Walk(target.position);
 		Button(target).Click();
 		Engine.Run(0.5f);
 		return target.GetComponent<HackingObj>();
-	}
-
-	/// <summary>Holds the stick toward the object until the hero stands on it.</summary>
-	void Walk(Transform target)
-	{
-		Until(() =>
-		{
-			Vector3 way = target.position - PlayerController.instance.transform.position;
-			way.y = 0;
-			Device.axes["Horizontal"] = Mathf.Clamp(way.x * 4, -1, 1);
-			Device.axes["Vertical"] = Mathf.Clamp(way.z * 4, -1, 1);
-			return way.magnitude < 0.1f;
-		}, 20, "hero at " + target.name);
-		Device.axes.Clear();
-		Engine.Run(0.5f);
 	}
 
 	static ButtonItem Button(Transform target)
@@ -206,36 +167,5 @@ public class HackingTests : GameTest
 		HackingGameController.instance.Click(true);
 		Engine.Frame();
 		Assert.True(obj.lose);
-	}
-
-	static T Field<T>(object target, string field)
-	{
-		return (T)target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target);
-	}
-
-	void Menu(string id)
-	{
-		lock (server.State) server.State.Player(id).Values["Scene"] = "1";
-		PlayerSave.SetString("PlayerID", id);
-		PlayerSave.SetInt("PrivacyPolicy", 1);
-		PlayerSave.SetInt("PanelBeta", 1);
-		PlayerSave.SetString("AplicationVersion", Application.version);
-		PlayerSave.SetInt("Tutorial", 1);
-		PlayerSave.SetInt("SceneGamePlayer", 1);
-		PlayerSave.Save();
-		Boot();
-		Until(() => ControlGame.instance != null && !ControlGame.instance.waitLoadSave && PlayerSave.GetInt("LoadBaseStart") == 1, 120, "menu of " + id);
-		Engine.Run(1);
-	}
-
-	static void Folder(string folder)
-	{
-		Directory.CreateDirectory(folder);
-		System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", folder);
-	}
-
-	int Received(string path)
-	{
-		lock (server.State) return server.State.Received.Count(r => r.Path == path);
 	}
 }

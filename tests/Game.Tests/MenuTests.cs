@@ -16,7 +16,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void AReturningPlayerEntersTheMenuAndTheTopBarShowsTheServerValues()
 	{
-		Enter(p => { p.Values["Gold"] = "120"; p.Values["Crypto"] = "3400"; p.Values["Name"] = "Shadow"; p.Values["Rang"] = "2"; });
+		Menu(p => { p.Values["Gold"] = "120"; p.Values["Crypto"] = "3400"; p.Values["Name"] = "Shadow"; p.Values["Rang"] = "2"; });
 		Assert.Equal(ControlGame.TypeGame.Menu, ControlGame._typeGame);
 		Assert.True(ControlGame.menu.activeSelf && !ControlGame.game.activeSelf && !ControlGame.change.activeSelf);
 		Assert.Equal("120", UIMenu.instance.goldText[0].text);
@@ -41,7 +41,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void ProfileValuesReachTheServerSignedInOneBatchAndAMailIsSent()
 	{
-		Enter();
+		Menu();
 		int before = Requests("/Replica/Value/setValue.php");
 		ProfilePlayer.Set("Icon", "3");
 		ProfilePlayer.Set("Sex", "Male");
@@ -68,7 +68,7 @@ public class MenuTests : GameTest
 	public void ALevelUpPaysItsRewardOnceAndSavesIt()
 	{
 		// Score 9604 = (2 * 49)^2 is level 2: sqrt(2 * 3500000) = 2645 crypto, sqrt(2 * 300) = 24 gold.
-		Enter(p => { p.Values["Crypto"] = "1000"; p.Values["Gold"] = "10"; }, () => PlayerSave.SetInt("LvlPlayerScore", 9604));
+		Menu(p => { p.Values["Crypto"] = "1000"; p.Values["Gold"] = "10"; }, () => PlayerSave.SetInt("LvlPlayerScore", 9604));
 		Engine.Run(1);
 		Assert.Equal("2", UIMenu.instance.lvlPlayerText.text);
 		Assert.Equal(3645, EncriptValue.GetInt("Crypto"));
@@ -92,7 +92,7 @@ public class MenuTests : GameTest
 	{
 		// 35 minutes at one point in 10 minutes: 3 points, the stamp moves on by 30 minutes.
 		long stamp = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 35 * 60;
-		Enter(null, () => { PlayerSave.SetInt("Room_0", 1); PlayerSave.SetInt("Energy", 5); PlayerSave.SetInt("MaxEnergy", 20); PlayerSave.SetString("EnergyTime", stamp.ToString()); });
+		Menu(null, () => { PlayerSave.SetInt("Room_0", 1); PlayerSave.SetInt("Energy", 5); PlayerSave.SetInt("MaxEnergy", 20); PlayerSave.SetString("EnergyTime", stamp.ToString()); });
 		Assert.Equal(8, PlayerSave.GetInt("Energy"));
 		Assert.Equal((stamp + 30 * 60).ToString(), PlayerSave.GetString("EnergyTime"));
 		Assert.Equal("8/20", UIMenu.instance.energyText.text);
@@ -103,7 +103,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void EnoughInfoRaisesTheRank()
 	{
-		Enter(p => p.Values["Info"] = "1500");
+		Menu(p => p.Values["Info"] = "1500");
 		RangController rang = RangController.instance;
 		rang.Open();
 		Engine.Run(0.5f);
@@ -120,7 +120,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void RenameSendsTheNameAndATakenNameIsRefused()
 	{
-		Enter(p => p.Values["Name"] = "Shadow");
+		Menu(p => p.Values["Name"] = "Shadow");
 		lock (server.State) server.State.Player("1001").Values["Name"] = "Taken";
 		Statistic stat = Statistic.instance;
 		stat.Open();
@@ -144,7 +144,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void ANameShorterThanAllowedIsRefused()
 	{
-		Enter();
+		Menu();
 		int before = Requests("/Replica/Value/setValue.php");
 		SettingMenu.Settings settings = SettingMenu.Settings.instance;
 		InputField name = Field<InputField>(settings, "inputName");
@@ -163,7 +163,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void AFinishedDailyQuestGivesAFreeBox()
 	{
-		Enter();
+		Menu();
 		int quest = PlayerSave.GetInt("NumberDailyQuest");
 		Assert.InRange(quest, 0, 23);
 		DailyQuest.Set(quest, DailyQuest.instance.quests[quest].valueToEnd);
@@ -181,7 +181,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void ADoneQuestPaysItsAwardAndIsReplaced()
 	{
-		Enter();
+		Menu();
 		Quest.instance.OpenQuest();
 		List<QuestPanel> panels = Field<List<QuestPanel>>(Quest.instance, "objQuest");
 		Assert.Equal(3, panels.Count);
@@ -203,7 +203,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void TheAttacksOnMyBaseListTheRaiderWhoseProfileOpens()
 	{
-		Enter(p =>
+		Menu(p =>
 		{
 			p.Values["ViewAttack"] = "1";
 			p.Attacks.Add(new Dictionary<string, string> { ["id"] = "1001", ["name"] = "Rival", ["name_alliance"] = "", ["info"] = "50", ["crypto"] = "300", ["status"] = "0", ["attack"] = "0" });
@@ -232,7 +232,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void ACryptoRefundIsTakenOnce()
 	{
-		Enter(p => { p.Values["Crypto"] = "100"; p.Values["CryptoRestart"] = "500"; });
+		Menu(p => { p.Values["Crypto"] = "100"; p.Values["CryptoRestart"] = "500"; });
 		Text amount = Field<Text>(CryptoRestart.instance, "crypto");
 		Assert.Equal("500", amount.text);
 		Assert.True(amount.transform.parent.gameObject.activeSelf);
@@ -252,7 +252,7 @@ public class MenuTests : GameTest
 	{
 		// The main scene was shown before in this session.
 		Interview.firstOpen = true;
-		Enter();
+		Menu();
 		CanvasInterview survey = Find<CanvasInterview>();
 		int id = Field<int>(survey, "questionId");
 		Assert.Equal(LocalizationManager.GetWord("Feedback_" + id), Field<Text>(survey, "textQuestion").text);
@@ -268,7 +268,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void PushIsSetUpOnceAndItsIdReachesTheProfile()
 	{
-		Enter();
+		Menu();
 		OneSignal.Builder push = OneSignal.builder;
 		Assert.True(push.initialized);
 		lock (server.State) Assert.NotEqual("0", server.State.Player("1000").Get("id_Push"));
@@ -280,7 +280,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void AnErrorIsReportedToSupportOnce()
 	{
-		Enter();
+		Menu();
 		Debug.LogError("Broken menu");
 		Debug.LogError("Broken menu");
 		Engine.Run(1);
@@ -290,7 +290,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void ChangedSettingsAreSavedAndReadBack()
 	{
-		Enter();
+		Menu();
 		SettingMenu.Settings settings = SettingMenu.Settings.instance;
 		Field<Slider>(settings, "musicSlider").value = 0.4f;
 		settings.VolumeMusic();
@@ -304,8 +304,7 @@ public class MenuTests : GameTest
 		Assert.StartsWith("mailto:", Application.openedUrls.Last());
 		Engine.Run(3);
 		lock (server.State) Assert.Equal("1", server.State.Player("1000").Get("push_resolution"));
-		Restart();
-		Enter(again: true);
+		MenuAgain();
 		settings = SettingMenu.Settings.instance;
 		settings.Open();
 		Assert.Equal(0.4f, Field<Slider>(settings, "musicSlider").value);
@@ -318,9 +317,9 @@ public class MenuTests : GameTest
 	[Fact]
 	public void RemovingTheAccountDeletesItOnTheServerAndHere()
 	{
-		Enter();
+		Menu();
 		SettingMenu.Settings.instance.OpenRemoveAccount();
-		PanelOk.Panel().transform.Find("ButtonYes").GetComponent<Button>().onClick.Invoke();
+		Ok();
 		Until(() => Engine.ActiveScene == "load", 10, "back to load");
 		GameServer.Request remove = Last("/Replica/ProfilePlayer/remove.php");
 		lock (server.State)
@@ -334,7 +333,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void TheControlLayoutMovesAndScalesAButtonAndKeepsIt()
 	{
-		Enter();
+		Menu();
 		SettingButton layout = SettingButton.instance;
 		ButtonPosition button = Field<ButtonPosition[]>(layout, "button")[0];
 		RectTransform rect = button.GetComponent<RectTransform>();
@@ -361,7 +360,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void HelpLeadsFromASectionToATopicAndInfoButtonsExplain()
 	{
-		Enter();
+		Menu();
 		Help help = Help.instance;
 		help.Open();
 		List<GameObject> buttons = Field<List<GameObject>>(help, "listPanels");
@@ -380,7 +379,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void TheMenuPlaysItsMusicAndButtonSounds()
 	{
-		Enter();
+		Menu();
 		AudioSource music = ControlGame.instance.GetComponent<AudioSource>();
 		Assert.True(music.isPlaying);
 		Assert.StartsWith("one", music.clip.name);
@@ -391,7 +390,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void ALongPressShowsATooltipAndAShortOneDoesNot()
 	{
-		Enter();
+		Menu();
 		Reference.CallReference call = Engine.Placeholder("Item", ControlGame.menu.transform, true).AddComponent<Reference.CallReference>();
 		call.Set("Teleport", "Teleport_MaxEnergy_des");
 		Engine.Frame();
@@ -413,52 +412,12 @@ public class MenuTests : GameTest
 	[Fact]
 	public void EscapeAsksWhetherToQuit()
 	{
-		Enter();
+		Menu();
 		Device.Press("Escape");
 		Engine.Frame();
 		Engine.Frame();
 		GameObject quit = Field<GameObject>(MainMenu.instance, "quit");
 		Assert.True(quit.activeSelf);
 		Assert.Equal(LocalizationManager.GetWord("Quit_0"), Field<Text[]>(quit.GetComponent<QuitPanel>(), "lang")[0].text);
-	}
-
-	/// <summary>A returning player (whose server record and save the callers may fill in) reaches
-	/// the main scene in Menu mode and the all-data reply is read; again: the same device starts
-	/// once more.</summary>
-	void Enter(Action<GameServer.Player> onServer = null, Action save = null, bool again = false)
-	{
-		if (again)
-			PlayerSave.Load();
-		else
-		{
-			lock (server.State) onServer?.Invoke(server.State.Player("1000"));
-			PlayerSave.SetString("PlayerID", "1000");
-			PlayerSave.SetInt("PrivacyPolicy", 1);
-			PlayerSave.SetInt("PanelBeta", 1);
-			PlayerSave.SetString("AplicationVersion", Application.version);
-			PlayerSave.SetInt("Tutorial", 1);
-			PlayerSave.SetInt("SceneGamePlayer", 1);
-			PlayerSave.SetInt("TutorialMenu", 8);
-			save?.Invoke();
-			PlayerSave.Save();
-		}
-		Boot();
-		Until(() => ControlGame.instance != null && !ControlGame.instance.waitLoadSave && ProfilePlayer.allData != null, 120, "menu entered");
-		Engine.Run(3);
-	}
-
-	int Requests(string path)
-	{
-		lock (server.State) return server.State.Received.Count(r => r.Path == path);
-	}
-
-	GameServer.Request Last(string path)
-	{
-		lock (server.State) return server.State.Received.Last(r => r.Path == path);
-	}
-
-	static T Field<T>(object target, string name)
-	{
-		return (T)target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target);
 	}
 }

@@ -2,15 +2,13 @@
 // uploaded) loaded as the level, the hero, loot, the exit, the results and their upload, the
 // alarm, revenge and watching a base.
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using BaseSaveSystem;
 using StandIn;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-public class RaidTests : GameTest
+public class RaidTests : RaidTest
 {
 	[Fact]
 	public void AnAttackSpendsEnergyAndLoadsTheRivalsBaseAsTheLevel()
@@ -45,7 +43,7 @@ public class RaidTests : GameTest
 		Assert.True(Field<GameObject>(Energy.instance, "panel").activeSelf);
 		Assert.Equal(2, PlayerSave.GetInt("Energy"));
 		Assert.Equal(ControlGame.TypeGame.Menu, ControlGame._typeGame);
-		Assert.Equal(0, Received("/Replica/ServerTime/getUTC.php"));
+		Assert.Equal(0, Requests("/Replica/ServerTime/getUTC.php"));
 	}
 
 	[Fact]
@@ -111,7 +109,7 @@ public class RaidTests : GameTest
 		InventaryItem loot = panel.cellsBox.cells[0].cell.GetComponentInChildren<InventaryItem>();
 		Assert.Equal(item, loot.name);
 		int free = InventaryControll.FreeCellNumber("InventaryPlayer_");
-		Drag(loot, panel.cells.cells[free].cell);
+		Drop(loot, panel.cells.cells[free].cell);
 		Assert.Equal(item, InventaryControll.GetCellName("InventaryPlayer_", free));
 		LevelMenu.instance.ItemEnemy(false);
 		Walk(new Vector3(0, 0, -3.5f));
@@ -290,120 +288,22 @@ public class RaidTests : GameTest
 		Victim("2000");
 		Raider("1000");
 		Taps.Run(RaidTaps, 200);
-		Assert.Equal(1, Received("/Replica/Attack/setAfterHacking_new.php"));
+		Assert.Equal(1, Requests("/Replica/Attack/setAfterHacking_new.php"));
 		Until(() => ControlGame._typeGame == ControlGame.TypeGame.Menu && ControlGame.instance != null && !ControlGame.instance.waitLoadSave, 60, "back in the menu");
 	}
 
-	/// <summary>A rival whose own game, on its first Menu-mode visit (in a data folder of its own),
-	/// uploaded its base, with a guard at each given point and heading as the editor saves one.</summary>
+	/// <summary>A rival with a guard at each given point and heading.</summary>
 	void Victim(string id, params (Vector3 at, float heading)[] guards)
 	{
-		Folder(Path.Combine(data, id));
-		Menu(id);
-		foreach ((Vector3 at, float heading) in guards)
+		Rival(id, () =>
 		{
-			// Shipped by the black market, then placed as the editor places it.
-			int n = BaseSaveControl.GetFreeId();
-			BaseSaveControl.SetObj(n, "Enemy", "Guard " + n, BlackMarcket.instance.ListParametr(BlackMarcket.TypeShop.Enemy));
-			GameObject guard = BaseSaveControl.CreateObj(n);
-			guard.transform.position = at;
-			guard.transform.rotation = Quaternion.Euler(0, heading, 0);
-		}
-		Engine.Run(0.5f);
-		int uploads = Received("/Replica/Saves/setBaseNew.php");
-		BaseSaveControl.Save(ControlGame.instance);
-		Until(() => Received("/Replica/Saves/setBaseNew.php") > uploads, 10, "base uploaded");
-		lock (server.State) server.State.Player(id).Values["Name"] = "Rival " + id;
-		Restart();
-		Folder(data);
-	}
-
-	/// <summary>The raiding player, with a gun, in the menu of its own base.</summary>
-	void Raider(string id)
-	{
-		Menu(id);
-		InventaryControll.SetCell("InventaryPlayer_", 5, "Item40", 1, true);
-	}
-
-	/// <summary>Attacks the rival the browser shows first, up to the loaded level.</summary>
-	void Attack(bool loot = false)
-	{
-		FindEnemy.instance.Open();
-		Engine.Run(1);
-		FindEnemy.instance.Attack();
-		Until(() => ControlGame._typeGame == ControlGame.TypeGame.Game && Find<GameControllInLevel>() != null, 60, "level scene");
-		if (loot)
-		{
-			// The containers roll two seconds into the level: these hold loot and PCs pay crypto.
-			GameControllInLevel.instance.chanceItem = new List<float> { 1, 0 };
-			GameControllInLevel.instance.chacnePC = new List<float> { 1, 0, 0 };
-		}
-		Until(() => Level(), 60, "level loaded");
-		Engine.Run(1);
-	}
-
-	static bool Level()
-	{
-		return ControlGame._typeGame == ControlGame.TypeGame.Game && ControlGame.instance != null && !ControlGame.instance.waitLoadSave && PlayerController.instance != null;
-	}
-
-	/// <summary>Holds the stick toward the point until the hero stands on it.</summary>
-	void Walk(Vector3 to)
-	{
-		Until(() =>
-		{
-			Vector3 way = to - PlayerController.instance.transform.position;
-			way.y = 0;
-			Device.axes["Horizontal"] = Mathf.Clamp(way.x * 4, -1, 1);
-			Device.axes["Vertical"] = Mathf.Clamp(way.z * 4, -1, 1);
-			return way.magnitude < 0.1f;
-		}, 20, "hero at " + to);
-		Device.axes.Clear();
-		Engine.Run(0.5f);
-	}
-
-	/// <summary>Drags an inventory item onto a cell, as a finger would.</summary>
-	static void Drag(InventaryItem item, Transform cell)
-	{
-		PointerEventData finger = new PointerEventData(null) { position = cell.position };
-		item.OnPointerDown(finger);
-		item.OnDrag(finger);
-		item.OnPointerUp(finger);
+			foreach ((Vector3 at, float heading) in guards)
+				Place("Enemy", at, heading);
+		});
 	}
 
 	static T Last<T>(string name = null) where T : Component
 	{
 		return Engine.Objects().Where(g => g.activeInHierarchy && (name == null || g.name == name)).SelectMany(g => g.GetComponents<T>()).Last();
-	}
-
-	static T Field<T>(object target, string field)
-	{
-		return (T)target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target);
-	}
-
-	void Menu(string id)
-	{
-		lock (server.State) server.State.Player(id).Values["Scene"] = "1";
-		PlayerSave.SetString("PlayerID", id);
-		PlayerSave.SetInt("PrivacyPolicy", 1);
-		PlayerSave.SetInt("PanelBeta", 1);
-		PlayerSave.SetString("AplicationVersion", Application.version);
-		PlayerSave.SetInt("Tutorial", 1);
-		PlayerSave.SetInt("SceneGamePlayer", 1);
-		PlayerSave.Save();
-		Boot();
-		Until(() => ControlGame.instance != null && !ControlGame.instance.waitLoadSave && PlayerSave.GetInt("LoadBaseStart") == 1, 120, "menu of " + id);
-		Engine.Run(1);
-	}
-
-	static void Folder(string folder)
-	{
-		Directory.CreateDirectory(folder);
-		System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", folder);
-	}
-
-	int Received(string path)
-	{
-		lock (server.State) return server.State.Received.Count(r => r.Path == path);
 	}
 }

@@ -6,7 +6,6 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Text.Json.Nodes;
-using NetworkAsync.Profile;
 using StandIn;
 using UnityEngine;
 using UnityEngine.UI;
@@ -18,7 +17,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void ABlackMarketPurchaseTakesTheCryptoShipsOnTheServersTimeAndLandsInTheWarehouse()
 	{
-		Enter(p => p.Values["Crypto"] = "5000");
+		Menu(p => p.Values["Crypto"] = "5000");
 		BlackMarcket bm = Market(1);
 		ItemBlackMarcket enemy = Tile(T.Enemy);
 		// The first guard costs (1 * 56)^2 crypto and ships in 2 minutes.
@@ -42,7 +41,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void BuyingWithTooLittleCryptoIsRefusedAndOpensTheCryptoShop()
 	{
-		Enter(p => p.Values["Crypto"] = "3000");
+		Menu(p => p.Values["Crypto"] = "3000");
 		BlackMarcket bm = Market(1);
 		Click(Tile(T.Enemy).button);
 		bm.Buy();
@@ -56,7 +55,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void AShippingBlocksTheNextPurchaseAndGoldEndsItAtOnce()
 	{
-		Enter(p => { p.Values["Crypto"] = "9000"; p.Values["Gold"] = "100"; });
+		Menu(p => { p.Values["Crypto"] = "9000"; p.Values["Gold"] = "100"; });
 		BlackMarcket bm = Market(1);
 		ItemBlackMarcket enemy = Tile(T.Enemy);
 		Click(enemy.button);
@@ -79,7 +78,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void BuyNowPaysGoldAndDeliversAtOnce()
 	{
-		Enter(p => p.Values["Gold"] = "100");
+		Menu(p => p.Values["Gold"] = "100");
 		BlackMarcket bm = Market(1);
 		ItemBlackMarcket serverTile = Tile(T.Server);
 		serverTile.ClickBuyNow();
@@ -96,7 +95,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void AnItemWithoutShippingLandsInTheInventory()
 	{
-		Enter(p => p.Values["Crypto"] = "1000");
+		Menu(p => p.Values["Crypto"] = "1000");
 		BlackMarcket bm = Market(0);
 		Click(Tile(T.Battary).button);
 		bm.Buy();
@@ -109,7 +108,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void AShippingGoesOnAfterARestartUntilTheServersTime()
 	{
-		Enter(p => p.Values["Crypto"] = "5000");
+		Menu(p => p.Values["Crypto"] = "5000");
 		BlackMarcket bm = Market(1);
 		Click(Tile(T.Enemy).button);
 		bm.Buy();
@@ -131,7 +130,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void APaidBoxGrantsThePrizesTheServerDrewAndTakesItsPrice()
 	{
-		Enter(p => p.Values["Gold"] = "100");
+		Menu(p => p.Values["Gold"] = "100");
 		Func<string> drawn = Record("/Replica/Gatcha/getItem.php");
 		GatchaController.instance.OpenBox(0);
 		Until(() => drawn() != null && PlayerSave.GetInt("GatchaAttempt") == 1, 10, "box opened");
@@ -148,7 +147,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void AVideoBoxIsFreeAndTheNextVideoWaitsForTheServersTimer()
 	{
-		Enter(p => p.Values["Gold"] = "100");
+		Menu(p => p.Values["Gold"] = "100");
 		GatchaController gatcha = GatchaController.instance;
 		GameObject video = Field<GameObject[]>(gatcha, "buttonsVideo")[0];
 		Until(() => video.activeSelf, 5, "video offered");
@@ -179,7 +178,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void ABoxTheGoldDoesNotCoverIsRefused()
 	{
-		Enter(p => p.Values["Gold"] = "20");
+		Menu(p => p.Values["Gold"] = "20");
 		GatchaController.instance.OpenBox(0);
 		Engine.Run(2);
 		Assert.True(UIMenu.instance.goldShopPanel.activeSelf);
@@ -195,7 +194,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void TheDailyShopSellsACardForPoints()
 	{
-		Enter(p => p.Values["BPoints"] = "100");
+		Menu(p => p.Values["BPoints"] = "100");
 		UIMenu.OpenShop(UIMenu.ShopPanel.EveryDay);
 		EveryDayShop shop = EveryDayShop.instance;
 		shop.Open();
@@ -212,7 +211,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void AnUnpaidPurchaseFailsAndGrantsNothing()
 	{
-		Enter(p => { p.Values["Gold"] = "100"; p.Values["Crypto"] = "1000"; p.Values["CryptoSafe"] = "100000"; });
+		Menu(p => { p.Values["Gold"] = "100"; p.Values["Crypto"] = "1000"; p.Values["CryptoSafe"] = "100000"; });
 		Purhaser shop = Purhaser.instance;
 		// A full safe box offers itself on entry.
 		Assert.True(shop.panelOfferSafebox.activeSelf);
@@ -233,7 +232,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void APaidPurchaseWhoseReceiptFailsTheGamesCheckIsRefused()
 	{
-		Enter(p => p.Values["Gold"] = "100");
+		Menu(p => p.Values["Gold"] = "100");
 		Billing.PayNext(Receipt(Purhaser.kProduct_gold_1));
 		ShopLevel.instance.Buy(1);
 		Until(() => PanelOk.text == LocalizationManager.GetWord("FakePurchase"), 5, "refused");
@@ -247,7 +246,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void TheFourthRefusedReceiptReportsTheBan()
 	{
-		Enter();
+		Menu();
 		for (int i = 0; i < 4; i++)
 		{
 			Assert.Equal(0, Requests("/Replica/ProfilePlayer/setBan.php"));
@@ -264,7 +263,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void ASaleRunsOnItsDayAndTheNextIsSetTenDaysOn()
 	{
-		Enter(null, () => { PlayerSave.SetInt("TimeDiscount", DateTime.Now.DayOfYear); PlayerSave.SetInt("TimeDiscountNum", 10); });
+		Menu(null, () => { PlayerSave.SetInt("TimeDiscount", DateTime.Now.DayOfYear); PlayerSave.SetInt("TimeDiscountNum", 10); });
 		Discount sale = Find<Discount>();
 		Assert.Equal(1, PlayerSave.GetInt("Discount"));
 		Assert.Equal(DateTime.Now.Day + 1, PlayerSave.GetInt("TimeSale"));
@@ -281,7 +280,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void ASpendWaitsForTheInternetCheckAndStopsWithoutIt()
 	{
-		Enter(p => p.Values["Gold"] = "100");
+		Menu(p => p.Values["Gold"] = "100");
 		// A good check holds for a minute.
 		Engine.Run(61);
 		server.Stop();
@@ -324,39 +323,7 @@ public class ShopTests : GameTest
 
 	static ItemBlackMarcket Tile(T type) { return BlackMarcket.instance.itemList.First(i => i.type == type); }
 
-	static string Label(ItemBlackMarcket tile) { return tile.button.transform.Find("Text").GetComponent<Text>().text; }
+	static string Label(ItemBlackMarcket tile) { return Label(tile.button); }
 
 	static void Click(GameObject button) { button.GetComponent<Button>().onClick.Invoke(); }
-
-	void Enter(Action<GameServer.Player> onServer = null, Action save = null)
-	{
-		lock (server.State) onServer?.Invoke(server.State.Player("1000"));
-		PlayerSave.SetString("PlayerID", "1000");
-		PlayerSave.SetInt("PrivacyPolicy", 1);
-		PlayerSave.SetInt("PanelBeta", 1);
-		PlayerSave.SetString("AplicationVersion", Application.version);
-		PlayerSave.SetInt("Tutorial", 1);
-		PlayerSave.SetInt("SceneGamePlayer", 1);
-		PlayerSave.SetInt("TutorialMenu", 8);
-		save?.Invoke();
-		PlayerSave.Save();
-		Boot();
-		Until(() => ControlGame.instance != null && !ControlGame.instance.waitLoadSave && ProfilePlayer.allData != null, 120, "menu entered");
-		Engine.Run(3);
-	}
-
-	int Requests(string path)
-	{
-		lock (server.State) return server.State.Received.Count(r => r.Path == path);
-	}
-
-	GameServer.Request Last(string path)
-	{
-		lock (server.State) return server.State.Received.Last(r => r.Path == path);
-	}
-
-	static TF Field<TF>(object target, string name)
-	{
-		return (TF)target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target);
-	}
 }

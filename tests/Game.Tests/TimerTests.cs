@@ -5,7 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using NetworkAsync.Profile;
 using StandIn;
 using UnityEngine;
 using UnityEngine.UI;
@@ -16,24 +15,24 @@ public class TimerTests : GameTest
 	[Fact]
 	public void AnUpgradeIsPaidRunsUntilTheServersEndAndRaisesTheSavedLevel()
 	{
-		Enter(p => p.Values["Crypto"] = "5000", () => PlayerSave.SetInt("CardUsePlayer_Live0", 2));
+		Menu(p => p.Values["Crypto"] = "5000", () => PlayerSave.SetInt("CardUsePlayer_Live0", 2));
 		// Level 1 costs a quarter of its card's 400 crypto, rounded up to hundreds, and 10 minutes.
 		Upgrade("Player_Live").Improve();
 		Until(() => Timer("Improve") > 0, 10, "upgrade timer");
 		Assert.InRange(Timer("Improve") - Now(), 590, 600);
 		Assert.Equal(4900, EncriptValue.GetInt("Crypto"));
 		LaboratoryMenu.Open();
-		Assert.True(F<GameObject>(LaboratoryMenu.instance, "panelImprove").activeSelf);
-		Assert.Equal(LocalizationManager.GetWord("Player_Live"), F<Text>(LaboratoryMenu.instance, "labelImprove").text);
+		Assert.True(Field<GameObject>(LaboratoryMenu.instance, "panelImprove").activeSelf);
+		Assert.Equal(LocalizationManager.GetWord("Player_Live"), Field<Text>(LaboratoryMenu.instance, "labelImprove").text);
 		Later(9);
 		Assert.Equal(0, PlayerSave.GetInt("PlayerLiveLevel"));
 		// Under a minute is left.
-		Assert.Matches("^[0-9]+s$", F<Text>(LaboratoryMenu.instance, "timeImproveText").text);
+		Assert.Matches("^[0-9]+s$", Field<Text>(LaboratoryMenu.instance, "timeImproveText").text);
 		Later(1);
 		Until(() => PlayerSave.GetString("ImproveOjb") == "", 5, "upgrade finished");
 		Assert.StartsWith(LocalizationManager.GetWord("FinishImprove"), PanelOk.text);
 		Assert.Equal(110, Improvement.GetValue("Player", "Live", PlayerSave.GetInt("PlayerLiveLevel")));
-		Assert.False(F<GameObject>(LaboratoryMenu.instance, "panelImprove").activeSelf);
+		Assert.False(Field<GameObject>(LaboratoryMenu.instance, "panelImprove").activeSelf);
 		PlayerSave.Load();
 		Assert.Equal(1, PlayerSave.GetInt("PlayerLiveLevel"));
 	}
@@ -41,12 +40,12 @@ public class TimerTests : GameTest
 	[Fact]
 	public void GoldFinishesAnUpgradeAtOnceAndTooLittleGoldIsRefused()
 	{
-		Enter(p => { p.Values["Crypto"] = "5000"; p.Values["Gold"] = "2"; }, () => PlayerSave.SetInt("CardUsePlayer_Live0", 2));
+		Menu(p => { p.Values["Crypto"] = "5000"; p.Values["Gold"] = "2"; }, () => PlayerSave.SetInt("CardUsePlayer_Live0", 2));
 		PanelImprovement live = Upgrade("Player_Live");
 		live.Improve();
 		Engine.Run(3);
 		// 10 minutes at 10 / 3 minutes a gold cost 3 gold.
-		Assert.Equal("3", F<Text>(LaboratoryMenu.instance, "goldImproveEndText").text);
+		Assert.Equal("3", Field<Text>(LaboratoryMenu.instance, "goldImproveEndText").text);
 		live.GoldImprove();
 		Engine.Run(2);
 		Assert.True(UIMenu.instance.goldShopPanel.activeSelf);
@@ -64,8 +63,8 @@ public class TimerTests : GameTest
 	[Fact]
 	public void OneUpgradeRunsAtATimeAndEachNeedsItsLearnedCard()
 	{
-		Enter(p => p.Values["Crypto"] = "5000", () => { PlayerSave.SetInt("CardUsePlayer_Live0", 2); PlayerSave.SetInt("CardUsePlayer_Hack0", 2); });
-		Assert.True(F<GameObject>(Upgrade("Player_Lenght"), "objCard").activeSelf);
+		Menu(p => p.Values["Crypto"] = "5000", () => { PlayerSave.SetInt("CardUsePlayer_Live0", 2); PlayerSave.SetInt("CardUsePlayer_Hack0", 2); });
+		Assert.True(Field<GameObject>(Upgrade("Player_Lenght"), "objCard").activeSelf);
 		Upgrade("Player_Live").Improve();
 		Engine.Run(3);
 		Upgrade("Player_Hack").Improve();
@@ -78,7 +77,7 @@ public class TimerTests : GameTest
 	[Fact]
 	public void ACardIsAwardedSoldAndLearnedUntilTheServersEnd()
 	{
-		Enter(p => p.Values["Crypto"] = "1000", Veteran);
+		Menu(p => p.Values["Crypto"] = "1000", Veteran);
 		DrawningCard cards = DrawningCard.instance;
 		cards.TypeCreate("Player_Live", 0, true);
 		cards.TypeCreate("Player_Live", 0, true);
@@ -115,7 +114,7 @@ public class TimerTests : GameTest
 	[Fact]
 	public void GoldFinishesALearningAtOnceAndTooLittleGoldIsRefused()
 	{
-		Enter(p => { p.Values["Crypto"] = "1000"; p.Values["Gold"] = "5"; }, Veteran);
+		Menu(p => { p.Values["Crypto"] = "1000"; p.Values["Gold"] = "5"; }, Veteran);
 		DrawningCard cards = DrawningCard.instance;
 		cards.TypeCreate("Player_Hack", 0);
 		Pick(cards).But();
@@ -123,7 +122,7 @@ public class TimerTests : GameTest
 		cards.Learn();
 		Engine.Run(3);
 		// 15 minutes at 15 / 10 minutes a gold cost 10 gold.
-		Assert.Equal("10", F<Text>(LaboratoryMenu.instance, "goldLearnEndText").text);
+		Assert.Equal("10", Field<Text>(LaboratoryMenu.instance, "goldLearnEndText").text);
 		cards.GoldFinish();
 		Engine.Run(2);
 		Assert.True(UIMenu.instance.goldShopPanel.activeSelf);
@@ -138,7 +137,7 @@ public class TimerTests : GameTest
 	[Fact]
 	public void InfoIsDecodedUntilTheServersEndDealsCardsAndIsLockedOntoAFlashDrive()
 	{
-		Enter(p => p.Values["InfoEncript"] = "100", () => InventaryControll.SetCell("InventaryFlash_", 0, "Item20", 1));
+		Menu(p => p.Values["InfoEncript"] = "100", () => InventaryControll.SetCell("InventaryFlash_", 0, "Item20", 1));
 		TranscriptInfo decode = TranscriptInfo.instance;
 		decode.Open();
 		decode.AllBuffer();
@@ -159,7 +158,7 @@ public class TimerTests : GameTest
 		LockedInfo locked = LockedInfo.instance;
 		locked.Open();
 		locked.Move();
-		Until(() => F<GameObject>(locked, "buttonLocked").activeSelf, 20, "moved");
+		Until(() => Field<GameObject>(locked, "buttonLocked").activeSelf, 20, "moved");
 		locked.Yes();
 		Until(() => EncriptValue.GetDouble("InfoLocked") == 100, 5, "locked");
 		Assert.Equal(0, EncriptValue.GetDouble("Info"));
@@ -171,14 +170,14 @@ public class TimerTests : GameTest
 	[Fact]
 	public void GoldFinishesADecodingAtOnceAndTooLittleGoldIsRefused()
 	{
-		Enter(p => { p.Values["InfoEncript"] = "100"; p.Values["Gold"] = "1"; }, () => PlayerSave.SetInt("FirstTranscript", 1));
+		Menu(p => { p.Values["InfoEncript"] = "100"; p.Values["Gold"] = "1"; }, () => PlayerSave.SetInt("FirstTranscript", 1));
 		TranscriptInfo decode = TranscriptInfo.instance;
 		decode.Open();
 		decode.AllBuffer();
 		decode.SetTranscript();
 		Until(() => decode.currentTranscript == 100, 5, "decoding");
 		Engine.Run(2);
-		int gold = int.Parse(F<Text>(decode, "goldFinish").text);
+		int gold = int.Parse(Field<Text>(decode, "goldFinish").text);
 		Assert.True(gold > 1);
 		decode.SetFinish();
 		Engine.Run(2);
@@ -195,28 +194,28 @@ public class TimerTests : GameTest
 	[Fact]
 	public void TheServerMinesOnItsClockAndTheMinedCryptoIsCollected()
 	{
-		Enter(p => { p.Values["Crypto"] = "1000"; p.Values["InfoEncript"] = "0"; });
+		Menu(p => { p.Values["Crypto"] = "1000"; p.Values["InfoEncript"] = "0"; });
 		ServerGameMenu.instance.Open(ControlGame.instance.server[0].GetComponent<BaseSaveSystem.ObjBase>());
-		Until(() => F<GameObject>(MiningCrypto.instance, "panelMining").activeSelf, 5, "mining shown");
+		Until(() => Field<GameObject>(MiningCrypto.instance, "panelMining").activeSelf, 5, "mining shown");
 		// 30 minutes at 0.08 a second: 144 crypto, and info up to half the console's 200.
 		Later(30);
 		MiningCrypto.instance.Open();
-		Until(() => F<GameObject>(MiningCrypto.instance, "panelMining").activeSelf, 5, "mining shown again");
-		Assert.Equal("144 / 200", F<Text>(MiningCrypto.instance, "_text").text);
-		Assert.Equal("100 / 100", F<Text>(MiningCrypto.instance, "_textInfo").text);
+		Until(() => Field<GameObject>(MiningCrypto.instance, "panelMining").activeSelf, 5, "mining shown again");
+		Assert.Equal("144 / 200", Field<Text>(MiningCrypto.instance, "_text").text);
+		Assert.Equal("100 / 100", Field<Text>(MiningCrypto.instance, "_textInfo").text);
 		MiningCrypto.instance.Take();
 		Until(() => EncriptValue.GetInt("Crypto") == 1144, 5, "collected");
 		Assert.Equal(100, EncriptValue.GetDouble("InfoEncripted"));
-		Assert.Equal("0 / 200", F<Text>(MiningCrypto.instance, "_text").text);
+		Assert.Equal("0 / 200", Field<Text>(MiningCrypto.instance, "_text").text);
 		lock (server.State) Assert.Equal("1144", server.State.Player("1000").Get("Crypto"));
 	}
 
 	[Fact]
 	public void ARoomIsPaidAndOpensAtTheServersEnd()
 	{
-		Enter(p => p.Values["Crypto"] = "2000", () => RoomParts(1));
+		Menu(p => p.Values["Crypto"] = "2000", () => RoomParts(1));
 		BaseEditor editor = Room(1);
-		Assert.True(F<Button>(editor, "buttonOpen").interactable);
+		Assert.True(Field<Button>(editor, "buttonOpen").interactable);
 		editor.SetRoom();
 		// With one room open: (1 * 30)^2 crypto and (1 * 4)^2 minutes.
 		Until(() => Timer("OpenRoom") > 0, 5, "room timer");
@@ -237,12 +236,12 @@ public class TimerTests : GameTest
 	[Fact]
 	public void GoldOpensARoomAtOnceAndTooLittleGoldIsRefused()
 	{
-		Enter(p => { p.Values["Crypto"] = "2000"; p.Values["Gold"] = "5"; }, () => RoomParts(1));
+		Menu(p => { p.Values["Crypto"] = "2000"; p.Values["Gold"] = "5"; }, () => RoomParts(1));
 		BaseEditor editor = Room(1);
 		editor.SetRoom();
 		Engine.Run(3);
 		// 16 minutes at 16 / 9 minutes a gold cost 9 gold.
-		Assert.Equal("9", F<Text>(editor, "goldText").text);
+		Assert.Equal("9", Field<Text>(editor, "goldText").text);
 		editor.SetFinish();
 		Engine.Run(2);
 		Assert.True(UIMenu.instance.goldShopPanel.activeSelf);
@@ -256,7 +255,7 @@ public class TimerTests : GameTest
 	[Fact]
 	public void TheBatteryChargesTheDronesOverServerTimeAndGoldChargesThemAtOnce()
 	{
-		Enter(p => p.Values["Gold"] = "15", () => Drone("Item10", 10, 7));
+		Menu(p => p.Values["Gold"] = "15", () => Drone("Item10", 10, 7));
 		BaseDronesMenu.instance.Open();
 		// A battery of 50% goes in: it lasts 50 * 36 seconds.
 		InventaryControll.SetCell("InventaryBattary_", 0, "Item26", 50);
@@ -286,7 +285,7 @@ public class TimerTests : GameTest
 	[Fact]
 	public void ADronesOptionsRenameReskinAndTakeOffItsGunAndModuleAndSetItsBomb()
 	{
-		Enter(null, () =>
+		Menu(null, () =>
 		{
 			Drone("Item10", 50, 7);
 			InventaryControll.SetCell("InventaryDrone_7_Gun_", 0, "Item11", 1);
@@ -299,18 +298,18 @@ public class TimerTests : GameTest
 		ui.OpenOption("InventaryDrone_", 0);
 		Engine.Run(2);
 		ui.OpenRename();
-		F<InputField>(ui, "_input").text = "Hawk";
+		Field<InputField>(ui, "_input").text = "Hawk";
 		ui.Rename();
 		InstallTexture.instance.Select(3, InstallTexture.instance.transform);
 		InstallTexture.instance.Set();
 		ui.TakeOffGun();
 		ui.TakeOffModul();
-		Assert.Equal("Hawk", F<Text>(ui, "nameDrone").text);
+		Assert.Equal("Hawk", Field<Text>(ui, "nameDrone").text);
 		Assert.Equal(new[] { "Item11", "Item33" }, new[] { 0, 1 }.Select(i => InventaryControll.GetCellName("InventaryBase_", i)));
 		Assert.Equal("", InventaryControll.GetCellName("InventaryDrone_7_Gun_", 0));
 		Assert.Equal("", InventaryControll.GetCellName("InventaryDrone_7_Modul_", 0));
 		ui.OpenOption("InventaryDrone_", 1);
-		F<Slider>(ui, "_sliderTimer").value = 2.5f;
+		Field<Slider>(ui, "_sliderTimer").value = 2.5f;
 		ui.SetTimerBomb();
 		PlayerSave.Save();
 		PlayerSave.Load();
@@ -323,7 +322,7 @@ public class TimerTests : GameTest
 	[Fact]
 	public void VipIsBoughtForGoldWarnsInItsLastHourAndEndsAtTheServersEnd()
 	{
-		Enter(p => p.Values["Gold"] = "60");
+		Menu(p => p.Values["Gold"] = "60");
 		Vip.instance.SetVip(0);
 		Until(() => PlayerSave.GetInt("VIP") == 1, 5, "vip bought");
 		Assert.Equal(10, EncriptValue.GetInt("Gold"));
@@ -340,8 +339,7 @@ public class TimerTests : GameTest
 		Assert.Contains("[billing] purchase of " + Purhaser.kProduct_vip_2 + " declined", log);
 		Assert.Equal(1, Requests("/Replica/Timer/setTimer.php"));
 		// A later start warns once in the last hour.
-		Restart();
-		Enter(again: true);
+		MenuAgain();
 		Assert.Equal("", PanelOk.text);
 		Later(870);
 		Assert.StartsWith(LocalizationManager.GetWord("YourVip"), PanelOk.text);
@@ -356,16 +354,16 @@ public class TimerTests : GameTest
 	[Fact]
 	public void TheBaseShieldHoldsUntilTheServersEndAndARaidersShieldGoesToTheRaidedBase()
 	{
-		Enter();
+		Menu();
 		Shield.instance.SetShiled("60");
 		Until(() => PlayerSave.GetInt("ShieldBase") == 1, 5, "shield on");
 		Assert.Equal(LocalizationManager.GetWord("BuyShieldFinish"), PanelOk.text);
-		Assert.True(F<GameObject>(Shield.instance, "panelShield").activeSelf);
+		Assert.True(Field<GameObject>(Shield.instance, "panelShield").activeSelf);
 		Later(59);
 		Assert.Equal(1, PlayerSave.GetInt("ShieldBase"));
 		Later(1);
 		Assert.Equal(0, PlayerSave.GetInt("ShieldBase"));
-		Assert.False(F<GameObject>(Shield.instance, "panelShield").activeSelf);
+		Assert.False(Field<GameObject>(Shield.instance, "panelShield").activeSelf);
 		// After a raid the raided base gets the shield, never a shorter one than it has.
 		lock (server.State) server.State.Player("2000").Timers["Shield"] = Now() + 300 * 60;
 		Shield.instance.SetShiled("240", "2000");
@@ -379,7 +377,7 @@ public class TimerTests : GameTest
 	[Fact]
 	public void VipBoughtWhileItRunsAddsItsTimeToWhatIsLeft()
 	{
-		Enter(p => p.Values["Gold"] = "200");
+		Menu(p => p.Values["Gold"] = "200");
 		Vip.instance.SetVip(0);
 		Until(() => PlayerSave.GetInt("VIP") == 1, 5, "vip bought");
 		Later(100);
@@ -433,7 +431,7 @@ public class TimerTests : GameTest
 	{
 		Improvement.instance.Open(0);
 		Engine.Run(2);
-		return UnityEngine.Object.FindObjectsOfType<PanelImprovement>().First(p => F<Improvement.Param>(p, "param").key == key);
+		return UnityEngine.Object.FindObjectsOfType<PanelImprovement>().First(p => Field<Improvement.Param>(p, "param").key == key);
 	}
 
 	/// <summary>Time passes on the server; the game reads its clock again, as on a return to the app.</summary>
@@ -452,34 +450,5 @@ public class TimerTests : GameTest
 	long Timer(string type, string player = "1000")
 	{
 		lock (server.State) return server.State.Player(player).Timers.TryGetValue(type, out long end) ? end : 0;
-	}
-
-	int Requests(string path)
-	{
-		lock (server.State) return server.State.Received.Count(r => r.Path == path);
-	}
-
-	static TF F<TF>(object target, string name)
-	{
-		return (TF)target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target);
-	}
-
-	void Enter(Action<GameServer.Player> onServer = null, Action save = null, bool again = false)
-	{
-		if (again)
-			PlayerSave.Load();
-		lock (server.State) onServer?.Invoke(server.State.Player("1000"));
-		PlayerSave.SetString("PlayerID", "1000");
-		PlayerSave.SetInt("PrivacyPolicy", 1);
-		PlayerSave.SetInt("PanelBeta", 1);
-		PlayerSave.SetString("AplicationVersion", Application.version);
-		PlayerSave.SetInt("Tutorial", 1);
-		PlayerSave.SetInt("SceneGamePlayer", 1);
-		PlayerSave.SetInt("TutorialMenu", 8);
-		save?.Invoke();
-		PlayerSave.Save();
-		Boot();
-		Until(() => ControlGame.instance != null && !ControlGame.instance.waitLoadSave && ProfilePlayer.allData != null, 120, "menu entered");
-		Engine.Run(3);
 	}
 }

@@ -78,9 +78,9 @@ public class ToolsTests : GameTest
 		}
 		BaseSaveFile.Delete();
 		Restart();
-		ToMainScene();
+		Menu();
 		SceneDebug debug = (SceneDebug)Engine.Build(new[] { ("CanvasDebug", new[] { typeof(SceneDebug) }) })[0];
-		((InputField)typeof(SceneDebug).GetField("input", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(debug)).text = "2000";
+		Field<InputField>(debug, "input").text = "2000";
 		debug.Go();
 		Until(() => Engine.ActiveScene == "Scene_2" && ControlGame.instance != null && !ControlGame.instance.waitLoadSave, 120, "watched base loaded");
 		Assert.Equal(ControlGame.TypeGame.WatchBase, ControlGame._typeGame);
@@ -92,7 +92,7 @@ public class ToolsTests : GameTest
 	[Fact]
 	public void ThePhotoCameraFreesTheCameraAndTakesAShotOnItsHotkeys()
 	{
-		ToMainScene();
+		Menu();
 		PhotoCamera photo = (PhotoCamera)Engine.Build(new[] { ("Main Camera", new[] { typeof(PhotoCamera) }) }).Single(c => c is PhotoCamera);
 		Engine.Frame();
 		Device.Press("o");
@@ -132,20 +132,5 @@ public class ToolsTests : GameTest
 	{
 		Assert.Equal("d41d8cd98f00b204e9800998ecf8427e", Hash.Md5Sum(""));
 		Assert.Equal("c20ad4d76fe97759aa27a0c99bff6710", Hash.Md5Sum(12));
-	}
-
-	/// <summary>A returning player (id 1000, scene 1) started up to the main scene in Menu mode.</summary>
-	void ToMainScene()
-	{
-		lock (server.State) server.State.Player("1000");
-		PlayerSave.SetString("PlayerID", "1000");
-		PlayerSave.SetInt("PrivacyPolicy", 1);
-		PlayerSave.SetInt("PanelBeta", 1);
-		PlayerSave.SetString("AplicationVersion", Application.version);
-		PlayerSave.SetInt("Tutorial", 1);
-		PlayerSave.SetInt("SceneGamePlayer", 1);
-		PlayerSave.Save();
-		Boot();
-		Until(() => Engine.ActiveScene == "Scene_1" && ControlGame.instance != null && !ControlGame.instance.waitLoadSave, 120, "main scene loaded");
 	}
 }

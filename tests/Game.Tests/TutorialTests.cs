@@ -2,7 +2,6 @@
 // what's-new panel, the mini-tutorial levels and the main-menu tutorial with its saved stage.
 using System;
 using System.Linq;
-using System.Reflection;
 using StandIn;
 using TutorialGame;
 using UnityEngine;
@@ -100,9 +99,7 @@ public class TutorialTests : GameTest
 	[Fact]
 	public void WhatsNewIsShownOnceForEachNewVersion()
 	{
-		ReturningPlayer(0);
-		PlayerSave.SetString("AplicationVersion", "0.9");
-		PlayerSave.Save();
+		ReturningPlayer(save: () => PlayerSave.SetString("AplicationVersion", "0.9"));
 		Boot();
 		UpdateGameInfo info = Find<UpdateGameInfo>();
 		Until(() => info.panel.activeSelf, 60, "what's new");
@@ -111,19 +108,14 @@ public class TutorialTests : GameTest
 		info.StartTime();
 		info.panel.SetActive(false);
 		InMenu();
-		Restart();
-		PlayerSave.Load();
-		Boot();
-		InMenu();
+		MenuAgain();
 		Assert.Equal(Application.version, PlayerSave.GetString("AplicationVersion"));
 	}
 
 	[Fact]
 	public void TheMainMenuTutorialResumesAtItsSavedStage()
 	{
-		ReturningPlayer(3);
-		Boot();
-		InMenu();
+		Menu(tutorialMenu: 3);
 		Until(() => Tutorial.GetOpen(LocalizationManager.GetWord("Tutorial_24")), 10, "the server hint of stage 3");
 		Assert.False(Field<Transform>(TutorialMainMenu.instance, "buttonAtack").gameObject.activeSelf);
 		TutorialMainMenu.instance.OpenCC();
@@ -140,9 +132,7 @@ public class TutorialTests : GameTest
 	[Fact]
 	public void AMiniTutorialStepAdvancesOnTheActionItWaitsForAndIsSaved()
 	{
-		ReturningPlayer(2);
-		Boot();
-		InMenu();
+		Menu(tutorialMenu: 2);
 		Find<FindEnemy>().Open();
 		Until(() => Engine.ActiveScene == "Tutorial_1" && PlayerController.instance != null, 60, "mini-tutorial 1");
 		LevelMenu.instance.ThrowSelectType(true);
@@ -158,35 +148,11 @@ public class TutorialTests : GameTest
 		Assert.Equal(3, PlayerSave.GetInt("TutorialMenu"));
 	}
 
-	void ReturningPlayer(int stage)
-	{
-		lock (server.State) server.State.Player("1000");
-		PlayerSave.SetString("PlayerID", "1000");
-		PlayerSave.SetInt("PrivacyPolicy", 1);
-		PlayerSave.SetInt("PanelBeta", 1);
-		PlayerSave.SetString("AplicationVersion", Application.version);
-		PlayerSave.SetInt("Tutorial", 1);
-		PlayerSave.SetInt("SceneGamePlayer", 1);
-		PlayerSave.SetInt("TutorialMenu", stage);
-		PlayerSave.Save();
-	}
-
-	void InMenu()
-	{
-		Until(() => Engine.ActiveScene == "Scene_1" && ControlGame.instance != null && !ControlGame.instance.waitLoadSave, 120, "main scene in Menu mode");
-		Engine.Run(4);
-	}
-
 	void ToTheTutorial()
 	{
 		Boot();
 		Taps.Run(Story, 300);
 		Until(() => Engine.ActiveScene == "Tutorial" && FirstTutorial.instance != null, 60, "scene Tutorial");
 		Engine.Run(1);
-	}
-
-	static T Field<T>(object target, string name)
-	{
-		return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
 	}
 }

@@ -82,10 +82,12 @@ namespace UnityEngine.AI
 			return new Vector2(c.x - p.x, c.z - p.z).magnitude;
 		}
 
+		/// <summary>The nearest point on the ground (y 0), which every walkable point of the stand-in
+		/// is on, within maxDistance.</summary>
 		public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
 		{
-			hit = new NavMeshHit { position = sourcePosition };
-			return true;
+			hit = new NavMeshHit { position = new Vector3(sourcePosition.x, 0f, sourcePosition.z) };
+			return Mathf.Abs(sourcePosition.y) <= maxDistance;
 		}
 	}
 
