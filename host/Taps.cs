@@ -71,12 +71,15 @@ public static class Taps
 	/// <summary>Does one tap at once.</summary>
 	public static object Do(string expression) { return Evaluate(expression); }
 
+	static Dictionary<string, Type> types = new Dictionary<string, Type>();
+
 	static Type FindType(string name)
 	{
+		if (types.TryGetValue(name, out Type found)) return found;
 		foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
 		{
 			Type t = a.GetTypes().FirstOrDefault(x => x.Name == name && !x.IsNested);
-			if (t != null) return t;
+			if (t != null) return types[name] = t;
 		}
 		throw new ArgumentException("No type " + name);
 	}

@@ -36,7 +36,7 @@ namespace StandIn
 		static List<KeyValuePair<Object, float>> toDestroy = new List<KeyValuePair<Object, float>>();
 		static List<Task> pending = new List<Task>();
 		static ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
-		static Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+		static Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo>();
 		static string sceneToLoad;
 		static AsyncOperation sceneOperation;
 
@@ -199,8 +199,7 @@ namespace StandIn
 
 		static MethodInfo Method(Type type, string name, bool withArg)
 		{
-			string key = type.FullName + ":" + name + ":" + withArg;
-			if (methods.TryGetValue(key, out MethodInfo found)) return found;
+			if (methods.TryGetValue((type, name, withArg), out MethodInfo found)) return found;
 			for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
 			{
 				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -211,11 +210,9 @@ namespace StandIn
 				}
 				if (found != null) break;
 			}
-			methods[key] = found;
+			methods[(type, name, withArg)] = found;
 			return found;
 		}
-
-		internal static bool HasMethod(Component c, string name, bool withArg) { return Method(c.GetType(), name, withArg) != null; }
 
 		public static object Call(Component target, string name, object arg, bool withArg)
 		{
@@ -249,7 +246,7 @@ namespace StandIn
 		internal static void Message(GameObject go, string name, object arg)
 		{
 			foreach (Component c in go.components.ToArray())
-				if (c is MonoBehaviour mb && mb.awoken && !mb.destroyed && HasMethod(mb, name, arg != null)) Call(mb, name, arg, arg != null);
+				if (c is MonoBehaviour mb && mb.awoken && !mb.destroyed) Call(mb, name, arg, arg != null);
 		}
 
 		// ---- coroutines and Invoke ----
@@ -522,7 +519,7 @@ namespace StandIn
 		static void Each(string message)
 		{
 			foreach (MonoBehaviour mb in behaviours.ToArray())
-				if (mb.started && !mb.destroyed && mb.isActiveAndEnabled && HasMethod(mb, message, false)) Call(mb, message, null, false);
+				if (mb.started && !mb.destroyed && mb.isActiveAndEnabled) Call(mb, message, null, false);
 		}
 
 		/// <summary>Runs frames until the condition holds or the game time limit passes.</summary>
