@@ -107,7 +107,8 @@ public static partial class Scenes
 	}
 
 	/// <summary>What the bundle's prefabs hold beyond their blank parts: the tags the triggers and
-	/// guards look for, the hero's ten ragdoll capsules, the aim pivots, the guard's body and sight
+	/// guards look for, the hero's body (0.3 m round, within its event trigger, so that it passes
+	/// the first room's 0.8 m way), its ten ragdoll capsules, the aim pivots, the guard's body and sight
 	/// sphere (what it looks at is set as it sees).</summary>
 	static void ArrangePrefabs(AssetBundle bundle)
 	{
@@ -115,6 +116,7 @@ public static partial class Scenes
 		if (hero.tag != "Player")
 		{
 			hero.tag = "Player";
+			hero.GetComponent<CharacterController>().radius = 0.3f;
 			PlayerController pc = hero.GetComponent<PlayerController>();
 			CapsuleCollider[] capsules = new CapsuleCollider[10];
 			for (int i = 0; i < capsules.Length; i++)

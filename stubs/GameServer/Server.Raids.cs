@@ -49,11 +49,14 @@ namespace GameServer
 			};
 		}
 
-		/// <summary>The enemy records offered to a player: every other player who has a base.</summary>
+		/// <summary>The enemy records offered to a player: every other player who has a base, is not
+		/// under attack and whose shield timer is not running.</summary>
 		JsonArray Enemies(string id)
 		{
 			var list = new JsonArray();
-			foreach (var p in State.Players.Values.Where(x => x.Id != id && x.Base != null))
+			long now = Now;
+			foreach (var p in State.Players.Values.Where(x => x.Id != id && x.Base != null && x.CurrentAttack != "true"
+				&& !(x.Timers.TryGetValue("Shield", out long end) && end > now)))
 				list.Add(Record(p));
 			return list;
 		}

@@ -142,11 +142,11 @@ public class DefenceTests : RaidTest
 		Raid();
 		EnemyController victim = GameControllInLevel.instance.enemyController.Single(e => e.transform.position.x == -2);
 		EnemyController other = GameControllInLevel.instance.enemyController.Single(e => e != victim);
-		// Sneaking (walking, not running) up beside it, then sideways to its back, clear of the
-		// gun's aim.
+		// Sneaking (walking, not running) up beside it, then sideways, south of the PC, to its back,
+		// clear of the gun's aim.
 		LevelMenu.instance.SetWalking();
-		Walk(new Vector3(0, 0, -2));
-		Walk(new Vector3(-1.2f, 0, -2));
+		Walk(new Vector3(0, 0, -2.65f));
+		Walk(new Vector3(-2, 0, -2.65f));
 		Assert.True(LevelUI.instance.buttonAttack.activeSelf);
 		LevelMenu.instance.AttackPlayer();
 		// The strike's animation events.

@@ -106,7 +106,9 @@ public class HackingTests : RaidTest
 		GameObject light = Field<GameObject>(camera, "lightActive");
 		Until(() => light.activeSelf, 15, "the camera on");
 		GameObject console = ControlGame.instance.consoleCamera.gameObject;
-		Walk(console.transform.position);
+		Walk(new Vector3(4.5f, 0, -2.5f));
+		Walk(new Vector3(4.5f, 0, -0.5f));
+		Walk(console.transform.position + new Vector3(0, 0, 0.5f));
 		// Five seconds of hacking (its Time upgrade at level 0), counted down over the console.
 		List<GameObject> timers = Field<List<GameObject>>(CanvasFallow.instance, "timerPanelTarget");
 		HackingDraw draw = Field<List<HackingDraw>>(CanvasFallow.instance, "timerPanel")[timers.IndexOf(console)];
@@ -127,11 +129,14 @@ public class HackingTests : RaidTest
 		LevelMenu.instance.SetGun();
 	}
 
-	/// <summary>Walks the hero onto the object and presses the action button over it.</summary>
+	/// <summary>Walks the hero round the partition by its east way up to the object's south face
+	/// and presses the action button over it.</summary>
 	HackingObj Open(string name)
 	{
 		Transform target = GameObject.Find(name).transform;
-		Walk(target.position);
+		Walk(new Vector3(4.5f, 0, -2.5f));
+		Walk(new Vector3(4.5f, 0, 1.5f));
+		Walk(target.position - new Vector3(0, 0, 0.9f));
 		Button(target).Click();
 		Engine.Run(0.5f);
 		return target.GetComponent<HackingObj>();

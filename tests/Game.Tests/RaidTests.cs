@@ -67,6 +67,27 @@ public class RaidTests : RaidTest
 	}
 
 	[Fact]
+	public void AShieldedRivalIsNotOfferedUntilTheShieldEnds()
+	{
+		Victim("2000");
+		Victim("3000");
+		Raider("1000");
+		// The shield that the end of a raid gives its victim (LevelMenu.Next).
+		Shield.instance.SetShiled(Improvement.jd2["ShieldAfterAttack"].ToString(), "2000");
+		Until(() => Requests("/Replica/Timer/setTimer.php") == 1, 10, "shield set");
+		MenuAgain();
+		FindEnemy.instance.Open();
+		Engine.Run(1);
+		Assert.Equal("Rival 3000", Field<UnityEngine.UI.Text[]>(FindEnemy.instance, "_text")[0].text);
+		Assert.Equal(1, Field<LitJson.JsonData>(FindEnemy.instance, "listEnemy").Count);
+		lock (server.State) server.State.Clock += 241 * 60;
+		MenuAgain();
+		FindEnemy.instance.Open();
+		Engine.Run(1);
+		Assert.Equal("Rival 2000", Field<UnityEngine.UI.Text[]>(FindEnemy.instance, "_text")[0].text);
+	}
+
+	[Fact]
 	public void TheGlobeSpinsDownAndDropsTheTargetButtonsFacingTheCamera()
 	{
 		Victim("2000");
@@ -94,12 +115,12 @@ public class RaidTests : RaidTest
 		int crypto = EncriptValue.GetInt("Crypto");
 		Attack(true);
 		LevelMenu.instance.SetGun();
-		Walk(new Vector3(-1.5f, 0, -1.5f));
+		Walk(new Vector3(-1.5f, 0, -2.5f));
 		ItemFind pc = GameObject.Find("PC").GetComponent<ItemFind>();
 		int found = pc.crypto;
 		Last<ButtonItem>().Click();
 		Assert.Equal(found, EncriptValue.GetInt("CryptoLevelPC"));
-		Walk(new Vector3(3.5f, 0, -1.5f));
+		Walk(new Vector3(3.5f, 0, -2.5f));
 		ItemFind wardrobe = GameObject.Find("Wardrobe").GetComponent<ItemFind>();
 		string item = wardrobe.nameItem;
 		Last<ButtonItem>().Click();
@@ -112,7 +133,7 @@ public class RaidTests : RaidTest
 		Drop(loot, panel.cells.cells[free].cell);
 		Assert.Equal(item, InventaryControll.GetCellName("InventaryPlayer_", free));
 		LevelMenu.instance.ItemEnemy(false);
-		Walk(new Vector3(0, 0, -3.5f));
+		Walk(new Vector3(0, 0, -2.6f));
 		Last<UnityEngine.UI.Button>("ButtonFinish(Clone)").onClick.Invoke();
 		Engine.Run(1);
 		Assert.True(LevelUI.instance.panelFinish.activeSelf);
@@ -198,6 +219,11 @@ public class RaidTests : RaidTest
 		Victim("2000");
 		Raider("1000");
 		Attack();
+		// From the west end of the way south of the containers, clear to the east wall (walked in
+		// gun mode).
+		LevelMenu.instance.SetGun();
+		Walk(new Vector3(-3, 0, -2.5f));
+		LevelMenu.instance.SetGun();
 		// A finger on the stick, half its width to the right of its centre: full speed east.
 		Joystik.instance.OnPointerDown(new PointerEventData(null) { position = new Vector2(50, 0) });
 		Engine.Run(1);
@@ -212,6 +238,23 @@ public class RaidTests : RaidTest
 		Joystik.instance.OnPointerUp(new PointerEventData(null));
 		Engine.Run(0.5f);
 		Assert.Equal(Vector3.zero, Joystik.InputJoystik());
+	}
+
+	[Fact]
+	public void TheHeroStopsAtThePartitionAndStillEntersTheWardrobesTrigger()
+	{
+		Victim("2000");
+		Raider("1000");
+		Attack();
+		LevelMenu.instance.SetGun();
+		// North from the teleport into the partition, whose south face is at z -0.1: the hero's
+		// body, 0.3 m round, stops against it.
+		Device.axes["Vertical"] = 1;
+		Engine.Run(2);
+		Assert.Equal(-0.4f, PlayerController.instance.transform.position.z, 2);
+		// Along it east, in front of the wardrobe, within its trigger.
+		Walk(new Vector3(3.5f, 0, -0.4f));
+		Assert.Equal("Wardrobe", Field<List<GameObject>>(CanvasFallow.instance, "listItemButton").Single().GetComponent<ButtonItem>().itemFind.name);
 	}
 
 	[Fact]
@@ -235,9 +278,11 @@ public class RaidTests : RaidTest
 		PlayerSave.SetFloat("ShadowDistance", 1);
 		Attack();
 		LevelMenu.instance.SetGun();
+		Walk(new Vector3(0, 0, -2.6f));
+		Walk(new Vector3(-3.5f, 0, -2.6f));
 		Walk(new Vector3(-3.5f, 0, -1.5f));
 		Assert.True(PlayerController.instance.shadow);
-		Walk(new Vector3(-2, 0, -1.5f));
+		Walk(new Vector3(-2.4f, 0, -1.5f));
 		Assert.False(PlayerController.instance.shadow);
 	}
 

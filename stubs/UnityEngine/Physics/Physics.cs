@@ -85,7 +85,7 @@ namespace UnityEngine
 			return hit;
 		}
 
-		static List<Collider> Colliders(int layerMask)
+		internal static List<Collider> Colliders(int layerMask)
 		{
 			List<Collider> list = new List<Collider>();
 			foreach (Object o in Engine.LiveObjects(typeof(Collider)))
