@@ -108,8 +108,8 @@ public static partial class Scenes
 
 	/// <summary>What the bundle's prefabs hold beyond their blank parts: the tags the triggers and
 	/// guards look for, the hero's body (0.3 m round, within its event trigger, so that it passes
-	/// the first room's 0.8 m way), its ten ragdoll capsules, the aim pivots, the guard's body and sight
-	/// sphere (what it looks at is set as it sees).</summary>
+	/// the first room's 0.8 m way), its ten ragdoll capsules, the aim pivots, the guard's body and
+	/// sight sphere (what it looks at is set as it sees).</summary>
 	static void ArrangePrefabs(AssetBundle bundle)
 	{
 		GameObject hero = bundle.LoadAsset<GameObject>("player");
