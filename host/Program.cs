@@ -2,9 +2,10 @@
 // game-server stand-in on a free loopback port, points the game's server setting at it, uses
 // the persistent-data folder of the setting GAME_DATA_PATH (or --data), keeps the server's state
 // in a file between runs (--server, default ./server.json), loads the first scene,
-// `load`, through the stand-in engine and runs frames, doing the player's taps given as
-// arguments when they are reached, until the game waits for the player or the time limit
-// passes. It prints the game's log and, at the end, the active scene.
+// `load` (or the one of --scene), through the stand-in engine and runs frames, doing the
+// player's taps given as arguments when they are reached, until the game waits for the player
+// or the time limit passes (with --seconds, until it passes). It prints the game's log and,
+// at the end, the active scene.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -17,13 +18,15 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		float seconds = 600f;
-		string state = "server.json";
+		bool timed = false;
+		string state = "server.json", scene = "load";
 		List<string> taps = new List<string>();
 		for (int i = 0; i < args.Length; i++)
 		{
 			if (args[i] == "--data") Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.GetFullPath(args[++i]));
 			else if (args[i] == "--server") state = args[++i];
-			else if (args[i] == "--seconds") seconds = float.Parse(args[++i], CultureInfo.InvariantCulture);
+			else if (args[i] == "--seconds") { seconds = float.Parse(args[++i], CultureInfo.InvariantCulture); timed = true; }
+			else if (args[i] == "--scene") scene = args[++i];
 			else taps.Add(args[i]);
 		}
 		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_DATA_PATH")))
@@ -35,8 +38,8 @@ public static class Program
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
 			Console.WriteLine("[host] server stand-in at " + server.Url + ", data in " + Environment.GetEnvironmentVariable("GAME_DATA_PATH"));
 			Scenes.Use();
-			SceneManager.LoadScene("load");
-			Taps.Run(taps, seconds);
+			SceneManager.LoadScene(scene);
+			Taps.Run(taps, seconds, timed);
 			UnityEngine.PlayerPrefs.Save();
 			lock (server.State) server.State.Save(state);
 		}

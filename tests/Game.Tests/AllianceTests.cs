@@ -9,7 +9,6 @@ using NetworkAsync.Leaderboard;
 using NetworkAsync.League;
 using StandIn;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -150,7 +149,8 @@ public class AllianceTests : GameTest
 		Enter("1000", () => InventaryControll.SetCell("InventaryBase_", 0, "Item1", 3));
 		OpenBank();
 		Transform bankView = Field<InventoryArray[]>(MainMenu.instance, "arrayInventaryPlayer")[1].transform;
-		Tap(MainMenu.instance.inventary.item.Single(i => i.transform.parent.parent == bankView));
+		Transform cell = MainMenu.instance.inventary.item.Single(i => i.transform.parent.parent == bankView).transform.parent;
+		Finger.Drop(cell, cell);
 		AllianceBank.instance.Put();
 		AllianceBank.instance.NextItem(true);
 		AllianceBank.instance.NextItem(true);
@@ -434,14 +434,6 @@ public class AllianceTests : GameTest
 		market.levelGun = levelGun;
 		market.unlockedLevel = level;
 		BlackMarcket.instance.itemList.Add(market);
-	}
-
-	/// <summary>A tap on an inventory item (down and up in place).</summary>
-	static void Tap(GameObject item)
-	{
-		InventaryItem i = item.GetComponent<InventaryItem>();
-		i.OnPointerDown(new PointerEventData(null));
-		i.OnPointerUp(new PointerEventData(null));
 	}
 
 	static List<AllianceBankItem> Cells(AllianceBankPanel panel)

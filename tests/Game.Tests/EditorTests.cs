@@ -15,13 +15,13 @@ public class EditorTests : GameTest
 	{
 		Editor();
 		Transform lab = Obj("Laboratory");
-		Tap(lab.position + Vector3.up);
+		Finger.Tap(lab.position + Vector3.up);
 		Assert.Equal(lab, PositionObject.instance.obj);
 		PositionObject.instance.SelectType(true);
 		Vector3 to = new Vector3(-3, 0, -1.5f);
-		Drag(lab.position + Vector3.up, to);
+		Finger.Drag(lab.position + Vector3.up, to);
 		Assert.True(Vector3.Distance(lab.position, to) < 0.3f, "moved to " + lab.position);
-		Twist();
+		Finger.Twist();
 		Assert.NotEqual(0, Mathf.Round(lab.eulerAngles.y));
 		PositionObject.instance.CloseType(PositionObject.instance.panelSelect.GetComponent<AnimationMenu>());
 		Assert.True(PositionObject.instance.changed);
@@ -46,7 +46,7 @@ public class EditorTests : GameTest
 		string id = PlayerSave.GetString("IdFurniture_0");
 		MainMenu.instance.ChangeBase();
 		Vector3 spot = new Vector3(2, 0, -1.5f);
-		Look(spot);
+		Finger.Look(spot);
 		ButCreateFurniture button = Warehouse();
 		button.Use();
 		Engine.Run(1);
@@ -59,7 +59,7 @@ public class EditorTests : GameTest
 		Assert.Equal(1, BaseSave.GetInt("Turret" + id + "inScene"));
 		Assert.Equal("", PlayerSave.GetString("IdFurniture_0"));
 
-		Tap(turret.position + Vector3.up);
+		Finger.Tap(turret.position + Vector3.up);
 		CreateFurniture.instance.Take();
 		Engine.Run(1);
 		Assert.Equal(id, PlayerSave.GetString("IdFurniture_0"));
@@ -110,9 +110,9 @@ public class EditorTests : GameTest
 		Editor();
 		Transform lab = Obj("Laboratory");
 		Vector3 saved = lab.position;
-		Tap(lab.position + Vector3.up);
+		Finger.Tap(lab.position + Vector3.up);
 		PositionObject.instance.SelectType(true);
-		Drag(lab.position + Vector3.up, new Vector3(-3, 0, -1.5f));
+		Finger.Drag(lab.position + Vector3.up, new Vector3(-3, 0, -1.5f));
 		PositionObject.instance.CloseType(PositionObject.instance.panelSelect.GetComponent<AnimationMenu>());
 		PositionObject.instance.Close();
 		Assert.Equal(ControlGame.TypeGame.ChangeBase, ControlGame._typeGame);
@@ -131,7 +131,7 @@ public class EditorTests : GameTest
 		Place("Turret", new Vector3(-1, 0, -1.5f));
 		Assert.False(PositionObject.instance.limitRoom);
 		BlackMarcket.instance.BuyItemForDebug("Turret");
-		Look(new Vector3(-3, 0, -1.5f));
+		Finger.Look(new Vector3(-3, 0, -1.5f));
 		Warehouse().Use();
 		Engine.Run(1);
 		Assert.True(PositionObject.instance.limitRoom);
@@ -148,9 +148,9 @@ public class EditorTests : GameTest
 		Editor();
 		Transform server = Obj("Server");
 		Vector3 saved = server.position;
-		Tap(server.position + Vector3.up);
+		Finger.Tap(server.position + Vector3.up);
 		PositionObject.instance.SelectType(true);
-		Drag(server.position + Vector3.up, new Vector3(4.5f, 0, 0));
+		Finger.Drag(server.position + Vector3.up, new Vector3(4.5f, 0, 0));
 		PositionObject.instance.CloseType(PositionObject.instance.panelSelect.GetComponent<AnimationMenu>());
 		PositionObject.instance.OpenPanel(true);
 		PositionObject.instance.Save();
@@ -167,12 +167,12 @@ public class EditorTests : GameTest
 		Editor();
 		Transform guard = Place("Enemy", new Vector3(-2, 0, -1.5f));
 		string id = guard.GetComponent<ObjBase>().id;
-		Tap(guard.position + Vector3.up);
+		Finger.Tap(guard.position + Vector3.up);
 		Assert.Equal(guard, PositionObject.instance.obj);
 		CreatePathEnemy.instance.OpenPoint();
-		Look(new Vector3(-3, 0, -2));
+		Finger.Look(new Vector3(-3, 0, -2));
 		CreatePathEnemy.instance.AddPoint();
-		Look(new Vector3(2, 0, -2));
+		Finger.Look(new Vector3(2, 0, -2));
 		CreatePathEnemy.instance.AddPoint();
 		CreatePathEnemy.instance.SavePoint();
 		var path = BaseSave.GetArrayVector("EnemyPath_" + id);
@@ -189,7 +189,7 @@ public class EditorTests : GameTest
 		DecalController.instance.Active(true);
 		Engine.Run(2);
 		Select icon = ((System.Collections.Generic.List<GameObject>)Field(DecalController.instance, "icons")).Single().GetComponent<Select>();
-		Look(new Vector3(3, 0, 2));
+		Finger.Look(new Vector3(3, 0, 2));
 		DecalController.instance.SelectDecal(icon);
 		DecalController.instance.Save();
 		Assert.Equal(1, BaseSave.GetInt("TextureDecalBase3"));
@@ -233,7 +233,7 @@ public class EditorTests : GameTest
 		TouchPanel.instance.OnDrag(new PointerEventData(null) { delta = new Vector2(-10, 0) });
 		Assert.Equal(10, target.position.x, 3);
 		float yaw = Camera.main.transform.eulerAngles.y;
-		Twist();
+		Finger.Twist();
 		Assert.NotEqual(yaw, Camera.main.transform.eulerAngles.y);
 	}
 
@@ -255,7 +255,7 @@ public class EditorTests : GameTest
 	public void ATapOnTheConsoleOpensTheControlCentre()
 	{
 		Menu();
-		Tap(Obj("ControlConsole").position + Vector3.up);
+		Finger.Tap(Obj("ControlConsole").position + Vector3.up);
 		Assert.True(((GameObject)Field(ControlConsoleMenu.instance, "panelMenu")).activeSelf);
 		UnityEngine.UI.Button[] buttons = (UnityEngine.UI.Button[])Field(ControlConsoleMenu.instance, "buttons");
 		Assert.Equal(new[] { true, true, false }, buttons.Select(b => b.interactable).ToArray());
@@ -270,21 +270,21 @@ public class EditorTests : GameTest
 		MainMenu.instance.OpenInventary(0);
 		Inventary inv = MainMenu.instance.inventary;
 		InventaryItem stack = Item(inv, "InventaryPlayer_", 0);
-		Drop(stack, stack.transform.parent);
+		Finger.Drop(stack.transform.parent, stack.transform.parent);
 		inv.Divide();
 		Assert.Equal(2, InventaryControll.GetCellValue("InventaryPlayer_", 0));
 		Assert.Equal(2, InventaryControll.GetCellValue("InventaryPlayer_", 1));
 
-		Drop(Item(inv, "InventaryPlayer_", 1), inv.cellsBox.cells[3].cell);
+		Finger.Drop(Item(inv, "InventaryPlayer_", 1).transform.parent, inv.cellsBox.cells[3].cell);
 		Assert.Equal("", InventaryControll.GetCellName("InventaryPlayer_", 1));
 		Assert.Equal("Item0", InventaryControll.GetCellName("InventaryBase_", 3));
 		Assert.Equal(2, InventaryControll.GetCellValue("InventaryBase_", 3));
 
-		Drop(Item(inv, "InventaryBase_", 3), inv.cells.cells[0].cell);
+		Finger.Drop(Item(inv, "InventaryBase_", 3).transform.parent, inv.cells.cells[0].cell);
 		Assert.Equal(4, InventaryControll.GetCellValue("InventaryPlayer_", 0));
 		Assert.Equal("", InventaryControll.GetCellName("InventaryBase_", 3));
 
-		Drop(stack, stack.transform.parent);
+		Finger.Drop(stack.transform.parent, stack.transform.parent);
 		inv.MoveToBase();
 		Assert.Equal("", InventaryControll.GetCellName("InventaryPlayer_", 0));
 		Assert.Equal(4, InventaryControll.GetCellValue("InventaryBase_", 0));
@@ -300,7 +300,7 @@ public class EditorTests : GameTest
 		InventaryControll.SetCell("InventaryPlayer_", 2, "Item24", 3);
 		MainMenu.instance.OpenInventary(0);
 		Inventary inv = MainMenu.instance.inventary;
-		Drop(Item(inv, "InventaryPlayer_", 2), inv.cells.cells[2].cell);
+		Finger.Drop(Item(inv, "InventaryPlayer_", 2).transform.parent, inv.cells.cells[2].cell);
 		inv.Use();
 		PanelSelectInstall target = Engine.Find<PanelSelectInstall>();
 		target.Click();
@@ -319,7 +319,7 @@ public class EditorTests : GameTest
 		string id = guard.GetComponent<ObjBase>().id;
 		SaveEditor();
 		InventaryControll.SetCell("InventaryBase_", 4, "Item25", 2);
-		Tap(guard.position + Vector3.up);
+		Finger.Tap(guard.position + Vector3.up);
 		Assert.Equal(BaseSaveControl.GetName(id), ((UnityEngine.UI.Text)Field(MoreUIControl.instance, "nameEnemy")).text);
 		Assert.True(MoreUIControl.instance.buttonInstall.activeSelf);
 		MoreUIControl.instance.SelectOpen();
@@ -345,7 +345,7 @@ public class EditorTests : GameTest
 		string id = guard.GetComponent<ObjBase>().id;
 		SaveEditor();
 		PlayerSave.SetInt("TextureShowenemy3", 1);
-		Tap(guard.position + Vector3.up);
+		Finger.Tap(guard.position + Vector3.up);
 		Engine.Run(1.5f);
 		UIEnemy preview = Engine.Find<UIEnemy>();
 		InstallTexture.instance.Open(1);
@@ -369,7 +369,7 @@ public class EditorTests : GameTest
 		InventaryControll.SetCell("InventaryPlayer_", 5, "Item41", 1);
 		PlayerSave.SetInt("Player_texture_", 2);
 
-		Tap(Obj("Enemy").position + Vector3.up);
+		Finger.Tap(Obj("Enemy").position + Vector3.up);
 		Engine.Run(1.5f);
 		UIEnemy enemy = Engine.Find<UIEnemy>();
 		Assert.Equal("gun_1(Clone)", enemy.transform.parent.GetComponentsInChildren<Transform>().Select(t => t.name).Single(n => n.StartsWith("gun_")));
@@ -378,7 +378,7 @@ public class EditorTests : GameTest
 		MoreUIControl.instance.transform.Find("Preview").GetComponent<UIRotation>().OnDrag(new PointerEventData(null));
 		Assert.NotEqual(0, Mathf.Round(enemy.transform.eulerAngles.y));
 
-		Tap(turret.position + Vector3.up);
+		Finger.Tap(turret.position + Vector3.up);
 		Engine.Run(1.5f);
 		Assert.Equal("4", ((MeshRenderer[])Field(Engine.Find<TurretUI>(), "_mesh"))[0].material.GetTexture("_MainTex").name);
 
@@ -422,7 +422,7 @@ public class EditorTests : GameTest
 	{
 		Editor();
 		BlackMarcket.instance.BuyItemForDebug("Camera");
-		Look(new Vector3(4, 0, -2));
+		Finger.Look(new Vector3(4, 0, -2));
 		Warehouse().Use();
 		Engine.Run(1);
 		Assert.True(PositionObject.instance.limitRoom);
@@ -442,7 +442,7 @@ public class EditorTests : GameTest
 	{
 		Editor();
 		Transform turret = Place("Turret", new Vector3(2, 0, -1.5f));
-		Tap(turret.position + Vector3.up);
+		Finger.Tap(turret.position + Vector3.up);
 		PositionObject.instance.SelectType(true);
 		ObjectImgPosition img = PositionObject.instance.ImgOject();
 		Assert.True(img.field.gameObject.activeSelf);
@@ -485,7 +485,7 @@ public class EditorTests : GameTest
 	{
 		BlackMarcket.instance.BuyItemForDebug(type);
 		string id = PlayerSave.GetString("IdFurniture_0");
-		Look(spot);
+		Finger.Look(spot);
 		Warehouse().Use();
 		Engine.Run(1);
 		CreateFurniture.instance.Install();
@@ -519,53 +519,5 @@ public class EditorTests : GameTest
 	static Transform Obj(string name)
 	{
 		return BaseSaveControl.instance.objsBase.First(o => o != null && o.name == name).transform;
-	}
-
-	/// <summary>Turns the camera to look at a point and waits until it is there.</summary>
-	static void Look(Vector3 point)
-	{
-		FallowCamera.instance.SetMoveCamera(point - new Vector3(0, 0, 2));
-		Engine.Run(1.5f);
-	}
-
-	static PointerEventData Pointer(Vector3 world)
-	{
-		Look(world);
-		Device.mousePosition = Camera.main.WorldToScreenPoint(world);
-		return new PointerEventData(null) { position = Device.mousePosition, pressPosition = Device.mousePosition };
-	}
-
-	/// <summary>A tap on the touch panel at a point of the world.</summary>
-	static void Tap(Vector3 world)
-	{
-		PointerEventData tap = Pointer(world);
-		TouchPanel.instance.OnPointerDown(tap);
-		Engine.Frame();
-		TouchPanel.instance.OnPointerUp(tap);
-		Engine.Frame();
-	}
-
-	/// <summary>A press on one point of the world, held while the pointer moves to another.</summary>
-	static void Drag(Vector3 from, Vector3 to)
-	{
-		Pointer(from);
-		Device.mouseDown[0] = Device.mouseHeld[0] = true;
-		Engine.Frame();
-		Device.mousePosition = Camera.main.WorldToScreenPoint(to);
-		Engine.Run(0.2f);
-		Device.mouseHeld[0] = false;
-		Device.mouseUp[0] = true;
-		Engine.Frame();
-	}
-
-	/// <summary>A two-finger twist of 20 degrees for one frame.</summary>
-	static void Twist()
-	{
-		Vector2 a = new Vector2(500, 300), b = new Vector2(700, 300), turned = a + (Vector2)(Quaternion.Euler(0, 0, 20) * (b - a));
-		Device.touches.Add(new Touch { fingerId = 0, position = a, phase = TouchPhase.Stationary });
-		Device.touches.Add(new Touch { fingerId = 1, position = turned, deltaPosition = turned - b, phase = TouchPhase.Moved });
-		Engine.Frame();
-		Device.touches.Clear();
-		Engine.Frame();
 	}
 }

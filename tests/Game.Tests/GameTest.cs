@@ -155,16 +155,6 @@ public abstract class GameTest : IDisposable
 	/// <summary>The text of a button's label.</summary>
 	protected static string Label(GameObject button) { return button.transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text; }
 
-	/// <summary>Picks an inventory item up and drops it on a cell, as a finger would.</summary>
-	protected static void Drop(InventaryItem item, Transform cell)
-	{
-		UnityEngine.EventSystems.PointerEventData finger = new UnityEngine.EventSystems.PointerEventData(null) { position = cell.position };
-		item.OnPointerDown(finger);
-		item.OnDrag(finger);
-		item.OnPointerUp(finger);
-		Engine.Frame();
-	}
-
 	public void Dispose()
 	{
 		string keep = Environment.GetEnvironmentVariable("GAME_TEST_LOG");

@@ -109,7 +109,7 @@ public class RaidTests : RaidTest
 		InventaryItem loot = panel.cellsBox.cells[0].cell.GetComponentInChildren<InventaryItem>();
 		Assert.Equal(item, loot.name);
 		int free = InventaryControll.FreeCellNumber("InventaryPlayer_");
-		Drop(loot, panel.cells.cells[free].cell);
+		Finger.Drop(loot.transform.parent, panel.cells.cells[free].cell);
 		Assert.Equal(item, InventaryControll.GetCellName("InventaryPlayer_", free));
 		LevelMenu.instance.ItemEnemy(false);
 		Walk(new Vector3(0, 0, -3.5f));
