@@ -3,11 +3,11 @@
 // "UpdateGameInfo.panel.SetActive(false)"; an "@condition" (a member path that is true or set,
 // "!" before it for false or unset) says when it is reached, e.g.
 // "TextEffect.Next(LoadGame.panelStory)@TextEffect.button.activeSelf". Without a condition a
-// tap is done when its object is active and the game has been quiet for a while. "Type[2]" is
-// the third object of the type, "Type[Name]" the one whose object has that name, and "list[2]"
-// an element of a list or array. Where the finger itself is needed, the taps of Finger below
-// point at the world or drag an inventory item. A tap of StandIn.Billing is refused: only a
-// test's own call makes a purchase pay.
+// tap is done when its object is active (or its type static) and the game has been quiet for a
+// while. "Type[2]" is the third object of the type, "Type[Name]" the one whose object has that
+// name, and "list[2]" an element of a list or array. Where the finger itself is needed, the
+// taps of Finger below point at the world or drag an inventory item. A tap of StandIn.Billing
+// is refused: only a test's own call makes a purchase pay.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -97,8 +97,8 @@ public static class Taps
 			}
 			catch (Exception) { return false; }
 		}
-		object target = Pick(tap.Split('.', '(')[0], out Type _);
-		return target is Behaviour be && be.isActiveAndEnabled && Time.unscaledTime - lastLog > quietSeconds;
+		object target = Pick(tap.Split('.', '(')[0], out Type type);
+		return (target is Behaviour be && be.isActiveAndEnabled || type.IsAbstract && type.IsSealed) && Time.unscaledTime - lastLog > quietSeconds;
 	}
 
 	/// <summary>Does one tap at once.</summary>
@@ -218,6 +218,7 @@ public static class Taps
 		object value = Evaluate(text);
 		if (value is Component c && type == typeof(GameObject)) return c.gameObject;
 		if (value is Component at && type == typeof(Vector3)) return at.transform.position;
+		if (value is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
 		return value;
 	}
 }
