@@ -43,7 +43,7 @@ public static class Program
 			UnityEngine.PlayerPrefs.Save();
 			lock (server.State) server.State.Save(state);
 		}
-		Console.WriteLine("[host] active scene: " + Engine.ActiveScene);
+		Console.WriteLine("[host] active scene: " + Engine.ActiveScene + " after " + UnityEngine.Time.unscaledTime.ToString("0", CultureInfo.InvariantCulture) + " s");
 		return 0;
 	}
 }

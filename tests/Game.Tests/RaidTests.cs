@@ -292,6 +292,20 @@ public class RaidTests : RaidTest
 		Until(() => ControlGame._typeGame == ControlGame.TypeGame.Menu && ControlGame.instance != null && !ControlGame.instance.waitLoadSave, 60, "back in the menu");
 	}
 
+	[Fact]
+	public void APausedRaidStillEndsAndTheLootIsDraggedToTheInventory()
+	{
+		Victim("2000");
+		Raider("1000");
+		List<string> taps = RaidTaps.ToList();
+		taps.InsertRange(3, new[] { "LevelMenu.Pause(true)@PlayerController.instance.haveGun", "LevelMenu.Pause(false)" });
+		taps.Insert(taps.IndexOf("LevelMenu.ItemEnemy(false)@LevelUI.instance.panelItemEnemy.activeSelf"),
+			"Finger.Drop(Inventary[panelItemEnemy].cellsBox.cells[0].cell,Inventary[panelItemEnemy].cells.cells[0].cell)@LevelUI.instance.panelItemEnemy.activeSelf");
+		Taps.Run(taps, 200);
+		Assert.Equal(1, Requests("/Replica/Attack/setAfterHacking_new.php"));
+		Assert.StartsWith("Item", InventaryControll.GetCellName("InventaryPlayer_", 0));
+	}
+
 	/// <summary>A rival with a guard at each given point and heading.</summary>
 	void Victim(string id, params (Vector3 at, float heading)[] guards)
 	{

@@ -230,6 +230,16 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
+	public void TheStartProgramRefusesATapThatMakesAPurchasePay()
+	{
+		Menu(p => p.Values["Gold"] = "100");
+		Taps.Run(new[] { "Billing.PayNext('receipt')", "ShopLevel.Buy(1)" }, 30);
+		Assert.Contains("[host] refused Billing.PayNext('receipt'): only a test's own call makes a purchase pay", log);
+		Assert.Contains(log, l => l.StartsWith("OnPurchaseFailed: FAIL.") && l.EndsWith("PaymentDeclined"));
+		Assert.Equal(100, EncriptValue.GetInt("Gold"));
+	}
+
+	[Fact]
 	public void APaidPurchaseWhoseReceiptFailsTheGamesCheckIsRefused()
 	{
 		Menu(p => p.Values["Gold"] = "100");

@@ -9,6 +9,7 @@ using BaseSaveSystem;
 using BaseSaveSystem.Class;
 using StandIn;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -17,11 +18,9 @@ public class ToolsTests : GameTest
 	[Fact]
 	public void ALoopScrollListFillsAndRecyclesItsCellsByIndex()
 	{
-		List<Component> built = Engine.Build(new[] { ("List", new[] { typeof(LoopVerticalScrollRect), typeof(SG.InitOnStart) }), ("List/Content", new[] { typeof(RectTransform) }) });
-		LoopVerticalScrollRect list = (LoopVerticalScrollRect)built[0];
-		list.totalCount = 50;
-		list.prefabPoolName = "ScrollCell";
-		((RectTransform)list.transform).sizeDelta = new Vector2(100, 250);
+		SceneManager.LoadScene("Developers");
+		Engine.Frame();
+		LoopVerticalScrollRect list = Find<LoopVerticalScrollRect>();
 		Engine.Frame();
 		Assert.Equal(new[] { "Cell 0", "Cell 1", "Cell 2" }, Cells(list).Take(3));
 		for (int i = 0; i < 30; i++)
@@ -34,7 +33,7 @@ public class ToolsTests : GameTest
 		Assert.InRange(first, 29, 30);
 		Assert.Equal(Enumerable.Range(first, cells.Length).Select(i => "Cell " + i), cells);
 		Assert.Equal("Cell " + first, list.content.GetChild(0).GetComponent<ScrollIndexCallback1>().text.text);
-		Assert.True(Object.FindObjectsOfType<SG.PoolObject>().Length <= cells.Length + 2, "cells are recycled");
+		Assert.True(Object.FindObjectsOfType<SG.PoolObject>().Count(p => p.poolName == list.prefabPoolName) <= cells.Length + 2, "cells are recycled");
 	}
 
 	static string[] Cells(LoopScrollRect list)
@@ -45,8 +44,10 @@ public class ToolsTests : GameTest
 	[Fact]
 	public void ARecordingHoldsTheRecordedPositionsInOrder()
 	{
-		List<Component> built = Engine.Build(new[] { ("Recorder", new[] { typeof(RecordController) }), ("Mover", new[] { typeof(RecordMove) }) });
-		RecordController recorder = (RecordController)built[0];
+		SceneManager.LoadScene("Developers");
+		Engine.Frame();
+		RecordController recorder = Find<RecordController>();
+		Transform mover = Find<RecordMove>().transform;
 		string file = Application.persistentDataPath + "/record.dat";
 		List<Vector3> moves = new List<Vector3>();
 		Until(() =>
@@ -54,7 +55,7 @@ public class ToolsTests : GameTest
 			if (recorder.record && recorder.frame < recorder.maxLenghtArray)
 			{
 				moves.Add(new Vector3(moves.Count, 1, -0.5f * moves.Count));
-				built[1].transform.position = moves[moves.Count - 1];
+				mover.position = moves[moves.Count - 1];
 			}
 			return File.Exists(file);
 		}, 5, "record.dat");
@@ -79,7 +80,9 @@ public class ToolsTests : GameTest
 		BaseSaveFile.Delete();
 		Restart();
 		Menu();
-		SceneDebug debug = (SceneDebug)Engine.Build(new[] { ("CanvasDebug", new[] { typeof(SceneDebug) }) })[0];
+		SceneManager.LoadScene("Developers");
+		Engine.Frame();
+		SceneDebug debug = Find<SceneDebug>();
 		Field<InputField>(debug, "input").text = "2000";
 		debug.Go();
 		Until(() => Engine.ActiveScene == "Scene_2" && ControlGame.instance != null && !ControlGame.instance.waitLoadSave, 120, "watched base loaded");
