@@ -130,7 +130,7 @@ public class RaidTests : RaidTest
 		InventaryItem loot = panel.cellsBox.cells[0].cell.GetComponentInChildren<InventaryItem>();
 		Assert.Equal(item, loot.name);
 		int free = InventaryControll.FreeCellNumber("InventaryPlayer_");
-		Drop(loot, panel.cells.cells[free].cell);
+		Finger.Drop(loot.transform.parent, panel.cells.cells[free].cell);
 		Assert.Equal(item, InventaryControll.GetCellName("InventaryPlayer_", free));
 		LevelMenu.instance.ItemEnemy(false);
 		Walk(new Vector3(0, 0, -2.6f));
@@ -335,6 +335,20 @@ public class RaidTests : RaidTest
 		Taps.Run(RaidTaps, 200);
 		Assert.Equal(1, Requests("/Replica/Attack/setAfterHacking_new.php"));
 		Until(() => ControlGame._typeGame == ControlGame.TypeGame.Menu && ControlGame.instance != null && !ControlGame.instance.waitLoadSave, 60, "back in the menu");
+	}
+
+	[Fact]
+	public void APausedRaidStillEndsAndTheLootIsDraggedToTheInventory()
+	{
+		Victim("2000");
+		Raider("1000");
+		List<string> taps = RaidTaps.ToList();
+		taps.InsertRange(3, new[] { "LevelMenu.Pause(true)@PlayerController.instance.haveGun", "LevelMenu.Pause(false)" });
+		taps.Insert(taps.IndexOf("LevelMenu.ItemEnemy(false)@LevelUI.instance.panelItemEnemy.activeSelf"),
+			"Finger.Drop(Inventary[panelItemEnemy].cellsBox.cells[0].cell,Inventary[panelItemEnemy].cells.cells[0].cell)@LevelUI.instance.panelItemEnemy.activeSelf");
+		Taps.Run(taps, 200);
+		Assert.Equal(1, Requests("/Replica/Attack/setAfterHacking_new.php"));
+		Assert.StartsWith("Item", InventaryControll.GetCellName("InventaryPlayer_", 0));
 	}
 
 	/// <summary>A rival with a guard at each given point and heading.</summary>
