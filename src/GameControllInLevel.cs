@@ -89,9 +89,15 @@ public class GameControllInLevel : MonoBehaviour
 		enemyController.Add(enemy);
 	}
 
+	/// <summary>
+	/// A server of the raided base holds its percent of the loot that FindEnemy worked out from
+	/// the rival's holdings (ProfileBase.crypto and info).
+	/// </summary>
 	public static void AddServer(ServerEnemy value)
 	{
 		instance.server.Add(value);
+		value.crypto = (int)(ProfileBase.crypto * value.percent / 100);
+		value.info = (int)(ProfileBase.info * value.percent / 100);
 	}
 
 	/// <summary>

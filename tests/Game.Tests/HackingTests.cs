@@ -13,22 +13,24 @@ public class HackingTests : RaidTest
 	[Fact]
 	public void AWonHackOfTheServerPaysItsCryptoAndInfoIntoTheRaidAndTheHud()
 	{
-		Raid();
-		ServerEnemy server = GameObject.Find("Server").GetComponent<ServerEnemy>();
-		Assert.Contains(server, GameControllInLevel.instance.server);
+		// The rival holds 400 crypto and 60 info: the raid's loot is half of it, and the server
+		// holds its percent (50) of that.
+		Raid(0, null, () => { server.State.Player("2000").Values["Crypto"] = "400"; server.State.Player("2000").Values["Info"] = "60"; });
+		ServerEnemy box = GameObject.Find("Server").GetComponent<ServerEnemy>();
+		Assert.Contains(box, GameControllInLevel.instance.server);
 		HackingObj obj = Open("Server");
 		Assert.True(Field<GameObject>(Hacking.instance, "panel").activeSelf);
 		Win(obj);
 		Assert.True(obj.hacked);
-		Assert.Equal((15, 10), (GameControllInLevel.instance.CryptoLevel, GameControllInLevel.instance.InfoEncripted));
-		Assert.Equal(("15", "10"), (Field<Text>(LevelUI.instance, "textCrypto").text, Field<Text>(LevelUI.instance, "textInfo").text));
+		Assert.Equal((100, 15), (GameControllInLevel.instance.CryptoLevel, GameControllInLevel.instance.InfoEncripted));
+		Assert.Equal(("100", "15"), (Field<Text>(LevelUI.instance, "textCrypto").text, Field<Text>(LevelUI.instance, "textInfo").text));
 		// Opened again, it shows what it paid and plays no more.
 		Button(obj.transform).Click();
 		Engine.Run(1);
 		Assert.True(Field<GameObject>(Hacking.instance, "panelInfoAndCrypto").activeSelf);
 		HackingGameController.instance.Click(false);
 		Assert.Equal(Lines - 1, obj.currentLine);
-		Assert.Equal(15, GameControllInLevel.instance.CryptoLevel);
+		Assert.Equal(100, GameControllInLevel.instance.CryptoLevel);
 	}
 
 	[Fact]
@@ -117,10 +119,12 @@ public class HackingTests : RaidTest
 	}
 
 	/// <summary>A rival's default base (a control console and a server), as its game uploaded it
-	/// after the given changes, raided by a player holding the given gold.</summary>
-	void Raid(int gold = 0, System.Action rival = null)
+	/// after the given changes, with what the server then holds for it, raided by a player holding
+	/// the given gold.</summary>
+	void Raid(int gold = 0, System.Action rival = null, System.Action holdings = null)
 	{
 		Rival("2000", rival);
+		lock (server.State) holdings?.Invoke();
 		Raider("1000");
 		EncriptValue.SetInt("Gold", gold);
 		Attack();
