@@ -266,8 +266,9 @@ public class ServerTimer : MonoBehaviour
 		if (DrawningCard.instance != null && DrawningCard.instance.GetLearnName() != string.Empty
 			&& Count(Type.LearnCard, DrawningCard.instance.GetTimer, DrawningCard.instance.lockedFinish))
 			DrawningCard.instance.FinishLearn();
+		// An upgrade raises its object of the base, so its end waits until the base is loaded.
 		if (Improvement.instance != null && Improvement.instance.GetNameImprove() != string.Empty
-			&& Count(Type.Improve, Improvement.instance.GetTimer, Improvement.instance.lockedFinish))
+			&& Count(Type.Improve, Improvement.instance.GetTimer, Improvement.instance.lockedFinish || ControlGame.instance.waitLoadSave))
 			Improvement.instance.Finish();
 
 		// A shield also comes from a raider (the shield after an attack), so the server decides.

@@ -3,6 +3,7 @@
 // the base shield. Time passes on the server stand-in (its clock is moved on) and the game reads
 // the clock again as it does on a return to the app.
 using System;
+using BaseSaveSystem;
 using System.Collections.Generic;
 using System.Linq;
 using StandIn;
@@ -10,7 +11,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class TimerTests : GameTest
+public class TimerTests : RaidTest
 {
 	[Fact]
 	public void AnUpgradeIsPaidRunsUntilTheServersEndAndRaisesTheSavedLevel()
@@ -35,6 +36,31 @@ public class TimerTests : GameTest
 		Assert.False(Field<GameObject>(LaboratoryMenu.instance, "panelImprove").activeSelf);
 		PlayerSave.Load();
 		Assert.Equal(1, PlayerSave.GetInt("PlayerLiveLevel"));
+	}
+
+	[Fact]
+	public void AnUpgradeThatEndsWhileTheGameIsClosedRaisesItsGuardAtTheNextStart()
+	{
+		Menu(p => p.Values["Crypto"] = "5000", () => PlayerSave.SetInt("CardUseEnemy_Live0", 2));
+		// Of four guards, the last one a start builds is upgraded.
+		string guard = null;
+		for (int i = 0; i < 4; i++)
+			Place("Enemy", new Vector3(i - 2, 0, -1.5f), 0, n => guard = n.ToString());
+		Engine.Run(1);
+		BaseSaveControl.Save(ControlGame.instance);
+		Improvement.instance.Open(2);
+		Engine.Run(2);
+		UnityEngine.Object.FindObjectsOfType<PanelImprovement>().First(p => Field<Improvement.Param>(p, "param").key == "Enemy_Live" && Field<Improvement.Param>(p, "param").id == guard).Improve();
+		Until(() => Timer("Improve") > 0, 10, "upgrade timer");
+		// The game is closed while the upgrade's end passes.
+		lock (server.State) server.State.Clock += 11 * 60;
+		MenuAgain();
+		Until(() => PlayerSave.GetString("ImproveOjb") == "", 5, "upgrade finished");
+		Engine.Run(2);
+		Assert.Equal(1, BaseSaveControl.GetParam(guard)[0]);
+		// The base the server keeps, loaded at the next start, has it too.
+		MenuAgain();
+		Assert.Equal(1, BaseSaveControl.GetParam(guard)[0]);
 	}
 
 	[Fact]
