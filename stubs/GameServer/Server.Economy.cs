@@ -166,13 +166,15 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>One loot-box prize: an inventory item, or a cosmetic (icon, texture, decal).</summary>
+		/// <summary>One loot-box prize: an inventory item that the game stores as a prize in a cell
+		/// (GatchaItem: battery, flash data, invisibility; no drone, which needs its parameters),
+		/// or a cosmetic (icon, texture, decal).</summary>
 		static JsonObject Prize(bool cosmetic, Random rnd, string category = null)
 		{
 			category ??= new[] { "basic", "basic", "midlle", "premium" }[rnd.Next(4)];
 			if (!cosmetic)
 			{
-				var items = new[] { ("Item26", "100"), ("Item20", "100"), ("Item5", "1"), ("Item10", "1") };
+				var items = new[] { ("Item26", "100"), ("Item20", "100"), ("Item5", "1") };
 				var (item, count) = items[rnd.Next(items.Length)];
 				return new JsonObject { ["type"] = "inventory", ["category"] = category, ["lang"] = "no", ["item"] = item, ["count"] = count };
 			}
