@@ -311,8 +311,9 @@ public class TutorialMainMenu : MonoBehaviour
 
         // This is the delivery-finished path when the market is not waiting. The sub-stage goes to
         // 2 and the menu stage to 1, and both are written with the flag set, so the next launch
-        // resumes at the base-editor hint.
-        if (!shippingEnemy && startTutorial && PlayerSave.GetInt("TutorialMenuBuyEnemy") == 1 && !waitBM)
+        // resumes at the base-editor hint. A delivery that ended while the game was closed
+        // finishes before _St has set startTutorial, so the saved stage is asked instead.
+        if (!shippingEnemy && TutorialMenu() == 0 && PlayerSave.GetInt("TutorialMenuBuyEnemy") == 1 && !waitBM)
         {
             Tutorial.Close();
             shippingEnemy = true;

@@ -130,6 +130,29 @@ public class TutorialTests : GameTest
 	}
 
 	[Fact]
+	public void AGuardDeliveredWhileTheGameWasClosedResumesAtTheBaseEditorHint()
+	{
+		Menu(p => p.Values["Crypto"] = "5000", tutorialMenu: 0);
+		BlackMarcket.instance.Open();
+		BlackMarcket.instance.OpenType(1);
+		Engine.Run(1);
+		BlackMarcket.instance.itemList.First(i => i.type == BlackMarcket.TypeShop.Enemy).button.GetComponent<Button>().onClick.Invoke();
+		BlackMarcket.instance.Buy();
+		Until(() => PlayerSave.GetInt("TutorialMenuBuyEnemy") == 1 && BlackMarcket.instance.shippingItem != -1, 10, "the tutorial's guard shipping");
+		// Away from the game until the shipping has ended on the server's clock.
+		PlayerSave.SetString("UtcTimeBlackMarcketTime", (DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 1).ToString());
+		PlayerSave.Save();
+		Restart();
+		PlayerSave.Load();
+		Boot();
+		InMenu();
+		Until(() => Tutorial.GetOpen(LocalizationManager.GetWord("Tutorial_14")), 10, "the base-editor hint of stage 1");
+		Assert.Equal(1, PlayerSave.GetInt("TutorialMenu"));
+		Assert.Equal(2, PlayerSave.GetInt("TutorialMenuBuyEnemy"));
+		Assert.Equal("Enemy", BaseSaveSystem.BaseSaveControl.GetNamePrefab(PlayerSave.GetString("IdFurniture_0")));
+	}
+
+	[Fact]
 	public void AMiniTutorialStepAdvancesOnTheActionItWaitsForAndIsSaved()
 	{
 		Menu(tutorialMenu: 2);
