@@ -45,6 +45,7 @@ public class EnterName : MonoBehaviour
     }
     public void ChangedName()
     {
+        PlayerSave.SetString("NameGoogle", inputName.text, true);
     }
     bool CheckChar(string _text, char _char)
     {

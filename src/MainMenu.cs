@@ -182,6 +182,7 @@ public class MainMenu : MonoBehaviour
 
     public void OkRestore()
     {
+        PlayerSaveCloud.CloudSaveFile();
     }
 
     public void RestartGame()

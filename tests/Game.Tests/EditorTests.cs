@@ -390,14 +390,14 @@ public class EditorTests : GameTest
 	}
 
 	[Fact]
-	public void RestartingTheGameRestoresThePlayersServerCopy()
+	public void TheMenusRestoreLoadsThePlayersServerCopy()
 	{
 		Menu();
 		Until(() => { lock (server.State) return server.State.Player("1000").Save != null; }, 10, "player save uploaded");
 		PlayerSave.SetInt("ChipSlot", 7, true);
 		MainMenu.instance.RestoreSave();
 		Assert.Equal(LocalizationManager.GetWord("YouAreRestore"), PanelOk.text);
-		MainMenu.instance.RestartGame();
+		Ok();
 		Until(() => Engine.ActiveScene == "load", 10, "restart");
 		Assert.Equal(0, PlayerSave.GetInt("ChipSlot"));
 		Until(() => Engine.ActiveScene == "Scene_1" && ControlGame.instance != null && !ControlGame.instance.waitLoadSave, 120, "menu entered again");

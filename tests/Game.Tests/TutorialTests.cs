@@ -97,6 +97,20 @@ public class TutorialTests : GameTest
 	}
 
 	[Fact]
+	public void ANewPlayerIsRegisteredUnderTheTypedName()
+	{
+		ToTheTutorial();
+		EnterName name = Find<EnterName>();
+		name.PanelOpen();
+		Keyboard.Type(Field<InputField>(name, "inputName"), "Zoltan");
+		name.WriteName();
+		name.OkData();
+		Teleport.instance.Finish();
+		Until(() => Engine.ActiveScene == "load", 30, "registration");
+		lock (server.State) Assert.Equal("Zoltan", server.State.Find("1000").Values["Name"]);
+	}
+
+	[Fact]
 	public void WhatsNewIsShownOnceForEachNewVersion()
 	{
 		ReturningPlayer(save: () => PlayerSave.SetString("AplicationVersion", "0.9"));
