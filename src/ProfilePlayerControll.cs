@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class ProfilePlayerControll : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}
