@@ -1,7 +1,7 @@
 // The tutorial's part of the scene table: the first tutorial level (scene "Tutorial", where a new
 // player learns to move, fight and hack, then registers) with the name entry, the mini-tutorial
-// levels ("Tutorial_1".."Tutorial_3", loaded by the main-menu tutorial), and the tooltip prefab
-// that every tutorial hint is made from.
+// levels ("Tutorial_1" and "Tutorial_2", loaded by the main-menu tutorial; nothing loads
+// "Tutorial_3"), and the tooltip prefab that every tutorial hint is made from.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -167,7 +167,7 @@ public class DroneGun : MonoBehaviour
 
     /// <summary>
     /// Fires one projectile for Impulse and Plasma. For every type it also plays a shot sound and
-    /// sets fireEffect. Nothing happens outside DroneController's Game mode or while overheated.
+    /// sets fireEffect. Nothing happens unless DroneController's _type is gun, or while overheated.
     /// </summary>
     public void Fire()
     {
