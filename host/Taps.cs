@@ -113,11 +113,14 @@ public static class Taps
 			bool last = i == path.Length - 1;
 			if (last && args != null || last && t.GetMethods(All).Any(m => m.Name == path[i]) && t.GetField(path[i], All) == null && t.GetProperty(path[i], All) == null)
 				return Call(target, t, path[i], args);
-			FieldInfo f = t.GetField(path[i], All);
-			PropertyInfo p = f == null ? t.GetProperty(path[i], All) : null;
+			// A list or array member may be indexed: itemList[1].
+			string[] part = path[i].Split('[', ']');
+			FieldInfo f = t.GetField(part[0], All);
+			PropertyInfo p = f == null ? t.GetProperty(part[0], All) : null;
 			if (f == null && p == null) throw new ArgumentException("No member " + path[i] + " on " + t.Name);
 			target = f != null ? f.GetValue(target) : p.GetValue(target);
 			type = f != null ? f.FieldType : p.PropertyType;
+			if (part.Length > 1) type = (target = ((System.Collections.IList)target)[int.Parse(part[1])]).GetType();
 		}
 		return target;
 	}
