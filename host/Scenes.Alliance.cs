@@ -101,7 +101,7 @@ public static partial class Scenes
 				parts.AddRange(new[] { typeof(Image), typeof(PanelPlayer) });
 				break;
 			case "ButtonIcon":
-				parts.AddRange(new[] { typeof(Image), typeof(Button) });
+				parts.AddRange(new[] { typeof(Image), typeof(Button), typeof(Select) });
 				break;
 			case "PanelMessage":
 			case "PanelMessageBattle":

@@ -95,12 +95,16 @@ public static partial class Scenes
 				size.maxValue = 2f;
 				break;
 			case SettingButton layout:
-				// The buttons of the layout, each keeping its place under its own name.
+				// The buttons of the layout, each keeping its place under its own name, in a row
+				// along the bottom of the screen.
+				foreach (ButtonPosition blank in Get<ButtonPosition[]>(layout, "button"))
+					UnityEngine.Object.DestroyImmediate(blank.gameObject);
 				ButtonPosition[] buttons = new ButtonPosition[5];
 				for (int i = 0; i < buttons.Length; i++)
 				{
 					buttons[i] = StandIn.Engine.Placeholder("Button" + i, c.transform, true).AddComponent<ButtonPosition>();
 					Set(buttons[i], "nameButton", "Button" + i);
+					buttons[i].GetComponent<RectTransform>().anchoredPosition = new Vector2(150 + 200 * i, 150);
 				}
 				Set(layout, "button", buttons);
 				break;

@@ -56,6 +56,9 @@ public static partial class Scenes
 		{
 			content.Add(("Tutorial", new[] { typeof(MiniTutorial) }));
 			content.Add(("Tutorial/ConsoleCamera", new[] { typeof(BoxCollider), typeof(ConsoleCamera) }));
+			// The console is powered by a generator beside it, whose zone its own trigger feels.
+			content.Add(("Tutorial/ConsoleCamera/TriggerCameraConsole", new[] { typeof(BoxCollider), typeof(TriggerCameraConsole) }));
+			content.Add(("Tutorial/Generator", new[] { typeof(Generator) }));
 			foreach (string trigger in new[] { "OpenMap", "DisableCameras", "UseScaner", "UseInvisible" })
 				content.Add(("Tutorial/Trigger" + trigger, new[] { typeof(BoxCollider), typeof(TriggerTutorial) }));
 		}
@@ -87,17 +90,35 @@ public static partial class Scenes
 				Tooltip();
 				break;
 			case HackingObj hacking when Tutorial.Check() || Tutorial.MiniTutorial():
-				// A tutorial's consoles are not of a saved base: they keep their own settings.
+				// A tutorial's consoles are not of a saved base: they keep their own settings. The
+				// first tutorial's console pays enough for the first guard (3136 crypto).
 				Set(hacking, "loadFeatures", false);
+				if (Tutorial.Check()) hacking.Set(5000, 500);
 				break;
 			case ControlConsole console when Tutorial.Check() || Tutorial.MiniTutorial():
 				Set(console, "loadFeatures", false);
 				Set(console, "tutorial", true);
+				if (Tutorial.Check()) (console.crypto, console.info) = (5000, 500);
 				break;
 			case ConsoleCamera console:
 				Set(console, "loadFeatures", false);
 				c.transform.position = new Vector3(3, 0, 4);
 				c.GetComponent<BoxCollider>().isTrigger = true;
+				break;
+			case TriggerCameraConsole feel:
+				UnityEngine.Object.DestroyImmediate(Get<ConsoleCamera>(feel, "cc").gameObject);
+				Set(feel, "cc", c.transform.parent.GetComponent<ConsoleCamera>());
+				c.GetComponent<BoxCollider>().isTrigger = true;
+				c.gameObject.layer = Layer("Trigger");
+				break;
+			case Generator generator when Tutorial.MiniTutorial():
+				Set(generator, "loadFeatures", false);
+				generator.radius = 3;
+				c.transform.position = new Vector3(1.5f, 0, 4);
+				CapsuleCollider zone = Get<CapsuleCollider>(generator, "generatorZone");
+				zone.gameObject.tag = "GeneratorZone";
+				zone.gameObject.layer = Layer("Trigger");
+				zone.isTrigger = true;
 				break;
 			case ItemFind find when Tutorial.MiniTutorial():
 				find.tutorial = true;

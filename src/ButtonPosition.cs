@@ -16,6 +16,11 @@ public class ButtonPosition : MonoBehaviour, UnityEngine.EventSystems.IPointerDo
 
     float scaleFactor;
 
+    void Start()
+    {
+        GetPosition();
+    }
+
     /// <summary>
     /// คอนโทรลการแก้ไขตำแหน่งปุ่ม
     /// </summary>

@@ -333,5 +333,7 @@ public class ServerTimer : MonoBehaviour
 		}
 
 		if (BaseDronesUI.instance != null) BaseDronesUI.instance.GetTimeUpdate();
+		// The kit offer's and the sale pack's clocks run on the device's date.
+		if (Purhaser.instance != null) Purhaser.instance.ClockUpdate();
 	}
 }
