@@ -106,7 +106,6 @@ public static partial class Scenes
 				c.GetComponent<BoxCollider>().isTrigger = true;
 				break;
 			case TriggerCameraConsole feel:
-				UnityEngine.Object.DestroyImmediate(Get<ConsoleCamera>(feel, "cc").gameObject);
 				Set(feel, "cc", c.transform.parent.GetComponent<ConsoleCamera>());
 				c.GetComponent<BoxCollider>().isTrigger = true;
 				c.gameObject.layer = Layer("Trigger");

@@ -25,7 +25,7 @@ public class AllianceTests : GameTest
 			AllianceControll.instance.OpenSelectIcon(true);
 			Until(() => Field<GameObject>(AllianceUI.instatnce, "panelIcon").activeSelf, 10, "icons listed");
 			Transform icon = Field<Transform>(AllianceUI.instatnce, "parentIcons").GetChild(7);
-			AllianceUI.instatnce.SelectIcon(int.Parse(icon.name), icon);
+			icon.GetComponent<Select>().SelectIconAlliance();
 			AllianceControll.instance.OpenSelectLocation(true);
 			AllianceControll.instance.OpenNameLocation(null);
 			AllianceControll.instance.SelectLocation(AllianceUI.instatnce.panelSelectLocation.GetComponentsInChildren<ButtonLocation>().Single(b => b.nameLocation != "ALL"));

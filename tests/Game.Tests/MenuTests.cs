@@ -337,8 +337,6 @@ public class MenuTests : GameTest
 		SettingButton layout = SettingButton.instance;
 		ButtonPosition button = Field<ButtonPosition[]>(layout, "button")[0];
 		RectTransform rect = button.GetComponent<RectTransform>();
-		rect.anchoredPosition = new Vector2(100, 50);
-		button.GetPosition();
 		layout.OpenSetting();
 		button.OnPointerDown(new PointerEventData(null));
 		Slider slider = Field<Slider>(ScaleButton.instance, "slider");
@@ -350,11 +348,16 @@ public class MenuTests : GameTest
 		Assert.Equal(1.5f, rect.localScale.x);
 		layout.Save();
 		Assert.Equal(LocalizationManager.GetWord("SetinngSave"), PanelOk.text);
-		Restart();
-		PlayerSave.Load();
-		Assert.Equal(300f, PlayerSave.GetFloat("Button0position.x"));
-		Assert.Equal(1.5f, PlayerSave.GetFloat("Button0scale.x"));
-		Assert.Equal(100f, PlayerSave.GetFloat("defButton0position.x"));
+		MenuAgain();
+		button = Field<ButtonPosition[]>(SettingButton.instance, "button")[0];
+		rect = button.GetComponent<RectTransform>();
+		Assert.Equal(new Vector2(300, 200), rect.anchoredPosition);
+		Assert.Equal(1.5f, rect.localScale.x);
+		// Default puts the button back where the scene holds it.
+		SettingButton.instance.Default();
+		Assert.Equal(new Vector2(150, 150), rect.anchoredPosition);
+		Assert.Equal(1f, rect.localScale.x);
+		Assert.Equal(150f, PlayerSave.GetFloat("Button0position.x"));
 	}
 
 	[Fact]

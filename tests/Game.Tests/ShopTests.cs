@@ -39,6 +39,74 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
+	public void ATurretIsSoldOnceAGeneratorStandsInTheBaseAndShipsToTheWarehouse()
+	{
+		Menu(p => { p.Values["Crypto"] = "5000"; p.Values["Gold"] = "100"; });
+		Market(2);
+		Assert.Equal(LocalizationManager.GetWord("BM_NeedGenerator"), Label(Tile(T.Turret)));
+		BlackMarcket.instance.BuyItemForDebug("Generator");
+		MainMenu.instance.ChangeBase();
+		Finger.Look(new Vector3(2, 0, -1.5f));
+		CreateFurniture.instance.Open();
+		Engine.Run(3);
+		Engine.Find<ButCreateFurniture>().Use();
+		Engine.Run(1);
+		CreateFurniture.instance.Install();
+		Engine.Run(1);
+		PositionObject.instance.OpenPanel(true);
+		PositionObject.instance.Save();
+		Until(() => ControlGame._typeGame == ControlGame.TypeGame.Menu && ControlGame.instance.generator.Count == 1, 10, "generator placed");
+		BlackMarcket bm = Market(2);
+		ItemBlackMarcket turret = Tile(T.Turret);
+		Assert.Equal("3136", Label(turret));
+		Click(turret.button);
+		bm.Buy();
+		Until(() => bm.shippingItem == bm.itemList.IndexOf(turret), 10, "shipping");
+		// Rushed for gold.
+		Engine.Run(1);
+		Click(turret.button);
+		Until(() => PlayerSave.GetString("IdFurniture_0") != "", 10, "delivery");
+		Assert.Equal("Turret", BaseSaveSystem.BaseSaveControl.GetNamePrefab(PlayerSave.GetString("IdFurniture_0")));
+	}
+
+	[Fact]
+	public void ADroneOfTheDronesTabLandsInTheBaseInventory()
+	{
+		Menu(p => { p.Values["Crypto"] = "5000"; p.Values["Gold"] = "100"; });
+		BlackMarcket bm = Market(4);
+		ItemBlackMarcket drone = Tile(T.Drone);
+		Click(drone.button);
+		bm.Buy();
+		Until(() => bm.shippingItem == bm.itemList.IndexOf(drone), 10, "shipping");
+		Engine.Run(1);
+		Click(drone.button);
+		Until(() => InventaryControll.GetCellName("InventaryBase_", 0) == drone.NameItem(), 10, "delivery");
+		Assert.Equal(1, PlayerSave.GetInt("DroneInGame"));
+		Assert.Equal(LocalizationManager.GetWord("BM_Drone") + " 0", PlayerSave.GetString("NameDroneCustom0"));
+		// The drone guns' sub-tab sells guns for the drone.
+		bm.OpenDrone(1);
+		Engine.Run(1);
+		Assert.All(bm.itemList.Where(i => i.type == T.DroneGun), g => Assert.Equal("3136", Label(g)));
+	}
+
+	[Fact]
+	public void ASalePackOpensOnItsThreeDayClockWithThreeOffers()
+	{
+		Menu(null, () => { PlayerSave.SetInt("KitJunior", 1); PlayerSave.SetString("SalePackTime_time", DateTime.Now.Date.AddDays(-1).ToString()); });
+		Purhaser shop = Purhaser.instance;
+		Until(() => shop.panelPack.activeSelf, 5, "sale pack");
+		Assert.Equal("EveryThreeDay", shop.nameSalePack);
+		Assert.Equal(DateTime.Now.Date.AddDays(3).ToString(), PlayerSave.GetString("SalePackTime_time"));
+		System.Collections.Generic.List<SalePack> packs = Field<System.Collections.Generic.List<SalePack>>(shop, "salePack");
+		Assert.Equal(3, packs.Count);
+		for (int i = 0; i < 3; i++)
+		{
+			SalePack.PanelItem shown = Field<SalePack.PanelItem[]>(packs[i], "panelImg").Single(p => p.panel.activeSelf);
+			Assert.NotEqual("", shown.topText.text);
+		}
+	}
+
+	[Fact]
 	public void BuyingWithTooLittleCryptoIsRefusedAndOpensTheCryptoShop()
 	{
 		Menu(p => p.Values["Crypto"] = "3000");

@@ -53,6 +53,19 @@ public class TutorialTests : GameTest
 		Assert.Equal("Scene_" + PlayerSave.GetInt("SceneGamePlayer"), Engine.ActiveScene);
 		Assert.Equal(ControlGame.TypeGame.Menu, ControlGame._typeGame);
 		lock (server.State) Assert.Equal("DE", server.State.Find("1000").Values["Country"]);
+		// The console's hack paid for the menu tutorial's first guard.
+		Until(() => !ControlGame.instance.waitLoadSave && NetworkAsync.Profile.ProfilePlayer.allData != null, 60, "menu entered");
+		Engine.Run(3);
+		Assert.Equal(5000, EncriptValue.GetInt("Crypto"));
+		BlackMarcket bm = BlackMarcket.instance;
+		bm.Open();
+		bm.OpenType(1);
+		Engine.Run(1);
+		ItemBlackMarcket guard = bm.itemList.First(i => i.type == BlackMarcket.TypeShop.Enemy);
+		guard.button.GetComponent<Button>().onClick.Invoke();
+		bm.Buy();
+		Until(() => bm.shippingItem == bm.itemList.IndexOf(guard), 10, "the guard shipping");
+		Assert.Equal(5000 - 3136, EncriptValue.GetInt("Crypto"));
 	}
 
 	[Fact]
@@ -146,6 +159,28 @@ public class TutorialTests : GameTest
 		Restart();
 		PlayerSave.Load();
 		Assert.Equal(3, PlayerSave.GetInt("TutorialMenu"));
+	}
+
+	[Fact]
+	public void MiniTutorialOnesCameraStepEndsAtThePoweredCameraConsole()
+	{
+		Menu(tutorialMenu: 2);
+		Find<FindEnemy>().Open();
+		Until(() => Engine.ActiveScene == "Tutorial_1" && PlayerController.instance != null, 60, "mini-tutorial 1");
+		Transform tutorial = GameObject.Find("Tutorial").transform;
+		PlayerController.instance.transform.position = tutorial.Find("TriggerOpenMap").position;
+		Engine.Run(1);
+		LevelMenu.instance.ThrowSelectType(true);
+		LevelMenu.instance.OpenMap();
+		MiniTutorial.instance.CloseMap();
+		PlayerController.instance.transform.position = tutorial.Find("TriggerDisableCameras").position;
+		ConsoleCamera console = ControlGame.instance.consoleCamera;
+		Until(() => Tutorial.GetOpen(LocalizationManager.GetWord("TutorialMini_6")), 5, "the camera console's hint");
+		// The generator beside it powers the console.
+		Assert.True(console.active);
+		PlayerController.instance.transform.position = console.transform.position;
+		Until(() => Field<bool>(MiniTutorial.instance, "hacked"), 5, "camera console reached");
+		Until(() => !Tutorial.GetOpen(LocalizationManager.GetWord("TutorialMini_6")), 3, "the hint closed");
 	}
 
 	void ToTheTutorial()
