@@ -91,14 +91,15 @@ public static partial class Scenes
 				break;
 			case HackingObj hacking when Tutorial.Check() || Tutorial.MiniTutorial():
 				// A tutorial's consoles are not of a saved base: they keep their own settings. The
-				// first tutorial's console pays enough for the first guard (3136 crypto).
+				// first tutorial's console pays for the first guard (3136 crypto) and the first
+				// defences.
 				Set(hacking, "loadFeatures", false);
-				if (Tutorial.Check()) hacking.Set(5000, 500);
+				if (Tutorial.Check()) hacking.Set(25000, 500);
 				break;
 			case ControlConsole console when Tutorial.Check() || Tutorial.MiniTutorial():
 				Set(console, "loadFeatures", false);
 				Set(console, "tutorial", true);
-				if (Tutorial.Check()) (console.crypto, console.info) = (5000, 500);
+				if (Tutorial.Check()) (console.crypto, console.info) = (25000, 500);
 				break;
 			case ConsoleCamera console:
 				Set(console, "loadFeatures", false);

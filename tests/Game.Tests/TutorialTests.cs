@@ -56,7 +56,7 @@ public class TutorialTests : GameTest
 		// The console's hack paid for the menu tutorial's first guard.
 		Until(() => !ControlGame.instance.waitLoadSave && NetworkAsync.Profile.ProfilePlayer.allData != null, 60, "menu entered");
 		Engine.Run(3);
-		Assert.Equal(5000, EncriptValue.GetInt("Crypto"));
+		Assert.Equal(25000, EncriptValue.GetInt("Crypto"));
 		BlackMarcket bm = BlackMarcket.instance;
 		bm.Open();
 		bm.OpenType(1);
@@ -65,7 +65,7 @@ public class TutorialTests : GameTest
 		guard.button.GetComponent<Button>().onClick.Invoke();
 		bm.Buy();
 		Until(() => bm.shippingItem == bm.itemList.IndexOf(guard), 10, "the guard shipping");
-		Assert.Equal(5000 - 3136, EncriptValue.GetInt("Crypto"));
+		Assert.Equal(25000 - 3136, EncriptValue.GetInt("Crypto"));
 	}
 
 	[Fact]
