@@ -1,6 +1,6 @@
 // The shop of the main scene's menu (issue 10): the black market's tiles by tab and its buy
 // dialog, the loot box's three prize slots, the daily shop's slots, the currency rates of the
-// packs, the safe box's button and the periodic sale.
+// packs, the safe box's button, the periodic sale and the sale pack's item.
 using System;
 using System.Collections.Generic;
 using System.Linq;

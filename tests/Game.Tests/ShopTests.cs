@@ -1,7 +1,8 @@
 // The shop of the menu: the black market (crypto purchase shipped on the server's time, rush
-// for gold, buy now), loot boxes (paid, for a video, the free box's timer), the daily points
-// shop, in-app purchases through the billing stand-in and the game's receipt check, the ban
-// report, the periodic sale and the internet check before a spend.
+// for gold, buy now, defences once a generator stands, the drones' tab), loot boxes (paid, for
+// a video, the free box's timer), the daily points shop, in-app purchases through the billing
+// stand-in and the game's receipt check, the ban report, the periodic sale, the sale pack on its
+// three-day clock and the internet check before a spend.
 using System;
 using System.Linq;
 using System.Text;
