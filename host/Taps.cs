@@ -225,7 +225,8 @@ public static class Taps
 
 /// <summary>The player's finger, for the taps that point rather than call a handler: a tap at a
 /// point of the world (an object stands for its position, "'x y z'" for a point), a drag from one
-/// point to another, a two-finger twist, and an inventory drag from one cell to another. The
+/// point to another, a two-finger twist, a press on an element of the screen, and an inventory
+/// drag from one cell to another. The
 /// tests use the same.</summary>
 public static class Finger
 {
@@ -274,6 +275,16 @@ public static class Finger
 		Device.touches.Add(new Touch { fingerId = 1, position = turned, deltaPosition = turned - b, phase = TouchPhase.Moved });
 		Engine.Frame();
 		Device.touches.Clear();
+		Engine.Frame();
+	}
+
+	/// <summary>A press and release of the finger on an element of the screen.</summary>
+	public static void Press(Component target)
+	{
+		PointerEventData finger = new PointerEventData(null) { position = target.transform.position, pressPosition = target.transform.position };
+		foreach (IPointerDownHandler down in target.GetComponents<IPointerDownHandler>()) down.OnPointerDown(finger);
+		Engine.Frame();
+		foreach (IPointerUpHandler up in target.GetComponents<IPointerUpHandler>()) up.OnPointerUp(finger);
 		Engine.Frame();
 	}
 
