@@ -89,9 +89,14 @@ namespace GameServer
 		{
 			var req = new Request { Path = ctx.Request.Url.AbsolutePath };
 			Parse(ctx.Request.Url.Query, req.Form);
+			// A client that went away before its body arrived (a game restarted) gets no reply.
 			if (ctx.Request.HasEntityBody)
-				using (var r = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
-					Parse(r.ReadToEnd(), req.Form);
+				try
+				{
+					using (var r = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
+						Parse(r.ReadToEnd(), req.Form);
+				}
+				catch (IOException) { return; }
 			Reply reply;
 			lock (State)
 			{
