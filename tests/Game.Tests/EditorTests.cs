@@ -110,10 +110,7 @@ public class EditorTests : GameTest
 		Editor();
 		Transform lab = Obj("Laboratory");
 		Vector3 saved = lab.position;
-		Finger.Tap(lab.position + Vector3.up);
-		PositionObject.instance.SelectType(true);
-		Finger.Drag(lab.position + Vector3.up, new Vector3(-3, 0, -1.5f));
-		PositionObject.instance.CloseType(PositionObject.instance.panelSelect.GetComponent<AnimationMenu>());
+		Move(lab, new Vector3(-3, 0, -1.5f));
 		PositionObject.instance.Close();
 		Assert.Equal(ControlGame.TypeGame.ChangeBase, ControlGame._typeGame);
 		PositionObject.instance.Save();
@@ -148,10 +145,7 @@ public class EditorTests : GameTest
 		Editor();
 		Transform server = Obj("Server");
 		Vector3 saved = server.position;
-		Finger.Tap(server.position + Vector3.up);
-		PositionObject.instance.SelectType(true);
-		Finger.Drag(server.position + Vector3.up, new Vector3(4.5f, 0, 0));
-		PositionObject.instance.CloseType(PositionObject.instance.panelSelect.GetComponent<AnimationMenu>());
+		Move(server, new Vector3(4.5f, 0, 0));
 		PositionObject.instance.OpenPanel(true);
 		PositionObject.instance.Save();
 		Engine.Run(1);
@@ -514,6 +508,16 @@ public class EditorTests : GameTest
 		CreateFurniture.instance.Open();
 		Engine.Run(3);
 		return Engine.Find<ButCreateFurniture>();
+	}
+
+	/// <summary>Taps an object of the base, picks moving, drags it to a point and closes the
+	/// choice.</summary>
+	static void Move(Transform obj, Vector3 to)
+	{
+		Finger.Tap(obj.position + Vector3.up);
+		PositionObject.instance.SelectType(true);
+		Finger.Drag(obj.position + Vector3.up, to);
+		PositionObject.instance.CloseType(PositionObject.instance.panelSelect.GetComponent<AnimationMenu>());
 	}
 
 	static Transform Obj(string name)

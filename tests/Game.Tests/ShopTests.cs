@@ -60,12 +60,7 @@ public class ShopTests : GameTest
 		BlackMarcket bm = Market(2);
 		ItemBlackMarcket turret = Tile(T.Turret);
 		Assert.Equal("3136", Label(turret));
-		Click(turret.button);
-		bm.Buy();
-		Until(() => bm.shippingItem == bm.itemList.IndexOf(turret), 10, "shipping");
-		// Rushed for gold.
-		Engine.Run(1);
-		Click(turret.button);
+		Rush(bm, turret);
 		Until(() => PlayerSave.GetString("IdFurniture_0") != "", 10, "delivery");
 		Assert.Equal("Turret", BaseSaveSystem.BaseSaveControl.GetNamePrefab(PlayerSave.GetString("IdFurniture_0")));
 	}
@@ -76,11 +71,7 @@ public class ShopTests : GameTest
 		Menu(p => { p.Values["Crypto"] = "5000"; p.Values["Gold"] = "100"; });
 		BlackMarcket bm = Market(4);
 		ItemBlackMarcket drone = Tile(T.Drone);
-		Click(drone.button);
-		bm.Buy();
-		Until(() => bm.shippingItem == bm.itemList.IndexOf(drone), 10, "shipping");
-		Engine.Run(1);
-		Click(drone.button);
+		Rush(bm, drone);
 		Until(() => InventaryControll.GetCellName("InventaryBase_", 0) == drone.NameItem(), 10, "delivery");
 		Assert.Equal(1, PlayerSave.GetInt("DroneInGame"));
 		Assert.Equal(LocalizationManager.GetWord("BM_Drone") + " 0", PlayerSave.GetString("NameDroneCustom0"));
@@ -403,6 +394,16 @@ public class ShopTests : GameTest
 	static ItemBlackMarcket Tile(T type) { return BlackMarcket.instance.itemList.First(i => i.type == type); }
 
 	static string Label(ItemBlackMarcket tile) { return Label(tile.button); }
+
+	/// <summary>Buys a tile, and once its shipping runs, rushes it for gold.</summary>
+	void Rush(BlackMarcket bm, ItemBlackMarcket tile)
+	{
+		Click(tile.button);
+		bm.Buy();
+		Until(() => bm.shippingItem == bm.itemList.IndexOf(tile), 10, "shipping");
+		Engine.Run(1);
+		Click(tile.button);
+	}
 
 	static void Click(GameObject button) { button.GetComponent<Button>().onClick.Invoke(); }
 }
