@@ -158,7 +158,20 @@ public static partial class Scenes
 				main.inventary = inventary.GetComponent<Inventary>();
 				main.inventary.cells = player;
 				main.inventary.cellsBox = stock;
-				Set(main, "arrayInventary", new[] { stock });
+				// The other box grids, each opened by its index in the base grid's place: a room's
+				// parts (1; the room panel names them after its room), the flash drive that info is
+				// locked onto (2), the hangar's drones (3) and its battery (4).
+				Transform lab = c.transform.parent.Find("Laboratory"), buildings = c.transform.parent.Find("Buildings");
+				InventoryArray parts = Grid(inventary, "RoomOpen", "RoomOpen_", 8, -300);
+				InventoryArray flash = Grid(inventary, "LockedFlash", "InventaryFlash_", 1, -300);
+				InventoryArray drones = Grid(inventary, "Drone", "InventaryDrone_", 9, -300);
+				InventoryArray battery = Grid(inventary, "Battary", "InventaryBattary_", 1, -300);
+				foreach (InventoryArray box in new[] { parts, flash, drones, battery }) box.gameObject.SetActive(false);
+				Set(buildings.GetComponent<BaseEditor>(), "inventary", parts);
+				Set(lab.GetComponent<LockedInfo>(), "inventary", main.inventary);
+				Set(lab.GetComponent<LockedInfo>(), "parentCell", flash.cells[0].cell);
+				Set(buildings.GetComponent<BaseDronesUI>(), "parentCell", battery.cells[0].cell);
+				Set(main, "arrayInventary", new[] { stock, parts, flash, drones, battery });
 				Set(main, "arrayInventaryPlayer", new[] { player });
 				break;
 			case MoreUIControl more:

@@ -1,5 +1,6 @@
 // Stand-in of Unity's legacy WWW and WWWForm: real HTTP with System.Net.Http (a GET, or a
-// url-encoded POST when a form is given). The request completes before the next frame.
+// url-encoded POST when a form is given). The request completes before the next frame, and as in
+// Unity it is not done in the frame it was made, however fast the answer.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -21,6 +22,7 @@ namespace UnityEngine
 	{
 		internal static HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
 		volatile bool done;
+		int frame = Engine.FrameCount;
 		string errorText;
 		byte[] data = new byte[0];
 
@@ -51,8 +53,8 @@ namespace UnityEngine
 		}
 
 		public string url { get; private set; }
-		public bool isDone { get { return done; } }
-		public override bool keepWaiting { get { return !done; } }
+		public bool isDone { get { return done && Engine.FrameCount > frame; } }
+		public override bool keepWaiting { get { return !isDone; } }
 		public string error { get { return done ? errorText : null; } }
 		public string text { get { return done ? Encoding.UTF8.GetString(data) : ""; } }
 		public byte[] bytes { get { return done ? data : new byte[0]; } }
