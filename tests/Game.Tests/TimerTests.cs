@@ -163,7 +163,7 @@ public class TimerTests : RaidTest
 	[Fact]
 	public void InfoIsDecodedUntilTheServersEndDealsCardsAndIsLockedOntoAFlashDrive()
 	{
-		Menu(p => p.Values["InfoEncript"] = "100", () => InventaryControll.SetCell("InventaryFlash_", 0, "Item20", 1));
+		Menu(p => p.Values["InfoEncript"] = "100", () => InventaryControll.SetCell("InventaryBase_", 0, "Item20", 1));
 		TranscriptInfo decode = TranscriptInfo.instance;
 		decode.Open();
 		decode.AllBuffer();
@@ -180,9 +180,10 @@ public class TimerTests : RaidTest
 		// The first decoding deals two cards of level 1.
 		Assert.Equal(2, DrawningCard.instance.typeCards.Sum(t => PlayerSave.GetInt("Card_" + t + "_0")));
 		lock (server.State) Assert.Equal("100", server.State.Player("1000").Get("Info"));
-		// The flash drive of 1K takes all 100 and locks them.
+		// The flash drive of 1K, taken from the base through the player's cells into the locked
+		// info's cell, takes all 100 and locks them.
+		Move(0, 0, 2, 0);
 		LockedInfo locked = LockedInfo.instance;
-		locked.Open();
 		locked.Move();
 		Until(() => Field<GameObject>(locked, "buttonLocked").activeSelf, 20, "moved");
 		locked.Yes();
@@ -239,8 +240,12 @@ public class TimerTests : RaidTest
 	[Fact]
 	public void ARoomIsPaidAndOpensAtTheServersEnd()
 	{
-		Menu(p => p.Values["Crypto"] = "2000", () => RoomParts(1));
+		// Any item fills a room's cells; four of a kind in each is enough with one room open.
+		Menu(p => p.Values["Crypto"] = "2000", () => { for (int i = 0; i < 8; i++) InventaryControll.SetCell("InventaryBase_", i, "Item0", 4); });
 		BaseEditor editor = Room(1);
+		for (int i = 0; i < 8; i++)
+			Move(i, 0, 1, i);
+		MainMenu.instance.CloseInventary();
 		Assert.True(Field<Button>(editor, "buttonOpen").interactable);
 		editor.SetRoom();
 		// With one room open: (1 * 30)^2 crypto and (1 * 4)^2 minutes.
@@ -281,13 +286,14 @@ public class TimerTests : RaidTest
 	[Fact]
 	public void TheBatteryChargesTheDronesOverServerTimeAndGoldChargesThemAtOnce()
 	{
-		Menu(p => p.Values["Gold"] = "15", () => Drone("Item10", 10, 7));
+		Menu(p => p.Values["Gold"] = "15", () => { Drone("Item10", 10, 7, "InventaryBase_"); InventaryControll.SetCell("InventaryBase_", 1, "Item26", 50); });
 		BaseDronesMenu.instance.Open();
-		// A battery of 50% goes in: it lasts 50 * 36 seconds.
-		InventaryControll.SetCell("InventaryBattary_", 0, "Item26", 50);
-		BaseDronesUI.instance.Open();
-		BaseDronesUI.instance.SaveTime();
+		// The drone goes into the hangar, then a battery of 50%: it lasts 50 * 36 seconds.
+		Move(0, 0, 3, 0);
+		Move(1, 1, 4, 0);
+		MainMenu.instance.CloseInventary();
 		Engine.Run(2);
+		Assert.Equal(1, Field<List<Image>>(BaseDronesUI.instance, "listImage").Count);
 		// In 10 minutes the battery gives 600 / 36 steps of 5 energy to the one drone.
 		Later(10);
 		Assert.InRange(InventaryControll.GetCellValue("InventaryDrone_", 0), 92, 94);
@@ -424,17 +430,31 @@ public class TimerTests : RaidTest
 	/// <summary>Opens the room plan and taps a room.</summary>
 	BaseEditor Room(int room)
 	{
+		MainMenu.instance.OpenPanel(Field<GameObject>(MainMenu.instance, "roomEditor"));
 		BaseEditor.instance.OpenPanel();
 		UnityEngine.Object.FindObjectOfType<PlanBase>().room[room].img.GetComponent<ButtonRoom>().Open();
 		Engine.Run(1);
 		return BaseEditor.instance;
 	}
 
-	/// <summary>A drone in the hangar: its energy, its levels (0) and its id.</summary>
-	static void Drone(string item, int energy, int id)
+	/// <summary>A drone in the hangar (or elsewhere): its energy, its levels (0) and its id.</summary>
+	static void Drone(string item, int energy, int id, string inventary = "InventaryDrone_")
 	{
-		InventaryControll.SetCell("InventaryDrone_", 0, item, energy);
-		InventaryControll.SetParam("InventaryDrone_", 0, new List<float> { 0, 0, 0, 0, id });
+		InventaryControll.SetCell(inventary, 0, item, energy);
+		InventaryControll.SetParam(inventary, 0, new List<float> { 0, 0, 0, 0, id });
+	}
+
+	/// <summary>An item of the base's cell dragged into a player's cell, then, with the menu's
+	/// grid open as its button opens it, into that grid's cell.</summary>
+	static void Move(int from, int through, int grid, int to)
+	{
+		Inventary inventary = MainMenu.instance.inventary;
+		MainMenu.instance.OpenInventary(0);
+		Engine.Frame();
+		Finger.Drop(inventary.cellsBox.cells[from].cell, inventary.cells.cells[through].cell);
+		MainMenu.instance.OpenInventary(grid);
+		Engine.Frame();
+		Finger.Drop(inventary.cells.cells[through].cell, inventary.cellsBox.cells[to].cell);
 	}
 
 	/// <summary>A player past the tutorial, whose one free learning is spent.</summary>
