@@ -168,6 +168,8 @@ public static partial class Scenes
 				InventoryArray battery = Grid(inventary, "Battary", "InventaryBattary_", 1, -300);
 				foreach (InventoryArray box in new[] { parts, flash, drones, battery }) box.gameObject.SetActive(false);
 				Set(buildings.GetComponent<BaseEditor>(), "inventary", parts);
+				// The locked info and the hangar take the item out of their cell; the locked info
+				// clears the menu's selection.
 				Set(lab.GetComponent<LockedInfo>(), "inventary", main.inventary);
 				Set(lab.GetComponent<LockedInfo>(), "parentCell", flash.cells[0].cell);
 				Set(buildings.GetComponent<BaseDronesUI>(), "parentCell", battery.cells[0].cell);

@@ -52,8 +52,9 @@ public static partial class Scenes
 				foreach (var (field, index) in new[] { ("indexCrypto", 30f), ("indexIron", 2f), ("indexPowerPoint", 2f), ("indexCoil", 2f), ("indexNitrogen", 2f), ("goldIndex", 3f), ("indexTimeOpen", 4f) })
 					Set(editor, field, index);
 				Set(editor, "levelOpenRoom", new int[11]);
-				// A room's cells (the menu's grid 1): four cards, then the metal, power units, coils
-				// and nitrogen it asks for, whose number each cell shows; each takes any item.
+				// A room's cells (the menu's grid 1, set as the menu is arranged): four cards, then
+				// the metal, power units, coils and nitrogen it asks for, whose number each cell
+				// shows; no code names the items a cell takes, so each takes any item.
 				foreach (InventoryArray.Cell cell in Get<InventoryArray>(editor, "inventary").cells)
 					cell.numberCell = StandIn.Engine.Placeholder("Number", cell.cell, true).AddComponent<Text>();
 				// A room's button on each base's plan opens that room.
