@@ -1,8 +1,9 @@
 // The start of the game outside Unity. It does the engine's part and no more: it starts the
 // game-server stand-in on a free loopback port, points the game's server setting at it, uses
 // the persistent-data folder of the setting GAME_DATA_PATH (or --data), keeps the server's state
-// in a file between runs (--server, default ./server.json), loads the first scene,
-// `load` (or the one of --scene), through the stand-in engine and runs frames, doing the
+// in a file between runs (--server, default ./server.json), names the account that the Play
+// Games stand-in signs in as (the setting GAME_ACCOUNT, or --account; without it, none), loads
+// the first scene, `load` (or the one of --scene), through the stand-in engine and runs frames, doing the
 // player's taps given as arguments when they are reached, until the game waits for the player
 // or the time limit passes (with --seconds, until it passes). It prints the game's log and,
 // at the end, the active scene.
@@ -24,6 +25,7 @@ public static class Program
 		for (int i = 0; i < args.Length; i++)
 		{
 			if (args[i] == "--data") Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.GetFullPath(args[++i]));
+			else if (args[i] == "--account") Environment.SetEnvironmentVariable("GAME_ACCOUNT", args[++i]);
 			else if (args[i] == "--server") state = args[++i];
 			else if (args[i] == "--seconds") { seconds = float.Parse(args[++i], CultureInfo.InvariantCulture); timed = true; }
 			else if (args[i] == "--scene") scene = args[++i];

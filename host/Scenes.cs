@@ -152,6 +152,11 @@ public static partial class Scenes
 			case LoadGame load:
 				Set(load, "panelStory", c.transform.Find("PanelStory").gameObject);
 				c.transform.Find("PanelStory").gameObject.SetActive(false);
+				// The message panel's button rows: the sixth is the restore offer's Yes and No.
+				GameObject[] rows = Get<GameObject[]>(load, "buttonPanel");
+				Array.Resize(ref rows, 6);
+				rows[5] = Engine.Placeholder("buttonPanel_5", c.transform, true);
+				Set(load, "buttonPanel", rows);
 				break;
 			case LoadResources res:
 				res.nameAsset = new[] { "alliance_icon", "cards", "decal_base", "drone_gun", "drones", "drones_icon", "drones_texture", "enemy_big_model_icon", "enemy_big_texture", "enemy_gun", "enemy_model_icon", "enemy_texture", "flags", "icon_player", "icon_rang", "laser_model_icon", "load_game_img", "model_ui", "music", "plan_base", "player_gun", "player_model_icon", "player_texture", "riffle_model_icon", "scene_0", "scene_objs", "turret_laser_texture", "turret_riffle_texture" };

@@ -1,5 +1,6 @@
 // The boot from scene "load": internet check, privacy, host choice, tables, story, getStart.php
-// and the scene that follows, for a new and a returning player.
+// and the scene that follows, for a new and a returning player, and for a signed-in account's
+// server copy on an empty device.
 using StandIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -59,6 +60,21 @@ public class BootTests : GameTest
 		Engine.Run(5);
 		Assert.Equal(0, PlayerSave.GetInt("PrivacyPolicy"));
 		Assert.Equal("load", Engine.ActiveScene);
+	}
+
+	[Fact]
+	public void AnAccountsServerCopyIsOfferedOnAnEmptyDeviceAndYesBringsThePlayerBack()
+	{
+		System.Environment.SetEnvironmentVariable("GAME_ACCOUNT", "alex");
+		Menu(player => player.Values["idPlatform"] = "Androidalex");
+		Until(() => { lock (server.State) return server.State.Player("1000").Save != null; }, 10, "player save uploaded");
+		Folder(System.IO.Path.Combine(data, "new"));
+		Restart();
+		Boot();
+		Taps.Run(new[] { "LoadGame.AcceptOk", "RestoreSave.Restore@LoadGame.panel.activeSelf", "RestoreSave.OkSave@PanelOk.text" }, 60);
+		InMenu();
+		Assert.Equal("1000", PlayerSave.GetString("PlayerID"));
+		Assert.Equal("Androidalex", PlayerSave.GetString("idPlatform"));
 	}
 
 	/// <summary>The text of LoadGame's message panel while it is shown.</summary>

@@ -26,6 +26,7 @@ public abstract class GameTest : IDisposable
 		server = new GameServer.Server();
 		server.Start();
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+		Environment.SetEnvironmentVariable("GAME_ACCOUNT", null);
 		Restart();
 	}
 

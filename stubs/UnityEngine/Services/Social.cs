@@ -1,6 +1,7 @@
-// Stand-in of Unity's Social API (UnityEngine.Social, UnityEngine.SocialPlatforms): the sign-in
-// stand-in never signs in; Authenticate answers false on the next frame. The Google Play Games
-// stand-in sets Social.localUser to its own user when the game activates it.
+// Stand-in of Unity's Social API (UnityEngine.Social, UnityEngine.SocialPlatforms): the default
+// local user never signs in; Authenticate answers false on the next frame. The Google Play Games
+// stand-in sets Social.localUser to its own user (signed in as the account of the setting
+// GAME_ACCOUNT, if any) when the game activates it.
 using System;
 
 namespace UnityEngine.SocialPlatforms
