@@ -2,8 +2,8 @@
 // game-server stand-in on a free loopback port, points the game's server setting at it, uses
 // the persistent-data folder of the setting GAME_DATA_PATH (or --data), keeps the server's state
 // in a file between runs (--server, default ./server.json), names the account that the Play
-// Games stand-in signs in as (the setting GAME_ACCOUNT, or --account; without it, none), loads
-// the first scene, `load` (or the one of --scene), through the stand-in engine and runs frames, doing the
+// Games stand-in signs in as (GAME_ACCOUNT or --account; else none), loads the first scene,
+// `load` (or the one of --scene), through the stand-in engine and runs frames, doing the
 // player's taps given as arguments when they are reached, until the game waits for the player
 // or the time limit passes (with --seconds, until it passes). It prints the game's log and,
 // at the end, the active scene.
