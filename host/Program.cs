@@ -39,9 +39,12 @@ public static class Program
 			Console.WriteLine("[host] server stand-in at " + server.Url + ", data in " + Environment.GetEnvironmentVariable("GAME_DATA_PATH"));
 			Scenes.Use();
 			SceneManager.LoadScene(scene);
-			Taps.Run(taps, seconds, timed);
-			UnityEngine.PlayerPrefs.Save();
-			lock (server.State) server.State.Save(state);
+			try { Taps.Run(taps, seconds, timed); }
+			finally
+			{
+				UnityEngine.PlayerPrefs.Save();
+				lock (server.State) server.State.Save(state);
+			}
 		}
 		Console.WriteLine("[host] active scene: " + Engine.ActiveScene + " after " + UnityEngine.Time.unscaledTime.ToString("0", CultureInfo.InvariantCulture) + " s");
 		return 0;

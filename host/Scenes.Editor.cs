@@ -135,8 +135,10 @@ public static partial class Scenes
 				// The camera makes its collider itself (SetObjCollider) when the editor first asks.
 				UnityEngine.Object.DestroyImmediate(camera.objCollider);
 				camera.objCollider = null;
-				// The view pans over the ten rooms, which run north from the first.
+				// The view pans over the ten rooms, which run north from the first, 2 cm a pixel
+				// of drag: the floor under the finger follows it.
 				Set(camera, "border", new Vector4(-10, 10, 100, -15));
+				Set(camera, "speed", 0.02f);
 				break;
 			case CreatePathEnemy path:
 				Set(path, "floorMask", Mask("Floor"));

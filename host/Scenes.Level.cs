@@ -54,7 +54,7 @@ public static partial class Scenes
 				Inventary box = ui.panelItemEnemy.GetComponent<Inventary>();
 				box.itemFind = null;
 				box.cells = Cells(ui.panelItemEnemy.transform, "Player", "InventaryPlayer_", 8, false);
-				box.cellsBox = Cells(ui.panelItemEnemy.transform, "Box", "ItemEnemy", 1, true);
+				box.cellsBox = Cells(ui.panelItemEnemy.transform, "Wardrobe", "ItemEnemy", 1, true);
 				box.cellsBox.transform.localPosition = new Vector3(0, 1000, 0);
 				Hold(ui.droneLifeImg.transform, 2);
 				break;
@@ -154,11 +154,14 @@ public static partial class Scenes
 		Set(gun, "layer", (LayerMask)Physics.DefaultRaycastLayers);
 	}
 
-	/// <summary>An inventory grid of the panel, its cells named by their index as the items read
-	/// them (real objects: an empty cell holds no item).</summary>
+	/// <summary>An inventory grid of the panel, its label the grid's name (the container's is
+	/// "Wardrobe", as the code names it), its cells named by their index as the items read them
+	/// (real objects: an empty cell holds no item).</summary>
 	static InventoryArray Cells(Transform panel, string grid, string name, int count, bool notSave)
 	{
 		InventoryArray array = Plain(panel, grid).AddComponent<InventoryArray>();
+		array.WordName = grid;
+		array.localization = false;
 		array.nameInventary = name;
 		array.notSave = notSave;
 		for (int i = 0; i < count; i++)

@@ -146,6 +146,8 @@ public static partial class Scenes
 				for (int years = 6; years <= 99; years++)
 					age.options.Add(new Dropdown.OptionData { text = years.ToString() });
 				age.captionText.text = age.options[0].text;
+				// OK is dimmed until a name long enough is typed (WriteName).
+				Get<Button>(name, "buttonOk").interactable = false;
 				break;
 		}
 	}

@@ -47,6 +47,8 @@ public static class Taps
 					Do(Expression(taps[next]));
 				}
 				catch (UnauthorizedAccessException e) { Debug.Log("[host] refused " + taps[next] + ": " + e.Message); }
+				// As Unity's event system does, a handler that throws is logged and the run goes on.
+				catch (Exception e) { Debug.LogException(e is TargetInvocationException t ? t.InnerException : e); }
 				lastLog = Time.unscaledTime;
 				next++;
 			}
@@ -254,16 +256,27 @@ public static class Finger
 		Engine.Frame();
 	}
 
-	/// <summary>A press on one point of the world, held while the pointer moves to another.</summary>
+	/// <summary>A press on one point of the world, held while the finger moves to another in six
+	/// even steps, one a frame; the touch panel under it gets the press, each move and the release.</summary>
 	public static void Drag(Vector3 from, Vector3 to)
 	{
-		Pointer(from);
+		PointerEventData finger = Pointer(from);
+		Vector2 start = finger.position, end = Camera.main.WorldToScreenPoint(to);
 		Device.mouseDown[0] = Device.mouseHeld[0] = true;
+		TouchPanel.instance.OnPointerDown(finger);
 		Engine.Frame();
-		Device.mousePosition = Camera.main.WorldToScreenPoint(to);
-		Engine.Run(0.2f);
+		for (int i = 1; i <= 6; i++)
+		{
+			Vector2 at = Vector2.Lerp(start, end, i / 6f);
+			finger.delta = at - finger.position;
+			finger.position = Device.mousePosition = at;
+			TouchPanel.instance.OnDrag(finger);
+			Engine.Frame();
+		}
 		Device.mouseHeld[0] = false;
 		Device.mouseUp[0] = true;
+		TouchPanel.instance.OnEndDrag(finger);
+		TouchPanel.instance.OnPointerUp(finger);
 		Engine.Frame();
 	}
 

@@ -100,14 +100,16 @@ public class ControlGame : MonoBehaviour
 		if(Tutorial.Check()) {
 			_typeGame = TypeGame.Game;
 		} else {
-			// Room_0 being 0 marks a first launch. The starting resources are written once, and
-			// then Room_0 is set to 1 so they are not granted again.
+			// Room_0 being 0 marks a first launch. The starting resources and settings are written
+			// once, and then Room_0 is set to 1 so they are not granted again.
 			if(PlayerSave.GetInt("Room_0") == 0) {
 				PlayerSave.SetInt("CryptoItemValue" , 16);
 				PlayerSave.SetInt("InfoItemValue" , 25);
 				PlayerSave.SetInt("Energy" , 20);
 				PlayerSave.SetInt("MaxEnergy" , 20);
 				PlayerSave.SetInt("EnergyGuard" , 3);
+				PlayerSave.SetFloat("ShadowDistance" , 2);
+				PlayerSave.SetFloat("SensivityGameCamera" , 5);
 				PlayerSave.SetInt("Room_0" , 1);
                 PlayerSave.Save();
 			}

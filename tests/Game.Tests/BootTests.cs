@@ -22,6 +22,16 @@ public class BootTests : GameTest
 	}
 
 	[Fact]
+	public void ATapThatThrowsIsLoggedAndTheTapsAfterItRun()
+	{
+		Menu(p => p.Values["Crypto"] = "1000");
+		// Alone on the server, the attack screen has no rival to page to: Next throws.
+		Taps.Run(new[] { "FindEnemy.Open", "FindEnemy.Next@FindEnemy.isActiveAndEnabled", "ShopLevel.Buy(1)" }, 30);
+		Assert.Contains(log, l => l.StartsWith("System.ArgumentOutOfRangeException") && l.Contains("FindEnemy.Next()"));
+		Assert.Contains(log, l => l.StartsWith("OnPurchaseFailed"));
+	}
+
+	[Fact]
 	public void ReturningPlayerReachesTheMainSceneAndUsesTheCachedTables()
 	{
 		ReturningPlayer();

@@ -199,6 +199,24 @@ public class EditorTests : GameTest
 	}
 
 	[Fact]
+	public void ADragPansTheViewAndANewGraffitiGoesWithIt()
+	{
+		Editor();
+		BaseSave.SetInt("TextureDecalBase3", 1);
+		DecalController.instance.Active(true);
+		Engine.Run(2);
+		Finger.Look(new Vector3(2, 0, -1.5f));
+		DecalController.instance.SelectDecal(((System.Collections.Generic.List<GameObject>)Field(DecalController.instance, "icons")).Single().GetComponent<Select>());
+		Transform decal = FallowCamera.instance.objCollider.GetComponentInChildren<Decal>().transform;
+		Vector3 view = Camera.main.transform.position, at = decal.position;
+		// The floor dragged 2 m west: the view, and the graffiti it carries, go 1.9 m east.
+		Finger.Drag(new Vector3(2, 0, -1.5f), new Vector3(0, 0, -1.5f));
+		Engine.Run(1);
+		Assert.Equal(view.x + 1.9f, Camera.main.transform.position.x, 1);
+		Assert.Equal(at.x + 1.9f, decal.position.x, 1);
+	}
+
+	[Fact]
 	public void TheRoomPlanOffersTheRoomsNextToTheOpenOnes()
 	{
 		Menu();
@@ -222,9 +240,9 @@ public class EditorTests : GameTest
 		Menu();
 		Transform target = (Transform)Field(FallowCamera.instance, "playerTarget");
 		Vector3 start = target.position;
-		TouchPanel.instance.OnDrag(new PointerEventData(null) { delta = new Vector2(0.1f, 0) });
+		TouchPanel.instance.OnDrag(new PointerEventData(null) { delta = new Vector2(50, 0) });
 		Assert.Equal(start.x - 1, target.position.x, 3);
-		TouchPanel.instance.OnDrag(new PointerEventData(null) { delta = new Vector2(-10, 0) });
+		TouchPanel.instance.OnDrag(new PointerEventData(null) { delta = new Vector2(-1000, 0) });
 		Assert.Equal(10, target.position.x, 3);
 		float yaw = Camera.main.transform.eulerAngles.y;
 		Finger.Twist();

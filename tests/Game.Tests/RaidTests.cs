@@ -270,19 +270,36 @@ public class RaidTests : RaidTest
 	}
 
 	[Fact]
-	public void AShadowZoneHidesTheHeroOnlyNearItsCentre()
+	public void ADragAcrossTheScreenTurnsTheHeroToShootAGuardToTheEast()
+	{
+		Victim("2000", (new Vector3(2, 0, -3.5f), 0));
+		Raider("1000");
+		Attack();
+		EnemyController guard = GameControllInLevel.instance.enemyController.Single();
+		LevelMenu.instance.SetGun();
+		Engine.Run(1);
+		// 561 pixels at the first start's sensitivity (5) turn the view 93.5 degrees.
+		Finger.Drag(new Vector3(-4.5f, 0, -3.5f), new Vector3(4.5f, 0, -3.5f));
+		Assert.Equal(93.5f, Camera.main.transform.eulerAngles.y, 0);
+		Until(() => guard.life < guard.startLife, 3, "the guard shot");
+		Engine.Run(1);
+		Assert.Equal(93.5f, PlayerController.instance.transform.eulerAngles.y, 0);
+	}
+
+	[Fact]
+	public void AShadowZoneHidesTheHeroAtItsCentreAndNotOutsideIt()
 	{
 		Victim("2000");
 		Raider("1000");
-		// Within a metre of a zone's centre counts as hidden (the saved ShadowDistance).
-		PlayerSave.SetFloat("ShadowDistance", 1);
 		Attack();
+		// Within the first start's ShadowDistance (2 m) of a zone's centre counts as hidden.
 		LevelMenu.instance.SetGun();
 		Walk(new Vector3(0, 0, -2.6f));
 		Walk(new Vector3(-3.5f, 0, -2.6f));
 		Walk(new Vector3(-3.5f, 0, -1.5f));
 		Assert.True(PlayerController.instance.shadow);
-		Walk(new Vector3(-2.4f, 0, -1.5f));
+		Walk(new Vector3(-3.5f, 0, -2.6f));
+		Walk(new Vector3(0, 0, -2.6f));
 		Assert.False(PlayerController.instance.shadow);
 	}
 

@@ -98,6 +98,7 @@ public class TutorialTests : GameTest
 		InputField field = Field<InputField>(name, "inputName");
 		Button ok = Field<Button>(name, "buttonOk");
 		name.PanelOpen();
+		Assert.False(ok.interactable);
 		Keyboard.Type(field, "A!l");
 		name.WriteName();
 		Assert.Equal("Al", field.text);

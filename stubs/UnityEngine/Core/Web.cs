@@ -47,7 +47,8 @@ namespace UnityEngine
 			{
 				errorText = e is TaskCanceledException ? "Request timeout" : "Cannot connect to destination host";
 			}
-			done = true;
+			// As in Unity, the script sees it done at the next frame, never in the middle of one.
+			Engine.Post(() => done = true);
 		}
 
 		public string url { get; private set; }
