@@ -127,6 +127,7 @@ public class RaidTests : RaidTest
 		Engine.Run(0.5f);
 		Inventary panel = LevelUI.instance.panelItemEnemy.GetComponent<Inventary>();
 		Assert.True(panel.gameObject.activeSelf);
+		Assert.DoesNotContain(log, l => l.StartsWith("Not key language"));
 		InventaryItem loot = panel.cellsBox.cells[0].cell.GetComponentInChildren<InventaryItem>();
 		Assert.Equal(item, loot.name);
 		int free = InventaryControll.FreeCellNumber("InventaryPlayer_");
