@@ -1,6 +1,5 @@
 // Stand-in of Unity's legacy WWW and WWWForm: real HTTP with System.Net.Http (a GET, or a
-// url-encoded POST when a form is given). The request completes before the next frame, and as in
-// Unity it is not done in the frame it was made, however fast the answer.
+// url-encoded POST when a form is given). The request completes before the next frame.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -22,7 +21,6 @@ namespace UnityEngine
 	{
 		internal static HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
 		volatile bool done;
-		int frame = Engine.FrameCount;
 		string errorText;
 		byte[] data = new byte[0];
 
@@ -49,12 +47,13 @@ namespace UnityEngine
 			{
 				errorText = e is TaskCanceledException ? "Request timeout" : "Cannot connect to destination host";
 			}
-			done = true;
+			// As in Unity, the script sees it done at the next frame, never in the middle of one.
+			Engine.Post(() => done = true);
 		}
 
 		public string url { get; private set; }
-		public bool isDone { get { return done && Engine.FrameCount > frame; } }
-		public override bool keepWaiting { get { return !isDone; } }
+		public bool isDone { get { return done; } }
+		public override bool keepWaiting { get { return !done; } }
 		public string error { get { return done ? errorText : null; } }
 		public string text { get { return done ? Encoding.UTF8.GetString(data) : ""; } }
 		public byte[] bytes { get { return done ? data : new byte[0]; } }
