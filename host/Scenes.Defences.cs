@@ -197,6 +197,11 @@ public static partial class Scenes
 			Set(gun, "obstacleMask", (LayerMask)LayerMask.GetMask("Wall"));
 			Set(Get<GameObject>(gun, "prefabBullet").GetComponent<EnemyBullet>(), "mask", shots);
 		}
+		// The electro gun strikes what stands as far as the drone aims (eight metres) in a cone of
+		// 120 degrees ahead: from the drone's height it reaches the feet of a guard half a metre off.
+		DroneGun electro = RuntimeResources.assets["drone_gun"].LoadAsset<GameObject>("gun_3").GetComponent<DroneGun>();
+		electro.length = 8;
+		Set(electro, "angle", 120f);
 		GameObject line = Engine.Placeholder("LootLine", null, true, true);
 		line.AddComponent<LineRenderer>();
 		line.AddComponent<LootLineController>();

@@ -227,6 +227,50 @@ public class DefenceTests : RaidTest
 		Until(() => ice.gameObject.activeSelf, 5, "frozen again once the gun has cooled");
 	}
 
+	[Fact]
+	public void TheElectroDroneGunHurtsAGuardAndTurnsAPoweredTurretOffForItsTime()
+	{
+		DroneRaid("Item14", "LevelMenu.Ability(0)", "LevelMenu.SetTargetCamera(true)", "Device.axes.set_Item('Horizontal',-1)", "Device.axes.Clear()",
+			"LevelMenu.FireDrone(true)@Turret.lightActive.activeSelf", "Debug.Log(Time.time)@!Turret.lightActive.activeSelf",
+			"LevelMenu.FireDrone(false)", "Debug.Log(Time.time)@Turret.lightActive.activeSelf");
+		// Off for the TimeElectro of the balance table (10 s).
+		Assert.Equal(10, Logged("Debug.Log(Time.time)@Turret.lightActive.activeSelf") - Logged("Debug.Log(Time.time)@!Turret.lightActive.activeSelf"), 0);
+	}
+
+	[Fact]
+	public void TheLaserDroneGunHurtsAGuard()
+	{
+		DroneRaid("Item13");
+	}
+
+	/// <summary>The start program's taps of a drone raid (README.md): the rival browser and Attack,
+	/// the guard's life before and after the drone's automatic fire.</summary>
+	static readonly string[] DroneRaidTaps =
+	{
+		"FindEnemy.Open@ProfilePlayer.allData", "FindEnemy.Attack@FindEnemy.isActiveAndEnabled",
+		"Debug.Log(EnemyController.life)@Teleport.startTimer", "LevelMenu.Ability(0)", "Debug.Log(EnemyController.life)",
+	};
+
+	/// <summary>README.md's player W (an unarmed guard east of the teleport, a turret west of it,
+	/// their generator beyond the partition) raided with the gun drone holding this gun, by the
+	/// start program's taps and these more: the drone's automatic fire hurts the guard.</summary>
+	void DroneRaid(string droneGun, params string[] more)
+	{
+		gun = null;
+		Victim(("Enemy", new Vector3(3, 0, -2), 0), ("Generator", new Vector3(-3, 0, 1.5f), 0), ("Turret", new Vector3(-2, 0, -2.5f), 0));
+		Raider("1000");
+		Drone("Item10", droneGun);
+		Taps.Run(DroneRaidTaps.Concat(more).ToList(), 120);
+		Assert.Equal(100, Logged("Debug.Log(EnemyController.life)@Teleport.startTimer"));
+		Assert.InRange(Logged("Debug.Log(EnemyController.life)"), 90, 99.5f);
+	}
+
+	/// <summary>The number that the tap logged.</summary>
+	float Logged(string tap)
+	{
+		return float.Parse(log[log.IndexOf("[host] tap " + tap) + 1], System.Globalization.CultureInfo.InvariantCulture);
+	}
+
 	/// <summary>The gun the rival gives its guards (none: unarmed).</summary>
 	string gun = "Item24";
 
@@ -251,15 +295,18 @@ public class DefenceTests : RaidTest
 	void Raid(string drone = null, string droneGun = null, bool gunMode = true)
 	{
 		Raider("1000");
-		if (drone != null)
-		{
-			InventaryControll.SetCell("InventaryPlayer_", 4, drone, 150, true);
-			InventaryControll.SetParam("InventaryPlayer_", 4, new List<float> { 0, 0, 0, 0, 7 }, true);
-			PlayerSave.SetFloat("BombDroneCustom7", 3);
-			if (droneGun != null) InventaryControll.SetCell("InventaryDrone_7_Gun_", 0, droneGun, 1, true);
-		}
+		if (drone != null) Drone(drone, droneGun);
 		Attack();
 		if (gunMode) LevelMenu.instance.SetGun();
+	}
+
+	/// <summary>The drone (and its gun) in the hero's drone slot.</summary>
+	static void Drone(string drone, string droneGun)
+	{
+		InventaryControll.SetCell("InventaryPlayer_", 4, drone, 150, true);
+		InventaryControll.SetParam("InventaryPlayer_", 4, new List<float> { 0, 0, 0, 0, 7 }, true);
+		PlayerSave.SetFloat("BombDroneCustom7", 3);
+		if (droneGun != null) InventaryControll.SetCell("InventaryDrone_7_Gun_", 0, droneGun, 1, true);
 	}
 
 	/// <summary>Throws a combat grenade at the spot: aimed with a tap on the floor, thrown, let go by
