@@ -175,6 +175,27 @@ public class DefenceTests : RaidTest
 	}
 
 	[Fact]
+	public void ACameraThatTheEditorSnapsToAWallFacesTheRoomAndRaisesTheAlarm()
+	{
+		Rival("2000", () =>
+		{
+			Place("Generator", new Vector3(-3, 0, -1), 0);
+			Place("CameraConsole", new Vector3(-3.5f, 0, -4.5f), 0);
+			MainMenu.instance.ChangeBase();
+			BlackMarcket.instance.BuyItemForDebug("Camera");
+			Finger.Look(new Vector3(4, 0, -2));
+			CreateFurniture.instance.Open();
+			Engine.Run(3);
+			Find<ButCreateFurniture>().Use();
+			Engine.Run(1);
+			CreateFurniture.instance.Install();
+			Engine.Run(1);
+		});
+		Raid();
+		Until(() => Field<bool>(GameControllInLevel.instance, "alarm"), 20, "the camera's alarm");
+	}
+
+	[Fact]
 	public void AnElectroGrenadeStunsATurretForItsTime()
 	{
 		Victim(("Generator", new Vector3(-3, 0, -1.5f), 0), ("Turret", new Vector3(3, 0, -1.5f), 236));

@@ -428,7 +428,7 @@ public class EditorTests : GameTest
 		Vector3 at = ghost.transform.parent.position;
 		ghost.SetPosCamera();
 		Assert.Equal(new Vector3(4.9f, 0, at.z), ghost.transform.parent.position);
-		Assert.Equal(90, ghost.transform.parent.eulerAngles.y, 1);
+		Assert.Equal(270, ghost.transform.parent.eulerAngles.y, 1);
 	}
 
 	[Fact]
