@@ -176,7 +176,7 @@ public class EveryDayShop : MonoBehaviour
 			if(jd["data"][value]["type"].ToString() != "decal") PlayerSave.SetInt("TextureShow" + jd["data"][value]["item"].ToString() + jd["data"][value]["count"].ToString(), 1);
 			else
 			{
-				BaseSaveSystem.BaseSave.SetInt("TextureDecalBase" + jd["data"][value]["count"].ToString(), (PlayerSave.GetInt("TextureDecalBase" + jd["data"][value]["count"].ToString()) + 1));
+				BaseSaveSystem.BaseSave.SetInt("TextureDecalBase" + jd["data"][value]["count"].ToString(), (BaseSaveSystem.BaseSave.GetInt("TextureDecalBase" + jd["data"][value]["count"].ToString()) + 1));
 				BaseSaveSystem.BaseSaveControl.Save(null);
 			}
 		}

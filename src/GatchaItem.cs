@@ -191,7 +191,7 @@ public class GatchaItem : MonoBehaviour
 			img.SetActive(false);
 			img.GetComponent<Image>().sprite = RuntimeResources.assets["decal_base"].LoadAsset<Sprite>(jd["count"].ToString());
 			// Counts how many of each decal the player owns; decals never get the repeat bonus.
-			BaseSaveSystem.BaseSave.SetInt("TextureDecalBase" + jd["count"].ToString(), PlayerSave.GetInt("TextureDecalBase" + jd["count"].ToString(), false) + 1, false);
+			BaseSaveSystem.BaseSave.SetInt("TextureDecalBase" + jd["count"].ToString(), BaseSaveSystem.BaseSave.GetInt("TextureDecalBase" + jd["count"].ToString(), false) + 1, false);
 			BaseSaveSystem.BaseSaveControl.Save();
 		}
 		else

@@ -199,6 +199,19 @@ public class EditorTests : GameTest
 	}
 
 	[Fact]
+	public void AGraffitiWonTwiceShowsAStockOfTwo()
+	{
+		Menu();
+		Graffiti();
+		MainMenu.instance.ChangeBase();
+		DecalController.instance.Active(true);
+		Engine.Run(2);
+		Select icon = ((System.Collections.Generic.List<GameObject>)Field(DecalController.instance, "icons")).Single().GetComponent<Select>();
+		Assert.Equal("5", icon.name);
+		Assert.Equal(2, icon.GetGraffiti());
+	}
+
+	[Fact]
 	public void TheRoomPlanOffersTheRoomsNextToTheOpenOnes()
 	{
 		Menu();
@@ -485,6 +498,25 @@ public class EditorTests : GameTest
 		CreateFurniture.instance.Install();
 		Engine.Run(1);
 		return BaseSaveControl.instance.objsBase.First(o => o != null && o.id == id).transform;
+	}
+
+	/// <summary>Graffiti 5 won twice: on the year's fourth day it is the daily shop's first offer,
+	/// bought twice with the 20 points that the server holds.</summary>
+	void Graffiti()
+	{
+		lock (server.State)
+		{
+			server.State.Clock = (long)(new System.DateTime(System.DateTime.UtcNow.Year + 1, 1, 4, 12, 0, 0, System.DateTimeKind.Utc) - System.DateTime.UtcNow).TotalSeconds;
+			server.State.Player("1000").Values["BPoints"] = "20";
+		}
+		UIMenu.OpenShop(UIMenu.ShopPanel.EveryDay);
+		EveryDayShop.instance.Open();
+		Until(() => Field<UnityEngine.UI.Text>(EveryDayShop.instance, "myPoints").text == "20", 10, "shop loaded");
+		for (int left = 10; left >= 0; left -= 10)
+		{
+			EveryDayShop.instance.Buy(0);
+			Until(() => EveryDayShop.instance.MyPoints() == left, 10, "bought");
+		}
 	}
 
 	/// <summary>Saves the editor's layout and waits for the server's answer.</summary>
