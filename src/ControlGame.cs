@@ -326,13 +326,15 @@ public class ControlGame : MonoBehaviour
 	public void BuildNavMesh()
     {
 		// In the mini game the bake does not run, and EndBuildNavMesh is never reached from here.
+		// The start's server copy goes on to its guards and graffiti only while the start's load
+		// runs; a later bake (the editor's save) keeps what the scene holds.
 		if(!miniGame)
         {
 			for(int surf = 0; surf < surfaces.Length; surf++)
             {
 				surfaces[surf].BuildNavMesh();
 			}
-			BaseSaveControl.EndBuildNavMesh(ProfileBase.cloudData);
+			BaseSaveControl.EndBuildNavMesh(waitLoadSave ? ProfileBase.cloudData : null);
 		}
 	}
 

@@ -212,6 +212,37 @@ public class EditorTests : GameTest
 	}
 
 	[Fact]
+	public void GraffitiPlacedAndMovedAfterAStartFromTheServersCopyOutliveTheSave()
+	{
+		Menu();
+		Graffiti();
+		MenuAgain();
+		MainMenu.instance.ChangeBase();
+		DecalController.instance.Active(true);
+		Engine.Run(2);
+		Select icon = ((System.Collections.Generic.List<GameObject>)Field(DecalController.instance, "icons")).Single().GetComponent<Select>();
+		foreach (float x in new[] { 3f, -3f })
+		{
+			Finger.Look(new Vector3(x, 0, 2));
+			icon.SelectGraffiti();
+			DecalController.instance.Save();
+		}
+		// Reopened, the panel finds them: the second, on the partition, is tapped and moved east.
+		DecalController.instance.Active(false);
+		DecalController.instance.Active(true);
+		Engine.Run(2);
+		Finger.Tap(new Vector3(-3, 1.5f, 0.2f));
+		Engine.Run(1);
+		Finger.Look(new Vector3(-2, 1.5f, 4));
+		DecalController.instance.Save();
+		DecalController.instance.Active(false);
+		SaveEditor();
+		MenuAgain();
+		Assert.Equal(3, DecalController.instance.decals[0].transform.position.x, 1);
+		Assert.Equal(-2, DecalController.instance.decals[1].transform.position.x, 1);
+	}
+
+	[Fact]
 	public void TheRoomPlanOffersTheRoomsNextToTheOpenOnes()
 	{
 		Menu();
