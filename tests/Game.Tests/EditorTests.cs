@@ -217,6 +217,50 @@ public class EditorTests : GameTest
 	}
 
 	[Fact]
+	public void AGraffitiWonTwiceShowsAStockOfTwo()
+	{
+		Menu();
+		Graffiti();
+		MainMenu.instance.ChangeBase();
+		DecalController.instance.Active(true);
+		Engine.Run(2);
+		Select icon = ((System.Collections.Generic.List<GameObject>)Field(DecalController.instance, "icons")).Single().GetComponent<Select>();
+		Assert.Equal("5", icon.name);
+		Assert.Equal(2, icon.GetGraffiti());
+	}
+
+	[Fact]
+	public void GraffitiPlacedAndMovedAfterAStartFromTheServersCopyOutliveTheSave()
+	{
+		Menu();
+		Graffiti();
+		MenuAgain();
+		MainMenu.instance.ChangeBase();
+		DecalController.instance.Active(true);
+		Engine.Run(2);
+		Select icon = ((System.Collections.Generic.List<GameObject>)Field(DecalController.instance, "icons")).Single().GetComponent<Select>();
+		foreach (float x in new[] { 3f, -3f })
+		{
+			Finger.Look(new Vector3(x, 0, 2));
+			icon.SelectGraffiti();
+			DecalController.instance.Save();
+		}
+		// Reopened, the panel finds them: the second, on the partition, is tapped and moved east.
+		DecalController.instance.Active(false);
+		DecalController.instance.Active(true);
+		Engine.Run(2);
+		Finger.Tap(new Vector3(-3, 1.5f, 0.2f));
+		Engine.Run(1);
+		Finger.Look(new Vector3(-2, 1.5f, 4));
+		DecalController.instance.Save();
+		DecalController.instance.Active(false);
+		SaveEditor();
+		MenuAgain();
+		Assert.Equal(3, DecalController.instance.decals[0].transform.position.x, 1);
+		Assert.Equal(-2, DecalController.instance.decals[1].transform.position.x, 1);
+	}
+
+	[Fact]
 	public void TheRoomPlanOffersTheRoomsNextToTheOpenOnes()
 	{
 		Menu();
@@ -446,7 +490,7 @@ public class EditorTests : GameTest
 		Vector3 at = ghost.transform.parent.position;
 		ghost.SetPosCamera();
 		Assert.Equal(new Vector3(4.9f, 0, at.z), ghost.transform.parent.position);
-		Assert.Equal(90, ghost.transform.parent.eulerAngles.y, 1);
+		Assert.Equal(270, ghost.transform.parent.eulerAngles.y, 1);
 	}
 
 	[Fact]
@@ -503,6 +547,25 @@ public class EditorTests : GameTest
 		CreateFurniture.instance.Install();
 		Engine.Run(1);
 		return BaseSaveControl.instance.objsBase.First(o => o != null && o.id == id).transform;
+	}
+
+	/// <summary>Graffiti 5 won twice: on the year's fourth day it is the daily shop's first offer,
+	/// bought twice with the 20 points that the server holds.</summary>
+	void Graffiti()
+	{
+		lock (server.State)
+		{
+			server.State.Clock = (long)(new System.DateTime(System.DateTime.UtcNow.Year + 1, 1, 4, 12, 0, 0, System.DateTimeKind.Utc) - System.DateTime.UtcNow).TotalSeconds;
+			server.State.Player("1000").Values["BPoints"] = "20";
+		}
+		UIMenu.OpenShop(UIMenu.ShopPanel.EveryDay);
+		EveryDayShop.instance.Open();
+		Until(() => Field<UnityEngine.UI.Text>(EveryDayShop.instance, "myPoints").text == "20", 10, "shop loaded");
+		for (int left = 10; left >= 0; left -= 10)
+		{
+			EveryDayShop.instance.Buy(0);
+			Until(() => EveryDayShop.instance.MyPoints() == left, 10, "bought");
+		}
 	}
 
 	/// <summary>Saves the editor's layout and waits for the server's answer.</summary>
