@@ -227,6 +227,25 @@ public class DefenceTests : RaidTest
 		Until(() => ice.gameObject.activeSelf, 5, "frozen again once the gun has cooled");
 	}
 
+	[Fact]
+	public void AVelcroTrapWalkedIntoTakesNothingAndItsBlastTakesItsPowerOnce()
+	{
+		// Two metres ahead: the hero's capsules, triggers while he lives, do not set it off one by
+		// one; a grenade beyond it does.
+		Victim(("Velcro", new Vector3(0, 0, -1.5f), 0));
+		Raid();
+		InventaryControll.SetCell("InventaryPlayer_", 0, "Item1", 1, true);
+		Device.axes["Vertical"] = 1;
+		Engine.Run(1);
+		Device.axes.Clear();
+		Assert.Equal(PlayerController.instance.liveStart, PlayerController.instance.live);
+		Assert.Equal(-2.3f, PlayerController.instance.transform.position.z, 1);
+		LevelMenu.instance.SetGun();
+		Throw(new Vector3(4, 0, -1.5f));
+		Engine.Run(1);
+		Assert.Equal(PlayerController.instance.liveStart - 20, PlayerController.instance.live);
+	}
+
 	/// <summary>The gun the rival gives its guards (none: unarmed).</summary>
 	string gun = "Item24";
 
