@@ -43,9 +43,10 @@ public static partial class Scenes
 		AssetBundle objs = RuntimeResources.assets["scene_objs"];
 		GameObject generator = objs.LoadAsset<GameObject>("generator");
 		int body = Layer("Defence"), sensor = Layer("Trigger");
-		// The hero's gun aims through the sensors (the raid part sets its aim line at each load).
+		// The hero's gun aims through the sensors and the drones, its own hovering ahead of it (the
+		// raid part sets its aim line at each load).
 		for (int i = 0; i < 4; i++)
-			Set(RuntimeResources.assets["player_gun"].LoadAsset<GameObject>("gun_" + i).GetComponent<PlayerGun>(), "layer", (LayerMask)(Physics.DefaultRaycastLayers & ~(1 << sensor)));
+			Set(RuntimeResources.assets["player_gun"].LoadAsset<GameObject>("gun_" + i).GetComponent<PlayerGun>(), "layer", (LayerMask)(Physics.DefaultRaycastLayers & ~(1 << sensor) & ~(1 << Layer("Drone"))));
 		if (generator.tag == "Generator") return;
 		// Hit boxes of the living: the hero's capsules, the guard's body; what bullets, beams and
 		// blasts stop at.

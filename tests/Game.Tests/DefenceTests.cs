@@ -246,6 +246,16 @@ public class DefenceTests : RaidTest
 		Assert.Equal(PlayerController.instance.liveStart - 20, PlayerController.instance.live);
 	}
 
+	[Fact]
+	public void TheHerosGunShootsPastHisOwnDrone()
+	{
+		// The drone hovers half a metre ahead of him, in his aim line at the guard.
+		gun = null;
+		Victim(("Enemy", new Vector3(0, 0, -1.5f), 0));
+		Raid("Item10");
+		Until(() => !GameControllInLevel.instance.enemyController.Single().enabled, 20, "the guard shot dead");
+	}
+
 	/// <summary>The gun the rival gives its guards (none: unarmed).</summary>
 	string gun = "Item24";
 
