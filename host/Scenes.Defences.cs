@@ -1,6 +1,6 @@
 // The defences part of the host's scene table (issue 8): the parts of the base's defence prefabs of
 // bundle "scene_objs" (turrets, laser, camera and its console, generator, pillar, velcro trap,
-// barrel), of the grenades, the guards' and the drones' guns and the drones, and what they hold
+// barrel), of the grenades and timed bombs, the guards' and drones' guns, the drones, and what they hold
 // beyond blank content: the layers their hit boxes and sensors sit on (Defence, Enemy, EnemyBody,
 // Player, Drone, Velcro; sensors on Trigger) and the masks that find them, the guards' sight
 // blocked by walls, the hero's hit capsules. A defence prefab holds only the parts named here, as
@@ -34,6 +34,8 @@ public static partial class Scenes
 	{
 		if (defences.ContainsKey(name)) parts.AddRange(defences[name]);
 		if (name.StartsWith("Grenade_")) parts.Add(typeof(Grenade));
+		// The timed bombs: TB_Sound, and TB_laser (the loading screen's preload spells it TB_Laser).
+		if (name.StartsWith("TB_")) parts.AddRange(new[] { typeof(AudioSource), name == "TB_Sound" ? typeof(TimerBomb) : typeof(TimerLaser) });
 	}
 
 
@@ -177,6 +179,19 @@ public static partial class Scenes
 		IEnumerable<Grenade> grenades = Enumerable.Range(1, 4).Select(i => RuntimeResources.Load("Grenade/Grenade_" + i).GetComponent<Grenade>());
 		foreach (Grenade grenade in grenades.Concat(new[] { "generator", "barrel_explosion", "velcro" }.Select(n => objs.LoadAsset<GameObject>(n).GetComponent<Grenade>())))
 			Set(grenade, "targetMask", blast);
+		// The timed bombs' animators, which their countdown starts; the laser bomb's two beams, half
+		// a metre up, ahead and behind, hit what the hero's bullets hit; the sound bomb alerts the
+		// guards (their roots, on layer Enemy) and shows its ring with a projector.
+		TimerLaser laserBomb = RuntimeResources.Load("Grenade/TB_laser").GetComponent<TimerLaser>();
+		Get<Animator>(laserBomb, "_anim").enabled = false;
+		Set(laserBomb, "targetMask", (LayerMask)LayerMask.GetMask("EnemyBody", "Wall", "Floor", "Defence"));
+		Transform[] beams = Get<Transform[]>(laserBomb, "startPos");
+		beams[0].localPosition = beams[1].localPosition = new Vector3(0, 0.5f, 0);
+		beams[1].localRotation = Quaternion.Euler(0, 180, 0);
+		TimerBomb soundBomb = RuntimeResources.Load("Grenade/TB_Sound").GetComponent<TimerBomb>();
+		Get<Animator>(soundBomb, "_anim").enabled = false;
+		Set(soundBomb, "targetMask", (LayerMask)LayerMask.GetMask("Enemy"));
+		Get<Projector>(soundBomb, "effect").material = new Material(Shader.Find("Standard"));
 		ArrangeDrones(blast);
 	}
 

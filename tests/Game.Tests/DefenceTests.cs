@@ -256,6 +256,44 @@ public class DefenceTests : RaidTest
 		Until(() => !GameControllInLevel.instance.enemyController.Single().enabled, 20, "the guard shot dead");
 	}
 
+	[Fact]
+	public void TimedBombsCountDownThenTheLaserBombHurtsTheGuardAheadAndTheSoundBombRings()
+	{
+		gun = null;
+		Victim(("Enemy", new Vector3(0, 0, -1.5f), 0));
+		Raid(gunMode: false);
+		InventaryControll.SetCell("InventaryPlayer_", 0, "Item22", 1, true);
+		InventaryControll.SetCell("InventaryPlayer_", 1, "Item21", 1, true);
+		EnemyController guard = GameControllInLevel.instance.enemyController.Single();
+		TimerLaser laser = SetDown<TimerLaser>(6);
+		Engine.Run(3.5f);
+		Assert.False(Field<Animator>(laser, "_anim").enabled);
+		Until(() => Field<Animator>(laser, "_anim").enabled, 1, "the countdown over");
+		// The events of its animation: the beams on, then the dissolve.
+		laser.Fire(true);
+		Engine.Run(0.5f);
+		Assert.True(guard.life < guard.startLife);
+		laser.End();
+		Until(() => laser == null, 3, "the laser bomb gone");
+		TimerBomb sound = SetDown<TimerBomb>(5);
+		Until(() => Field<Animator>(sound, "_anim").enabled, 5, "the countdown over");
+		sound.Fire();
+		Engine.Frame();
+		Assert.True(Field<Projector>(sound, "effect").gameObject.activeSelf);
+		Until(() => sound == null, 3, "the sound bomb gone");
+		Assert.Equal("", InventaryControll.GetCellName("InventaryPlayer_", 1));
+	}
+
+	/// <summary>Sets a timed bomb down at the hero's feet with the item panel's button of its type
+	/// and the place button (pressed, then released).</summary>
+	static T SetDown<T>(int type) where T : Component
+	{
+		MenuTypeItem.instance.Click(type - 1);
+		LevelMenu.instance.ThrowSetTarget();
+		LevelMenu.instance.Throw();
+		return Engine.Find<T>();
+	}
+
 	/// <summary>The gun the rival gives its guards (none: unarmed).</summary>
 	string gun = "Item24";
 
