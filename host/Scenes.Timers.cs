@@ -16,7 +16,10 @@ public static partial class Scenes
 	{
 		switch (c)
 		{
-			case Improvement _:
+			case Improvement improvement:
+				// The pictures of the units without a model, by the numbers the unit panels and the
+				// upgrade lists read (up to the pillar's, 8).
+				improvement.otherSprite = Enumerable.Range(0, 9).Select(i => Resources.Load<Sprite>("Other" + i)).ToArray();
 				// An upgrade's card shows the items of its recipe in a row of slots (the tables
 				// ask for one item at most).
 				PanelImprovement panel = ((GameObject)Resources.Load("UI/Imp/PanelImprove")).GetComponent<PanelImprovement>();

@@ -384,6 +384,21 @@ public class EditorTests : GameTest
 	}
 
 	[Fact]
+	public void TheLasersAndTheCamerasPanelsOpenWithTheirStats()
+	{
+		Editor();
+		Transform laser = Place("Laser", new Vector3(-1, 0, -1.5f));
+		Place("CameraConsole", new Vector3(-1.5f, 0, 2));
+		Transform camera = Place("Camera", new Vector3(4, 0, -2));
+		SaveEditor();
+		UnityEngine.UI.Text[] stats = (UnityEngine.UI.Text[])Field(MoreUIControl.instance, "improvementName");
+		Finger.Tap(laser.position + Vector3.up);
+		Assert.Equal(LocalizationManager.GetWord("Laser_Power"), stats[0].text);
+		Finger.Tap(camera.position + Vector3.up);
+		Assert.Equal(LocalizationManager.GetWord("Camera_Angle"), stats[0].text);
+	}
+
+	[Fact]
 	public void TheMenusRestoreLoadsThePlayersServerCopy()
 	{
 		Menu();
