@@ -326,6 +326,8 @@ public static partial class Scenes
 		img.electro = kind.electro;
 		img.generator = kind.generator;
 		img.rayWall.localPosition = new Vector3(0, 1, 0);
+		// A camera's wall rays look back from its lens: the wall its forward ray hits is behind it.
+		if (kind.camera) img.rayWall.localRotation = Quaternion.Euler(0, 180, 0);
 		Set(img, "layerWall", Mask("Wall"));
 		// A turret shows its own fire zone while it is moved; other objects have none.
 		UnityEngine.Object.DestroyImmediate(img.field.gameObject);

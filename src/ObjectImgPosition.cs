@@ -141,7 +141,7 @@ public class ObjectImgPosition : MonoBehaviour
 	{
 		Transform obj = transform.parent;
 		Vector3[] dir = { rayWall.forward, -rayWall.forward, rayWall.right, -rayWall.right };
-		float[] turn = { 180, 0, -90, 90 };
+		float[] turn = { 0, 180, 90, -90 };
 		Vector3[] pos = { posWhite, posGreen, posBlue, posRed };
 		int side = -1;
 		float best = 0;
