@@ -180,9 +180,7 @@ public class EditorTests : GameTest
 	{
 		Editor();
 		BaseSave.SetInt("TextureDecalBase3", 2);
-		DecalController.instance.Active(true);
-		Engine.Run(2);
-		Select icon = ((System.Collections.Generic.List<GameObject>)Field(DecalController.instance, "icons")).Single().GetComponent<Select>();
+		Select icon = OpenGraffiti();
 		Finger.Look(new Vector3(3, 0, 2));
 		DecalController.instance.SelectDecal(icon);
 		DecalController.instance.Save();
@@ -203,10 +201,9 @@ public class EditorTests : GameTest
 	{
 		Editor();
 		BaseSave.SetInt("TextureDecalBase3", 1);
-		DecalController.instance.Active(true);
-		Engine.Run(2);
+		Select icon = OpenGraffiti();
 		Finger.Look(new Vector3(2, 0, -1.5f));
-		DecalController.instance.SelectDecal(((System.Collections.Generic.List<GameObject>)Field(DecalController.instance, "icons")).Single().GetComponent<Select>());
+		DecalController.instance.SelectDecal(icon);
 		Transform decal = FallowCamera.instance.objCollider.GetComponentInChildren<Decal>().transform;
 		Vector3 view = Camera.main.transform.position, at = decal.position;
 		// The floor dragged 2 m west: the view, and the graffiti it carries, go 1.9 m east.
@@ -222,9 +219,7 @@ public class EditorTests : GameTest
 		Menu();
 		Graffiti();
 		MainMenu.instance.ChangeBase();
-		DecalController.instance.Active(true);
-		Engine.Run(2);
-		Select icon = ((System.Collections.Generic.List<GameObject>)Field(DecalController.instance, "icons")).Single().GetComponent<Select>();
+		Select icon = OpenGraffiti();
 		Assert.Equal("5", icon.name);
 		Assert.Equal(2, icon.GetGraffiti());
 	}
@@ -236,9 +231,7 @@ public class EditorTests : GameTest
 		Graffiti();
 		MenuAgain();
 		MainMenu.instance.ChangeBase();
-		DecalController.instance.Active(true);
-		Engine.Run(2);
-		Select icon = ((System.Collections.Generic.List<GameObject>)Field(DecalController.instance, "icons")).Single().GetComponent<Select>();
+		Select icon = OpenGraffiti();
 		foreach (float x in new[] { 3f, -3f })
 		{
 			Finger.Look(new Vector3(x, 0, 2));
@@ -592,6 +585,14 @@ public class EditorTests : GameTest
 	}
 
 	/// <summary>A serialized field of a component, or a component on the object it holds.</summary>
+	/// <summary>Opens the editor's graffiti panel and gives the icon of the one graffiti in stock.</summary>
+	static Select OpenGraffiti()
+	{
+		DecalController.instance.Active(true);
+		Engine.Run(2);
+		return ((System.Collections.Generic.List<GameObject>)Field(DecalController.instance, "icons")).Single().GetComponent<Select>();
+	}
+
 	static object Field(object target, string field, string part = null)
 	{
 		object value = Field<object>(target, field);
