@@ -108,8 +108,8 @@ public static partial class Scenes
 
 	/// <summary>What the bundle's prefabs hold beyond their blank parts: the tags the triggers and
 	/// guards look for, the hero's body (0.3 m round, within its event trigger, so that it passes the
-	/// first room's 0.8 m way), its ten ragdoll capsules (triggers until PlayerController.Dead makes
-	/// them solid), the aim pivots, the guard's body and sight sphere (what it looks at is set as it
+	/// first room's 0.8 m way), its ten ragdoll capsules (solid, as PlayerController.DragBody leaves
+	/// them), the aim pivots, the guard's body and sight sphere (what it looks at is set as it
 	/// sees).</summary>
 	static void ArrangePrefabs(AssetBundle bundle)
 	{
@@ -121,10 +121,7 @@ public static partial class Scenes
 			PlayerController pc = hero.GetComponent<PlayerController>();
 			CapsuleCollider[] capsules = new CapsuleCollider[10];
 			for (int i = 0; i < capsules.Length; i++)
-			{
 				capsules[i] = StandIn.Engine.Placeholder("Capsule" + i, hero.transform, true, true).GetComponent<CapsuleCollider>();
-				capsules[i].isTrigger = true;
-			}
 			Set(pc, "capsule", capsules);
 			CapsuleCollider trigger = Get<CapsuleCollider>(pc, "playerEvent");
 			trigger.gameObject.tag = "PlayerEvent";

@@ -320,8 +320,13 @@ public class EnemyController : MonoBehaviour
         
     }
 
+    /// <summary>
+    /// Hands a sound to the AI, as a sound grenade does. A sound bomb calls this every frame while
+    /// it dissolves, so a spot the AI already looks for is not handed on again, which would stop it.
+    /// </summary>
     public void SoundFind(Vector3 pos)
     {
+        if (ai.lastPoint != pos + Vector3.up * 0.1f) ai.FindSound(pos);
     }
 
     public void ChangePath()

@@ -400,9 +400,10 @@ public class LevelMenu : MonoBehaviour
                 playerController.OpenThrow(trajectoryOpen, 0);
                 if (type == 5)
                 {
-                    // For the sound bomb, the radius ring size comes from the upgrade level stored
-                    // in PowerTB_SoundLevel.
-                    SetButtonTimerBomb(true, Improvement.GetValue("Grenade", "GrenadeTS", PlayerSave.GetInt("PowerTB_SoundLevel"), "step"));
+                    // For the sound bomb, the radius comes from the upgrade level stored in
+                    // PowerTB_SoundLevel; it sizes the ring and is kept for the bomb (TimerBomb).
+                    PlayerSave.SetFloat("RadiusTB_Sound", Improvement.GetValue("Grenade", "GrenadeTS", PlayerSave.GetInt("PowerTB_SoundLevel"), "step"));
+                    SetButtonTimerBomb(true, PlayerSave.GetFloat("RadiusTB_Sound"));
                 }
                 else if (type == 6)
                 {

@@ -293,22 +293,31 @@ public class DefenceTests : RaidTest
 	}
 
 	[Fact]
-	public void AVelcroTrapWalkedIntoTakesNothingAndItsBlastTakesItsPowerOnce()
+	public void AVelcroTrapWalkedIntoGoesOffOnceAndTakesItsPower()
 	{
-		// Two metres ahead: the hero's capsules, triggers while he lives, do not set it off one by
-		// one; a grenade beyond it does.
+		// Two metres ahead: the first of the hero's ten solid capsules to touch it sets it off.
 		Victim(("Velcro", new Vector3(0, 0, -1.5f), 0));
 		Raid();
-		InventaryControll.SetCell("InventaryPlayer_", 0, "Item1", 1, true);
 		Device.axes["Vertical"] = 1;
 		Engine.Run(1);
 		Device.axes.Clear();
-		Assert.Equal(PlayerController.instance.liveStart, PlayerController.instance.live);
-		Assert.Equal(-2.3f, PlayerController.instance.transform.position.z, 1);
-		LevelMenu.instance.SetGun();
-		Throw(new Vector3(4, 0, -1.5f));
 		Engine.Run(1);
 		Assert.Equal(PlayerController.instance.liveStart - 20, PlayerController.instance.live);
+		Assert.False(Engine.Find<Velcro>().enabled);
+	}
+
+	[Fact]
+	public void ATurretBehindTheHeroShootsHimDeadOnce()
+	{
+		// Behind him when he stands at the partition, its generator east of his aim line.
+		Victim(("Generator", new Vector3(3, 0, -2), 0), ("Turret", new Vector3(0.5f, 0, -4.5f), 0));
+		Raid();
+		Device.axes["Vertical"] = 1;
+		Engine.Run(2);
+		Device.axes.Clear();
+		Until(() => !PlayerController.instance.enabled, 120, "the hero dead");
+		Engine.Run(5);
+		Assert.Single(log, l => l == "Dead player");
 	}
 
 	[Fact]
@@ -322,13 +331,12 @@ public class DefenceTests : RaidTest
 	}
 
 	[Fact]
-	public void TimedBombsCountDownThenTheLaserBombHurtsTheGuardAheadAndTheSoundBombRings()
+	public void TimedBombsCountDownThenTheLaserBombHurtsTheGuardAhead()
 	{
 		gun = null;
 		Victim(("Enemy", new Vector3(0, 0, -1.5f), 0));
 		Raid(gunMode: false);
 		InventaryControll.SetCell("InventaryPlayer_", 0, "Item22", 1, true);
-		InventaryControll.SetCell("InventaryPlayer_", 1, "Item21", 1, true);
 		EnemyController guard = GameControllInLevel.instance.enemyController.Single();
 		TimerLaser laser = SetDown<TimerLaser>(6);
 		Engine.Run(3.5f);
@@ -340,13 +348,35 @@ public class DefenceTests : RaidTest
 		Assert.True(guard.life < guard.startLife);
 		laser.End();
 		Until(() => laser == null, 3, "the laser bomb gone");
+		Assert.Equal("", InventaryControll.GetCellName("InventaryPlayer_", 0));
+	}
+
+	[Fact]
+	public void ASoundBombSendsTheGuardsInItsRingToSearchItsSpotAndNotThoseBeyond()
+	{
+		// Set down in the south-west corner: one guard 6 m off behind the partition (a guard that
+		// sees the spot only turns to it), the other in the far corner, beyond the ring's 10 m (the
+		// upgrade's first level).
+		gun = null;
+		Victim(("Enemy", new Vector3(-3, 0, 1.5f), 0), ("Enemy", new Vector3(4.5f, 0, 4.5f), 0));
+		Raid();
+		InventaryControll.SetCell("InventaryPlayer_", 1, "Item21", 1, true);
+		EnemyController near = GameControllInLevel.instance.enemyController.Single(e => e.transform.position.x < 0);
+		EnemyController far = GameControllInLevel.instance.enemyController.Single(e => e != near);
+		Walk(new Vector3(0, 0, -0.45f));
+		Walk(new Vector3(-4.3f, 0, -0.45f));
+		Walk(new Vector3(-4.3f, 0, -4.3f));
+		LevelMenu.instance.SetGun();
 		TimerBomb sound = SetDown<TimerBomb>(5);
+		Vector3 spot = sound.transform.position;
 		Until(() => Field<Animator>(sound, "_anim").enabled, 5, "the countdown over");
 		sound.Fire();
-		Engine.Frame();
-		Assert.True(Field<Projector>(sound, "effect").gameObject.activeSelf);
-		Until(() => sound == null, 3, "the sound bomb gone");
-		Assert.Equal("", InventaryControll.GetCellName("InventaryPlayer_", 1));
+		Until(() => Field<bool>(near.ai, "soundFind"), 5, "the near guard searching");
+		float before = Vector3.Distance(near.transform.position, spot);
+		Engine.Run(1);
+		Assert.True(Vector3.Distance(near.transform.position, spot) < before - 1);
+		Assert.False(Field<bool>(far.ai, "soundFind"));
+		Assert.Equal(10, Field<float>(sound, "radius"));
 	}
 
 	/// <summary>Sets a timed bomb down at the hero's feet with the item panel's button of its type

@@ -116,7 +116,9 @@ namespace UnityEngine
 		/// OnTriggerEnter once, OnTriggerStay on the later frames and OnTriggerExit when they part
 		/// or one is disabled, deactivated or destroyed. Without one, both get OnCollisionEnter
 		/// once, when one side is a non-kinematic Rigidbody (as in Unity; a CharacterController
-		/// sends none). Messages also go to the object of a collider's Rigidbody on a parent.</summary>
+		/// sends none), unless an earlier message of the step disabled one of the two colliders
+		/// (a trap that went off on one of the hero's capsules). Messages also go to the object of
+		/// a collider's Rigidbody on a parent.</summary>
 		internal static void StandInStep()
 		{
 			List<Collider> all = Colliders(~0);
@@ -145,7 +147,7 @@ namespace UnityEngine
 			foreach (Contact c in now.Values)
 			{
 				if (c.trigger) Both(c, c.entered ? "OnTriggerStay" : "OnTriggerEnter");
-				else if (!c.entered) Both(c, "OnCollisionEnter");
+				else if (!c.entered && c.a.enabled && c.b.enabled) Both(c, "OnCollisionEnter");
 				c.entered = true;
 			}
 		}
