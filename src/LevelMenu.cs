@@ -402,8 +402,9 @@ public class LevelMenu : MonoBehaviour
                 {
                     // For the sound bomb, the radius comes from the upgrade level stored in
                     // PowerTB_SoundLevel; it sizes the ring and is kept for the bomb (TimerBomb).
-                    PlayerSave.SetFloat("RadiusTB_Sound", Improvement.GetValue("Grenade", "GrenadeTS", PlayerSave.GetInt("PowerTB_SoundLevel"), "step"));
-                    SetButtonTimerBomb(true, PlayerSave.GetFloat("RadiusTB_Sound"));
+                    float radiusSound = Improvement.GetValue("Grenade", "GrenadeTS", PlayerSave.GetInt("PowerTB_SoundLevel"), "step");
+                    PlayerSave.SetFloat("RadiusTB_Sound", radiusSound);
+                    SetButtonTimerBomb(true, radiusSound);
                 }
                 else if (type == 6)
                 {
