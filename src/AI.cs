@@ -217,7 +217,7 @@ public class AI : MonoBehaviour {
 				// Within 3 m of the head, a target outside the cone can still make the guard turn
 				// toward it. Before the alarm this needs the player running with stick speed above
 				// 0.5. After the alarm, 0.3 is enough.
-				if(animator.StateAnimation() != EnemyAnimator.State.Smash && animator.StateAnimation() != EnemyAnimator.State.Fire && Vector3.Distance(controller.head.position, GetClosest(targets).position) <= 3){
+				if(animator.StateAnimation() != EnemyAnimator.State.Smash && animator.StateAnimation() != EnemyAnimator.State.Fire && GetClosest(targets) != null && Vector3.Distance(controller.head.position, GetClosest(targets).position) <= 3){
 					if(GetClosest(targets) == PlayerController.instance.transform){
 						if(!alarm){
 							if(!PlayerController.instance._invisible && PlayerController.instance.runing && Joystik.Speed(false) > 0.5f){
@@ -266,9 +266,9 @@ public class AI : MonoBehaviour {
 
 		RaycastHit hitRotationPoint;
 
-		// Runs only while lastPoint is in clear line of sight from just above the feet and the
-		// target is not seen. The 0.1 lift keeps the ray from starting inside the floor.
-		if(!Physics.Linecast(transform.position + transform.up * 0.1f, lastPoint, out hitRotationPoint, obstacleMask) && !seeTarget){
+		// Runs while there is no look point, or lastPoint is in clear line of sight from just above
+		// the feet, and the target is not seen. The 0.1 lift keeps the ray from starting inside the floor.
+		if((lastPoint == Vector3.zero || !Physics.Linecast(transform.position + transform.up * 0.1f, lastPoint, out hitRotationPoint, obstacleMask)) && !seeTarget){
 			if(lastPoint != Vector3.zero){
 				if(!waitSound){
 					Stop(false);
@@ -312,7 +312,7 @@ public class AI : MonoBehaviour {
 		}else{
 			// When the noise is out of sight, the guard walks to it once. soundPath stops the path
 			// being re-issued every frame.
-			if(soundFind && !soundPath){
+			if(soundFind && !soundPath && lastPoint != Vector3.zero){
 				SetDestination(lastPoint);
 				soundPath = true;
 			}
