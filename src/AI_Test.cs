@@ -80,6 +80,8 @@ public class AI_Test : MonoBehaviour
     //Включен бэк удар
     [HideInInspector]
     public bool smashEverySecond = false;
+    //Запущенный осмотр зоны
+    private Coroutine viewZoneRoutine;
 
     /// <summary>
     /// Subscribing here and unsubscribing in OnDisable stops a disabled or destroyed enemy from
@@ -248,7 +250,7 @@ public class AI_Test : MonoBehaviour
                                             SeePlayer(SeePlayerType.Fire, DroneController.instance.transform.position);
                                         }
 
-                                        RotationToTarget(targetDir);
+                                        RotationToTarget(DroneController.instance.transform.position - headPos);
                                     }
                                 }
                                 else
@@ -546,7 +548,7 @@ public class AI_Test : MonoBehaviour
                 Stop("Stop last point");
                 if (viewZone && rotationFind)
                 {
-                    StartCoroutine(ViewZone());
+                    viewZoneRoutine = StartCoroutine(ViewZone());
                 }
 
                 findAfterFire = false;
@@ -594,7 +596,7 @@ public class AI_Test : MonoBehaviour
             viewZone = true;
             soundFind = false;
             animator.SetSoundFind(false);
-            StopCoroutine(ViewZone());
+            if (viewZoneRoutine != null) StopCoroutine(viewZoneRoutine);
             animator.SetRunRiffle();
         }
         else if (_type == SeePlayerType.Find && see)
@@ -675,7 +677,7 @@ public class AI_Test : MonoBehaviour
         viewZone = true;
         soundFind = false;
         animator.SetSoundFind(false);
-        StopCoroutine(ViewZone());
+        if (viewZoneRoutine != null) StopCoroutine(viewZoneRoutine);
         animator.SetRunRiffle();
     }
 
