@@ -8,7 +8,8 @@ public class AssetLoader : MonoBehaviour
     // Asynchronously load the bundled file from StreamingAssets.
     IEnumerator  LoadBundle ()
 	 {
-		  WWW test = new WWW ("file://" + Application.dataPath + "/Raw/YourAssetBundleName.unity3d");
+		  string path = Application.streamingAssetsPath + "/YourAssetBundleName.unity3d";
+		  WWW test = new WWW (path.Contains ("://") ? path : "file://" + path);
 		  yield return test;
 		  Debug.Log (test + " WWW Test");
 		  AssetBundle bundle = test.assetBundle;

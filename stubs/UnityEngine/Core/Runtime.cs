@@ -28,6 +28,7 @@ namespace UnityEngine
 		public static string version { get { return "1.0"; } }
 		public static string productName { get { return "Game"; } }
 		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
+		public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 		public static int targetFrameRate { get; set; }
 
