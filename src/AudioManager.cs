@@ -57,6 +57,7 @@ public class AudioManager : MonoBehaviour
             s.source.clip = s.clip;
             s.source.loop = s.loop;
             s.source.playOnAwake = s.playOnAwake;
+            s.source.outputAudioMixerGroup = s.mixerGroup;
             if(s.source.outputAudioMixerGroup == null)
                 s.source.outputAudioMixerGroup = mixerGroupDefault;
         }
@@ -103,6 +104,7 @@ public class AudioManager : MonoBehaviour
             source.clip = s.source.clip;
             source.loop = s.source.loop;
             source.playOnAwake = s.source.playOnAwake;
+            source.outputAudioMixerGroup = s.source.outputAudioMixerGroup;
             if (source.outputAudioMixerGroup == null)
                 source.outputAudioMixerGroup = mixerGroupDefault;
 
