@@ -255,9 +255,8 @@ public class BaseDronesUI : MonoBehaviour
     // Energy
     private void SetDroneEnergy(float value)
     {
-        // The outer loop repeats the whole pass once per busy drone cell, so the value is added to
-        // every drone that many times unless the cap stops it.
-        for (int a = 0; a < InventaryControll.GetBusyCell("InventaryDrone_"); a++)
+        // A single pass adds the value once to every stored drone, unless the cap stops it.
+        if (InventaryControll.GetBusyCell("InventaryDrone_") > 0)
         {
             for (int i = 0; i < 9; i++)
             {
