@@ -223,6 +223,7 @@ public class BaseEditor : MonoBehaviour
 		UIMenu.GetCrypto();
 		UIMenu.instance.SetCrypto();
 		secondWait = 0;
+		minuteToEnd = toTime;
 		updateServer = false;
 		for (int i = 0; i < InventaryControll.NumberCellsInInventary(nameInventary); i++)
 		{
