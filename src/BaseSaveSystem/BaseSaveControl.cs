@@ -117,7 +117,7 @@ namespace BaseSaveSystem
 					if(obj1 == null)
 					{
 						Debug.Log("No object: " + namePrefab + " in folder: " + parentFolder);
-						return;
+						continue;
 					}
 
                     var obj = Instantiate(obj1, BaseSave.GetPosition(namePrefab + i + "pos"), Quaternion.Euler(BaseSave.GetPosition(namePrefab + i + "rot")));
@@ -162,7 +162,7 @@ namespace BaseSaveSystem
                         if (obj1 == null)
                         {
                             Debug.Log("No object: " + nameP + " in folder: " + parentFolder);
-                            return;
+                            continue;
                         }
 
                         var obj = Instantiate(obj1, BaseSave.GetPosition(nameP + i + "pos"), Quaternion.Euler(BaseSave.GetPosition(nameP + i + "rot")));
@@ -286,7 +286,7 @@ namespace BaseSaveSystem
                             if (obj1 == null)
                             {
                                 Debug.Log("No object: " + nameP + " in folder: " + parentFolder);
-                                yield break;
+                                continue;
                             }
                             else
                             {
