@@ -75,6 +75,7 @@ namespace BaseSaveSystem.Class
             {
                 In = File.Open(saveFile, FileMode.Open);
                 System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                bf.Binder = new SaveBinder();
 
                 dataPlayer = (DataPlayer)bf.Deserialize(In);
             }
@@ -107,6 +108,7 @@ namespace BaseSaveSystem.Class
 
             Stream In = File.Open(saveFile, FileMode.Open);
             System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            bf.Binder = new SaveBinder();
 
             dataPlayer = (DataPlayer)bf.Deserialize(In);
 
@@ -177,6 +179,31 @@ namespace BaseSaveSystem.Class
         public static void Delete()
         {
             File.Delete(saveFile);
+        }
+
+        internal sealed class SaveBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName);
+                if (type == null || !IsAllowed(type))
+                {
+                    throw new System.Runtime.Serialization.SerializationException("Unexpected type in save file: " + typeName);
+                }
+                return type;
+            }
+
+            private static bool IsAllowed(Type type)
+            {
+                if (type.IsArray) return IsAllowed(type.GetElementType());
+                // Lists, and the dictionaries of PlayerSave with their pairs and key comparer.
+                if (type.IsGenericType && (type.GetGenericTypeDefinition() == typeof(List<>) || type.GetGenericTypeDefinition() == typeof(Dictionary<,>)
+                    || type.GetGenericTypeDefinition() == typeof(KeyValuePair<,>) || type.Name == "GenericEqualityComparer`1" && type.Assembly == typeof(List<>).Assembly))
+                    return Array.TrueForAll(type.GetGenericArguments(), IsAllowed);
+                if (type.IsPrimitive || type.IsEnum || type == typeof(string)) return true;
+                if (type.Assembly == typeof(DataPlayer).Assembly) return true;
+                return type.IsValueType && type.Namespace == "UnityEngine";
+            }
         }
     }
 }
