@@ -837,7 +837,7 @@ public class BlackMarcket : MonoBehaviour
             BuyExpander();
         }
 
-        if (_typeShop == BlackMarcket.TypeShop.Battary)
+        else if (_typeShop == BlackMarcket.TypeShop.Battary)
         {
             BuyItem("Item26", 100);
         }
@@ -861,7 +861,7 @@ public class BlackMarcket : MonoBehaviour
     {
         int cell = inventary.ChecNumberCell(nameItem);
 
-        InventaryControll.SetCell("InventaryBase_", cell, nameItem, (numberItem + InventaryControll.GetCellValue("InventaryBase_", cell)) < inventary.cellsBox.cells[cell].maxItem ? (InventaryControll.GetCellValue("InventaryBase_", cell) + numberItem) : numberItem);
+        InventaryControll.SetCell("InventaryBase_", cell, nameItem, (numberItem + InventaryControll.GetCellValue("InventaryBase_", cell)) <= inventary.cellsBox.cells[cell].maxItem ? (InventaryControll.GetCellValue("InventaryBase_", cell) + numberItem) : numberItem);
     }
 
     void BuyDrone(string _nameItem)

@@ -30,10 +30,13 @@ public class ShopTests : GameTest
 		lock (server.State) Assert.Equal("1864", server.State.Player("1000").Get("Crypto"));
 		Assert.Equal("2", Last("/Replica/BM/setBuyCrypto.php")["Time"]);
 		Assert.InRange(long.Parse(PlayerSave.GetString("UtcTimeBlackMarcketTime")) - DateTimeOffset.UtcNow.ToUnixTimeSeconds(), 100, 120);
+		// A battery's dialog looked at while the guard ships adds no battery to the delivery.
+		Click(Tile(T.Battary).button);
 		Engine.Run(60);
 		Assert.Equal("", PlayerSave.GetString("IdFurniture_0"));
 		Until(() => PlayerSave.GetString("IdFurniture_0") != "", 70, "delivery");
 		Assert.Equal("Enemy", BaseSaveSystem.BaseSaveControl.GetNamePrefab(PlayerSave.GetString("IdFurniture_0")));
+		Assert.Equal("", InventaryControll.GetCellName("InventaryBase_", 0));
 		Assert.Equal(-1, bm.shippingItem);
 		// The next guard costs (2 * 56)^2.
 		Assert.Equal("12544", Label(enemy));
