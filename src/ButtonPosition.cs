@@ -114,7 +114,7 @@ public class ButtonPosition : MonoBehaviour, UnityEngine.EventSystems.IPointerDo
         if (PlayerSave.GetFloat("def" + nameButton + "position.x") == 0)
         {
             SetPositionDefault();
-            GetPositionDefault();
+            SetPosition();
         }
 
         _transform.anchoredPosition = new Vector3(PlayerSave.GetFloat(nameButton + "position.x"), PlayerSave.GetFloat(nameButton + "position.y"), 0);
