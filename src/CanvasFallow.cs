@@ -69,11 +69,6 @@ public class CanvasFallow : MonoBehaviour
         }
         listObjs.Clear();
 
-        for (int i = 0; i < listArrow.Count; i++)
-        {
-            if (listArrow[i] != null)
-                Destroy(listArrow[i]);
-        }
         listArrow.Clear();
 
         for (int i = 0; i < listArrow2.Count; i++)
@@ -104,12 +99,6 @@ public class CanvasFallow : MonoBehaviour
         }
         timerPanel.Clear();
 
-        // This destroys the tracked target objects themselves, not only their panels.
-        for (int i = 0; i < timerPanelTarget.Count; i++)
-        {
-            if (timerPanelTarget[i] != null)
-                Destroy(timerPanelTarget[i]);
-        }
         timerPanelTarget.Clear();
 
         for (int i = 0; i < arrowAlarm.Count; i++)
@@ -119,12 +108,6 @@ public class CanvasFallow : MonoBehaviour
         }
         arrowAlarm.Clear();
 
-        for (int i = 0; i < arrowAlarmTarget.Count; i++)
-        {
-            // This destroys the alarm target objects as well as their arrows.
-            if (arrowAlarmTarget[i] != null)
-                Destroy(arrowAlarmTarget[i].gameObject);
-        }
         arrowAlarmTarget.Clear();
     }
 
@@ -207,7 +190,7 @@ public class CanvasFallow : MonoBehaviour
         {
             // A removal shifts later entries down, so an entry right after a match is skipped in
             // this pass.
-            if (listArrow[i].transform == target)
+            if (listArrow[i] != null && listArrow[i].transform == target)
             {
                 Destroy(listArrow2[i]);
                 listArrow2.RemoveAt(i);
