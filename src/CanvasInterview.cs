@@ -67,7 +67,7 @@ public class CanvasInterview : MonoBehaviour
 
     public void Ok()
     {
-        Analytics.CustomEvent("Feedback: yes", new Dictionary<string, object>());
+        Analytics.CustomEvent("Feedback: yes", new Dictionary<string, object> { { "question", questionId }, { "rating", raiting } });
         panelStar.SetActive(false);
         panelThanck.SetActive(true);
         StartCoroutine(_SET());
