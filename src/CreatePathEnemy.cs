@@ -274,7 +274,7 @@ public class CreatePathEnemy : MonoBehaviour
 
 
                 RaycastHit hit;
-                if (Physics.Raycast(Camera.main.transform.position, Camera.main.ScreenToWorldPoint((Input.mousePosition + new Vector3(0, 0, 4000))), out hit, 2000, pointMask))
+                if (Physics.Raycast(Camera.main.transform.position, Camera.main.ScreenToWorldPoint((Input.mousePosition + new Vector3(0, 0, 4000))) - Camera.main.transform.position, out hit, 2000, pointMask))
                 {
                     for (int i = 0; i < pointSphere.Count; i++)
                     {
@@ -291,7 +291,7 @@ public class CreatePathEnemy : MonoBehaviour
             if (Input.GetMouseButton(0) && pointTransform != null)
             {
                 RaycastHit hit;
-                if (Physics.Raycast(Camera.main.transform.position, Camera.main.ScreenToWorldPoint((Input.mousePosition + new Vector3(0, 0, 4000))), out hit, 2000, floorMask))
+                if (Physics.Raycast(Camera.main.transform.position, Camera.main.ScreenToWorldPoint((Input.mousePosition + new Vector3(0, 0, 4000))) - Camera.main.transform.position, out hit, 2000, floorMask))
                 {
 
                     // Only x and z follow the floor. The point keeps its height.
