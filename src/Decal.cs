@@ -170,6 +170,7 @@ public class Decal : MonoBehaviour
         projector.orthographicSize = startSize;
         projector.farClipPlane = startFarClip;
         boxCollider.center = new Vector3(0, 0, projector.farClipPlane - 0.2f);
+        boxCollider.size = new Vector3(projector.orthographicSize * 1.2f, projector.orthographicSize * 1.2f, 0.2f);
     }
 
     public void Size(float value) 
