@@ -210,8 +210,8 @@ public class DecalController : MonoBehaviour
     public void Save()
     {
         int id = IndexOfFree();
-        // With every slot taken, nothing is saved and the edit stays open.
-        if (id == -1)
+        // With every slot taken, a new decal is not saved and the edit stays open.
+        if (id == -1 && decalObj != null)
         {
             return;
         }
