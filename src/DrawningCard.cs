@@ -34,6 +34,7 @@ public class DrawningCard : MonoBehaviour
 	[SerializeField] Button[] lvlButtons;
 	[SerializeField] Text[] buttonText;
 	int openCurrentType = 0;
+	Coroutine fillCards;
 	int indexCard;
 	[Space(20)]
 	[Header("For learn a draw")]
@@ -171,7 +172,8 @@ public class DrawningCard : MonoBehaviour
 		}
 		card.Clear();
 		openCurrentType = value;
-		StartCoroutine(sc(value));
+		if(fillCards != null) StopCoroutine(fillCards);
+		fillCards = StartCoroutine(sc(value));
 		buttonUse.SetActive(false);
 		buttonSell.SetActive(false);
 		SignCard();
