@@ -619,12 +619,12 @@ public class DroneController : MonoBehaviour
         }
         if (nameModul == "Item34")
         {
-            modulSpeed = Improvement.GetValue("Drone", "Speed", (int)InventaryControll.GetCellParam("InventaryPlayer_", 4)[0], "step")*(10 * level) / 100;
+            modulSpeed = Improvement.GetValue("Drone", "Speed", (int)InventaryControll.GetCellParam("InventaryPlayer_", 4)[1], "step")*(10 * level) / 100;
             percnetEnergy = 10 * level;
         }
         if (nameModul == "Item36")
         {
-            modulEnergy = Improvement.GetValue("Drone", "Energy", (int)InventaryControll.GetCellParam("InventaryPlayer_", 4)[0], "step")*(10 * level) / 100;
+            modulEnergy = Improvement.GetValue("Drone", "Energy", (int)InventaryControll.GetCellParam("InventaryPlayer_", 4)[3], "step")*(10 * level) / 100;
         }
         if (nameModul == "Item37")
         {
