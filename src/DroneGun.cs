@@ -276,7 +276,7 @@ public class DroneGun : MonoBehaviour
             {
                 // Once timeFire reaches _overheat the beam cuts out. The else branch then cools it
                 // down at one unit per second.
-                if (timeFire < _overheat)
+                if (timeFire < _overheat && overheat == false)
                 {
                     if (overheat == false)
                     {
@@ -295,7 +295,8 @@ public class DroneGun : MonoBehaviour
 
                             Hit(hit.collider.gameObject, hit.point);
 
-                            sound[0].Play();
+                            if (!sound[0].isPlaying)
+                                sound[0].Play();
                             onceOverheat = true;
                         }
                         timeFire += Time.deltaTime;
@@ -363,7 +364,7 @@ public class DroneGun : MonoBehaviour
         {
             if (fireGun == true)
             {
-                if (timeFire < _overheat)
+                if (timeFire < _overheat && overheat == false)
                 {
                     if (overheat == false)
                     {
@@ -424,13 +425,21 @@ public class DroneGun : MonoBehaviour
                                     }
 
                                 }
+                                else
+                                {
+                                    bolts[i].gameObject.SetActive(false);
+                                }
                             }
+                        }
+                        for (int i = rangeChecks.Length; i < bolts.Count; i++)
+                        {
+                            bolts[i].gameObject.SetActive(false);
                         }
                     }
                     else
                     {
-                        // While locked but still under the time limit, every bolt is hidden.
-                        // timeFire keeps rising in this state.
+                        // Not reached while locked, since the cooling branch below takes over
+                        // then and hides every bolt.
                         ObjGun_4(false);
                     }
 
