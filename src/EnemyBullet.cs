@@ -92,6 +92,7 @@ public class EnemyBullet : MonoBehaviour
 
         this.destroyByDistance = destroyByDistance;
         this.plasma = plasma;
+        enemy = turret = generator = false;
         if(radius != 0)
         {
             this.radius = radius;
@@ -181,7 +182,7 @@ public class EnemyBullet : MonoBehaviour
             else
             {
                 // Plasma splash damages each kind of target once per bullet. The enemy, generator
-                // and turret flags are never cleared, though, so on a reused bullet they stay set.
+                // and turret flags are cleared in StartBullet, so a reused bullet starts fresh.
                 Collider[] joins = Physics.OverlapSphere(transform.position, radius, mask);
                 for (int i = 0; i < joins.Length; i++)
                 {
