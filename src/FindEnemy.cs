@@ -262,13 +262,14 @@ public class FindEnemy : MonoBehaviour
             aboutAll = new int[openAbout.Length];
     }
 
-    void GetDataEnemy(int value)
+    void GetDataEnemy(int value, int step = 1)
     {
-        // Skips the player's own entry. Next charges Crypto and redraws, then the rest of this
-        // method still fills the UI from value, the index passed in.
-        if (listEnemy[_current]["id_player"].ToString() == PlayerSave.GetString("PlayerID"))
+        // Skips the player's own entry by moving on the way the list is paged, without charging Crypto.
+        if (listEnemy[_current]["id_player"].ToString() == PlayerSave.GetString("PlayerID") && listEnemy.Count > 1)
         {
-            Next();
+            _current = (_current + step + listEnemy.Count) % listEnemy.Count;
+            GetDataEnemy(_current, step);
+            return;
         }
         _text[0].text = listEnemy[value]["name"].ToString();
         _text[1].text = listEnemy[value]["name_alliance"].ToString();
@@ -369,7 +370,7 @@ public class FindEnemy : MonoBehaviour
         {
             _current = listEnemy.Count - 1;
         }
-        GetDataEnemy(_current);
+        GetDataEnemy(_current, -1);
     }
 
     public void ProfilePlayer()
@@ -489,10 +490,12 @@ public class FindEnemy : MonoBehaviour
         WWWForm form2 = new WWWForm();
         WWW get_id = new WWW(ServerData.hosts[ServerData.valueHost] + "/Replica/ServerTime/getUTC.php?");
         yield return get_id;
-        // A failed request is only logged, and parsing still goes ahead on the response text.
+        // A failed request is logged and the attack is abandoned.
         if (get_id.error != null)
         {
             Debug.Log("There was an error getting the energy time from attack: " + get_id.error);
+            loadAnswer.SetActive(false);
+            yield break;
         }
 
         JsonData log = JsonMapper.ToObject(get_id.text);
