@@ -347,8 +347,8 @@ public class FirstTutorial : MonoBehaviour
 
     IEnumerator _SendDataFirst()
     {
-        // Registration runs only while no PlayerID is saved. If one is saved, the coroutine ends
-        // with the waiting panel still shown.
+        // Registration runs only while no PlayerID is saved. If one is saved, the profile is sent
+        // straight away.
         if (PlayerSave.GetString("PlayerID", false) == string.Empty)
         {
             WWWForm form1 = new WWWForm();
@@ -388,6 +388,10 @@ public class FirstTutorial : MonoBehaviour
             {
                 StartCoroutine(_SendDataFirst());
             }
+        }
+        else
+        {
+            StartCoroutine(DataSend());
         }
     }
     /// <summary>
