@@ -930,12 +930,12 @@ public class Improvement : MonoBehaviour
             UIMenu.OpenShop(UIMenu.ShopPanel.Gold);
             yield break;
         }
-        // Gold is deducted before Finish runs. Finish then waits on its own connectivity check,
-        // and if that check fails, the gold is already gone and no upgrade is applied.
+        // Gold is deducted after the connectivity check above, and the finish coroutine then runs
+        // directly, without starting a second check.
         EncriptValue.MinusInt("Gold", EncriptValue.GetInt("ImprovementGoldToEnd"));
         UIMenu.instance.SetGold();
         UIMenu.GetGold();
-        Finish(imp);
+        StartCoroutine(_StartFin(imp));
         LaboratoryMenu.instance.Improve();
     }
 
@@ -1065,13 +1065,13 @@ public class Improvement : MonoBehaviour
         {
             for (int i = 0; i < BaseSaveControl.instance.objsBase.Count; i++)
             {
-                if (BaseSaveControl.instance.objsBase[i].id == id)
+                if (BaseSaveControl.instance.objsBase[i].id == id && (type != "Server_Size" || BaseSaveControl.GetParam(id).Count > 2))
                 {
                     // The list is rebuilt in full from the stored values and passed to SetParam.
                     // The parameter count and order must match what the object's own code reads.
-                    // For Server_Size this block writes [size, 0]. If more than two values are
-                    // stored, which is how a ControlConsole is recognised, it writes [size, door,
-                    // space, 0].
+                    // For Server_Size this block only handles a ControlConsole, recognised by
+                    // storing more than two values, and writes [size, door, space, 0]. A server
+                    // is left to the Server_Size block below.
                     List<float> list = new List<float>();
                     if (type == "Server_Size")
                         list.Add((BaseSaveControl.GetParam(id)[0] + (BaseSaveControl.GetParam(id)[0] + 1 <= 10 ? 1 : 0)));
@@ -1133,13 +1133,13 @@ public class Improvement : MonoBehaviour
                 }
             }
         }
-        // When the type is Server_Size, this block runs after the combined block above, so the
-        // value at index 0 is raised a second time in the same call.
+        // When the type is Server_Size, this block raises a server, which stores two values or
+        // fewer. A ControlConsole was already raised by the combined block above.
         if (type == "Server_Size")
         {
             for (int i = 0; i < BaseSaveControl.instance.objsBase.Count; i++)
             {
-                if (BaseSaveControl.instance.objsBase[i].id == id)
+                if (BaseSaveControl.instance.objsBase[i].id == id && BaseSaveControl.GetParam(id).Count <= 2)
                 {
                     List<float> list = new List<float>();
                     if (type == "Server_Size")
@@ -1229,14 +1229,11 @@ public class Improvement : MonoBehaviour
                         list.Add((BaseSaveControl.GetParam(id)[3] + (BaseSaveControl.GetParam(id)[3] + 1 <= 10 ? 1 : 0)));
                     else
                         list.Add(BaseSaveControl.GetParam(id)[3]);
+                    // SpeedFire and TimeOverheat share index 4, so only one value is appended
+                    // for that slot and the rebuilt list keeps the stored layout.
                     if (type == "Turret_SpeedFire")
                         list.Add((BaseSaveControl.GetParam(id)[4] + (BaseSaveControl.GetParam(id)[4] + 1 <= 10 ? 1 : 0)));
-                    else
-                        list.Add(BaseSaveControl.GetParam(id)[4]);
-                    // Both the SpeedFire and TimeOverheat branches read index 4, and each appends
-                    // a value. The rebuilt list therefore holds 8 entries, and the later ones
-                    // shift by one compared with the stored layout.
-                    if (type == "Turret_TimeOverheat")
+                    else if (type == "Turret_TimeOverheat")
                         list.Add((BaseSaveControl.GetParam(id)[4] + (BaseSaveControl.GetParam(id)[4] + 1 <= 10 ? 1 : 0)));
                     else
                         list.Add(BaseSaveControl.GetParam(id)[4]);
@@ -1334,7 +1331,7 @@ public class Improvement : MonoBehaviour
         // Only the inventory cell whose id at index 4 matches the upgrade id is changed. Every
         // inventory, including each server's, is scanned so the drone is found wherever it is
         // stored.
-        if (id == InventaryControll.GetCellParam(nameInventary, cell)[4].ToString())
+        if (InventaryControll.GetCellParam(nameInventary, cell).Count > 0 && id == InventaryControll.GetCellParam(nameInventary, cell)[4].ToString())
         {
             List<float> p = new List<float>();
             // Unlike other upgrades, drone stats are not capped at 10 here. Index 3 is copied
