@@ -168,7 +168,7 @@ public class ImprovementObj : MonoBehaviour
         isFullyVisible = rect.isVisible(rectParent, true);
         if (isFullyVisible && create)
         {
-            StartCoroutine(_Set(labelText.text, param, key));
+            StartCoroutine(_Set(labelText != null ? labelText.text : string.Empty, param, key));
             // Cleared after the coroutine starts, so later scroll events cannot start a second
             // build.
             create = false;
