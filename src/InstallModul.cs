@@ -51,9 +51,10 @@ public class InstallModul : MonoBehaviour {
         } else {
             CheckFroModul();
         }
-        // Cleared so that an enemy picked during an earlier opening is not reused. Install returns
+        // Cleared so that a target picked during an earlier opening is not reused. Install returns
         // early until a new one is picked.
         id = string.Empty;
+        nameInventary = string.Empty;
     }
 
     public void Install() {
@@ -62,6 +63,9 @@ public class InstallModul : MonoBehaviour {
         if(nameTypeInstal != "Enemy" && nameTypeInstal != "EnemyBig") {
             // The target inventory name is built from parameter 4 of the selected drone cell plus
             // "_Gun_" or "_Modul_". Slot 0 of that inventory must be empty.
+            if (string.IsNullOrEmpty(nameInventary)) {
+                return;
+            }
             string _nameInventary = "InventaryDrone_" + InventaryControll.GetCellParam(nameInventary, cellNum)[4] + nameTypeInstal;
             if (InventaryControll.GetCellName(_nameInventary, 0) != string.Empty) {
                 PanelOk.Open(LocalizationManager.GetWord("ItemBusy"));
@@ -84,7 +88,9 @@ public class InstallModul : MonoBehaviour {
             BaseSaveControl.Save();
             // Every enemy respawns its rifle so the new gun shows up.
             for (int i = 0; i < ControlGame.instance.enemyController.Count; i++) {
-                ControlGame.instance.enemyController[i].SpawnRiffle();
+                if (ControlGame.instance.enemyController[i] != null) {
+                    ControlGame.instance.enemyController[i].SpawnRiffle();
+                }
             }
         }
         // This shared cleanup runs only after a successful install. The early returns above leave
