@@ -43,6 +43,7 @@ public class InstallTexture : MonoBehaviour
         panel.SetActive(true);
         select.gameObject.SetActive(false);
         imgLoad.SetActive(true);
+        current = -1;
 
         // The list container, two levels above parent, stays hidden while icons load and is shown
         // again at the end of _Open.
@@ -158,7 +159,7 @@ public class InstallTexture : MonoBehaviour
         select.SetParent(parent);
         select.localPosition = Vector3.zero;
 
-        // Set installs current as it was last selected; it starts at 0 before any selection.
+        // Set installs current as it was last selected; each Open clears it, and Set without a pick only closes.
         current = value;
 
         AudioManager.Play("Button");
@@ -186,6 +187,7 @@ public class InstallTexture : MonoBehaviour
 
     public void Set()
     {
+        if (current < 0) { Close(); return; }
         if(uiDrone != null)
         {
             uiDrone.Install(current);
