@@ -229,7 +229,7 @@ public class Inventary : MonoBehaviour {
                 // name argument is then ignored.
                 GameObject _obj = InventaryControll.CreateItem(nameValue, cellsBox.cells[ChecNumberCell("Item20", true)].cell);
                 item.Add(_obj);
-                _obj.GetComponent<InventaryItem>().Set(cells, cellsBox, item.IndexOf(_obj), this, value);
+                _obj.GetComponent<InventaryItem>().Set(cellsBox, cells, item.IndexOf(_obj), this, value);
             }
         }
     }
@@ -248,7 +248,7 @@ public class Inventary : MonoBehaviour {
                 {
                     GameObject _obj = InventaryControll.CreateItem(nameValue, cellsBox.cells[ChecNumberCell(nameValue, onceItem)].cell);
                     item.Add(_obj);
-                    _obj.GetComponent<InventaryItem>().Set(cells, cellsBox, item.IndexOf(_obj), this, value);
+                    _obj.GetComponent<InventaryItem>().Set(cellsBox, cells, item.IndexOf(_obj), this, value);
                 }
             }
         }
@@ -266,7 +266,7 @@ public class Inventary : MonoBehaviour {
                 {
                     GameObject _obj = InventaryControll.CreateItem(nameValue, cellsBox.cells[ChecNumberCell(nameValue, onceItem)].cell);
                     item.Add(_obj);
-                    _obj.GetComponent<InventaryItem>().Set(cells, cellsBox, item.IndexOf(_obj), this, value);
+                    _obj.GetComponent<InventaryItem>().Set(cellsBox, cells, item.IndexOf(_obj), this, value);
                 }
 
             }
