@@ -248,6 +248,7 @@ public class InventaryItem : MonoBehaviour, IDragHandler, IPointerUpHandler, IPo
         nameCell = transform.parent.transform.parent.GetComponent<InventoryArray>().cells[cellNum].onlyName;
         
         startParent = transform.parent;
+        parentCell = startParent;
         
         // Lifting the item up to the array level takes it out of the cell, so the cell search in
         // OnDrag no longer finds it as a child.
@@ -578,6 +579,7 @@ public class InventaryItem : MonoBehaviour, IDragHandler, IPointerUpHandler, IPo
             if (!transform.parent.transform.parent.GetComponent<InventoryArray>().notSave)
             {
                 value = InventaryControll.GetCellValue(inventaryArray.nameInventary, cellNum);
+                bufferParam = InventaryControll.GetCellParam(inventaryArray.nameInventary, cellNum);
             }
             else
             {
