@@ -172,7 +172,7 @@ public class Joystik : MonoBehaviour, IDragHandler, IPointerUpHandler, IPointerD
             timer -= Time.deltaTime;
             if (timer < 0)
             {
-                inputVector = Vector3.zero;
+                inputVector = vector = Vector3.zero;
                 upFinger = false;
                 joystikImg.rectTransform.anchoredPosition = Vector3.zero;
                 if (staticJoystic == 1)
