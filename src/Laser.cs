@@ -240,7 +240,10 @@ public class Laser : MonoBehaviour
         }
         if (other.gameObject.CompareTag("ElectroZone"))
         {
-            LaserActive(true);
+            if (listGenerator.Count > 0)
+            {
+                LaserActive(true);
+            }
             DroneController.instance.gameObject.GetComponent<DroneAbility>().DestroyElectro(electroSpawn.gameObject);
         }
     }
@@ -303,7 +306,10 @@ public class Laser : MonoBehaviour
     {
         yield return new WaitForSeconds(timerStart);
         electroEffect.SetActive(false);
-        LaserActive(true);
+        if (listGenerator.Count > 0 && enabled == true)
+        {
+            LaserActive(true);
+        }
         // A destroyed object compares equal to null, so the next stun builds a new timer.
         Destroy(objImg); 
     }
