@@ -658,7 +658,7 @@ public class LevelMenu : MonoBehaviour
 
         // The button to switch to the drone shows only while the player camera is active and
         // inventory cell 4 holds something.
-        LevelUI.instance.buttonSetDrone.SetActive(!_open && InventaryControll.GetCellValue("InventaryPlayer_", 4) > 0 && DroneController.instance.enabled);
+        LevelUI.instance.buttonSetDrone.SetActive(!_open && InventaryControll.GetCellValue("InventaryPlayer_", 4) > 0 && DroneController.instance != null && DroneController.instance.enabled);
         LevelUI.instance.buttonPlayer.SetActive(_open);
         LevelUI.instance.panelDroneButtons.SetActive(_open);
         LevelUI.instance.panelPlayerButtons.SetActive(!_open);
@@ -893,7 +893,7 @@ public class LevelMenu : MonoBehaviour
         // An empty slot only refreshes the slot buttons.
         if (InventaryControll.GetCellName("InventaryPlayer_", value) != string.Empty)
         {
-            if (ItemClick(InventaryControll.GetCellName("InventaryPlayer_", value)) <= 6) ThrowOpen(ItemClick(InventaryControll.GetCellName("InventaryPlayer_", value)));
+            if (ItemClick(InventaryControll.GetCellName("InventaryPlayer_", value)) >= 1 && ItemClick(InventaryControll.GetCellName("InventaryPlayer_", value)) <= 6) ThrowOpen(ItemClick(InventaryControll.GetCellName("InventaryPlayer_", value)));
             if (ItemClick(InventaryControll.GetCellName("InventaryPlayer_", value)) == 7) Invisible();
             if (ItemClick(InventaryControll.GetCellName("InventaryPlayer_", value)) == 8) UseFirstAidKit();
         }
