@@ -429,6 +429,13 @@ public class LoadGame : MonoBehaviour
 			{
 				WWW jsonVersion = new WWW(ServerData.hosts[ServerData.valueHost] + "/common/Json/version.txt");
 				yield return jsonVersion;
+
+				if (jsonVersion.error != null)
+				{
+					StartCoroutine(Start());
+					yield break;
+				}
+
 				JsonData jdVersion = JsonMapper.ToObject(jsonVersion.text);
 
 				for (int i = 0; i < Improvement.keyData.Length; i++)
