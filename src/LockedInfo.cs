@@ -222,8 +222,8 @@ public class LockedInfo : MonoBehaviour
 			{
 				imgProgress.fillAmount = buffer / maxFlash;
 				// Speed scales with the amount, so the bar takes about 10/speedMove seconds for
-				// any size; info below 10 gives a step of zero and the bar never finishes.
-				buffer += Time.deltaTime * speedMove * ((int)info / 10);
+				// any size.
+				buffer += Time.deltaTime * speedMove * (float)(info / 10);
 				moveProgressText.text = buffer.ToString("F0") + "/" + maxFlash.ToString();
 			}
 			else
