@@ -82,9 +82,9 @@ public class LvlManager : MonoBehaviour
          // level 2, m 9604, nextLevel 12105, fill about 0.033.
          UIMenu.instance.imgLevel.fillAmount = ((float)score - m)/ nextLevel;
 
-        // The equality check means league entry fires only on the exact level, and the
+        // League entry fires once the level reaches the threshold, and the
         // LevelSetToLeague flag stops it repeating.
-        if (PlayerSave.GetInt("LevelPlayer", false)== levelToOpenLeague && PlayerSave.GetInt("LevelSetToLeague", false)== 0)
+        if (PlayerSave.GetInt("LevelPlayer", false) >= levelToOpenLeague && PlayerSave.GetInt("LevelSetToLeague", false)== 0)
         {
             yield return new WaitForSecondsRealtime(0.2f);
             League.SetPlayerToLeague();
