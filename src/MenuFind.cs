@@ -89,7 +89,8 @@ public class MenuFind : MonoBehaviour {
             FallowCamera.instance.SetMoveCamera(ControlGame.instance.laboratory.transform.position);
         }
         if (value == 3) {
-            FallowCamera.instance.SetMoveCamera(GetClosest(ControlGame.instance.server).position);
+            Transform closest = GetClosest(ControlGame.instance.server);
+            if (closest != null) FallowCamera.instance.SetMoveCamera(closest.position);
         }
         if (value == 4) {
             FallowCamera.instance.SetMoveCamera(ControlGame.instance.baseDrones.transform.position);
@@ -109,7 +110,7 @@ public class MenuFind : MonoBehaviour {
             if(joing[i] != null) {
                 distance= Vector3.Distance(joing[i].transform.position, currentPosition);
             }
-            if (distance < closestDistanceSqr) {
+            if (joing[i] != null && distance < closestDistanceSqr) {
                 bestTarget = joing[i].transform;
                 closestDistanceSqr = distance;
             }
