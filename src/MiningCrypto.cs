@@ -86,6 +86,8 @@ public class MiningCrypto : MonoBehaviour {
     }
 
     public void SetImage(float crypto, float info) {
+        mining = crypto;
+        miningInfo = info;
         if (ControlConsole.instance != null) {
             // Info capacity is half the crypto capacity. With spaceCrypto at 200, 50 info fills
             // half of its bar.
