@@ -14,6 +14,7 @@ public class MoreUIControl : MonoBehaviour
     [SerializeField] Text nameEnemy;
     [SerializeField] RectTransform imgRaw;
     [SerializeField] Camera _camUI;
+    RenderTexture previewTexture;
 
     [SerializeField] Image imgNotRaw;
 
@@ -74,7 +75,13 @@ public class MoreUIControl : MonoBehaviour
         // Builds a new render target sized to the preview rect on every open (for example, a 512
         // by 384 rect gives a 512x384 texture with a 16-bit depth buffer). The UI camera draws the
         // 3D model into it, and the RawImage shows the result.
+        if (previewTexture != null)
+        {
+            previewTexture.Release();
+            Destroy(previewTexture);
+        }
         RenderTexture renderTexture = new RenderTexture((int)imgRaw.rect.width, (int)imgRaw.rect.height, 16, RenderTextureFormat.ARGB32);
+        previewTexture = renderTexture;
         _camUI.targetTexture = renderTexture;
         imgRaw.GetComponent<RawImage>().texture = renderTexture;
 

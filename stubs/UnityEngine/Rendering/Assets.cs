@@ -109,6 +109,9 @@ namespace UnityEngine
 		}
 
 		public static RenderTexture active { get; set; }
+
+		// The stand-in keeps no GPU memory, so there is nothing to free.
+		public void Release() { }
 	}
 
 	public class Sprite : Object
