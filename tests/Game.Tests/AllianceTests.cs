@@ -273,6 +273,12 @@ public class AllianceTests : GameTest
 		Enter("1000");
 		LeaderboardUI board = LeaderboardUI.instance;
 		board.DefaultLenght();
+		// A failed request takes the loading image down, and the next open shows the rows.
+		System.Func<GameServer.Request, GameServer.Reply> rows = server.Paths["/Leaderboard/Leaderboards/getPlayer.php"];
+		server.Paths["/Leaderboard/Leaderboards/getPlayer.php"] = r => new GameServer.Reply { Status = 500 };
+		board.Open(false);
+		Until(() => !Field<GameObject>(board, "imgLoad").activeSelf, 10, "loading image down");
+		server.Paths["/Leaderboard/Leaderboards/getPlayer.php"] = rows;
 		board.Open(false);
 		Until(() => Ranks().Count == 5, 10, "first page");
 		Assert.Equal(new[] { "2000", "2001", "2002", "2003", "2004" }, Ranks().Select(r => Field<string>(r, "id")));

@@ -61,11 +61,12 @@ namespace NetworkAsync.Leaderboard
 			WWW get_Players = new WWW(ServerData.hostLeaderboard + "/Leaderboard/Leaderboards/getPlayer.php?", form);
 
 			yield return get_Players;
-			// On a request error it only logs and goes on to parse the reply, so a failed request
-			// can throw while the loading image stays on.
+			// On a request error it logs, ends the loading state and stops without parsing the reply.
 			if (get_Players.error != null)
 			{
 				Debug.Log("There was an error getting the player table: " + get_Players.error);
+				LeaderboardUI.instance.Panel(true);
+				yield break;
 			}
 
 			JsonData jd = JsonMapper.ToObject(get_Players.text);			
@@ -100,6 +101,8 @@ namespace NetworkAsync.Leaderboard
 			if (get_Players.error != null)
 			{
 				Debug.Log("There was an error getting the alliance: " + get_Players.error);
+				LeaderboardUI.instance.Panel(true);
+				yield break;
 			}
 
 			JsonData jd = JsonMapper.ToObject(get_Players.text);
@@ -129,6 +132,8 @@ namespace NetworkAsync.Leaderboard
 			if (get_id.error != null)
 			{
 				Debug.Log("There was an error getting the shadow score: " + get_id.error);
+				LeaderboardUI.instance.Panel(true);
+				yield break;
 			}
 
 			JsonData jd = JsonMapper.ToObject(get_id.text);
