@@ -60,8 +60,8 @@ namespace NetworkAsync.Leaderboard
 				imgBeginner.SetActive(beginner == "1");
 			}
 
-			// Black means "keep the prefab color"; thisColor may be unset on some prefabs.
-			if (colorPanel != Color.black && thisColor != null)
+			// Black or the default value means "keep the prefab color"; thisColor may be unset on some prefabs.
+			if (colorPanel != Color.black && colorPanel != default(Color) && thisColor != null)
 			{
 				thisColor.color = colorPanel;
 			}
