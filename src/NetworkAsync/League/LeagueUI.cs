@@ -290,6 +290,8 @@ namespace NetworkAsync.League
 
             int _crypto = 0;
             int _gold = 0;
+
+            NumAwardSelect(_idLeague);
             
             if(place <= _typeLeague[typeLeagueNum].num[0])
             {
