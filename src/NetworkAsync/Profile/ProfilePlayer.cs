@@ -399,6 +399,12 @@ namespace NetworkAsync.Profile
 		{
             try
             {
+                if (response == null)
+                {
+                    Debug.Log("Error get data player: no response");
+                    return;
+                }
+
                 Debug.Log("StatusCode get all data: " + response.StatusCode);
 
                 if (response.IsSuccess)
