@@ -74,8 +74,13 @@ public class ObjPing : MonoBehaviour
             ping.Add(p);
 
             WWW getP = new WWW(ping[i].url);
-            yield return getP;
-            if (getP.error != null)
+            while (!getP.isDone && ping[i].startTimer)
+                yield return null;
+            if (!getP.isDone)
+            {
+                getP.Dispose();
+            }
+            else if (getP.error != null)
             {
                 ping[i].error = true;
                 ping[i].response = getP.error;
