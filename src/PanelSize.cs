@@ -10,8 +10,8 @@ public class PanelSize : MonoBehaviour {
 	private void Start () {
 		RectTransform rect = this.GetComponent<RectTransform>();
 		float mySize = 1.4f;
-		// Assigning a Vector2 sets z scale to 0, flattening depth.
-		rect.localScale = new Vector2(mySize,mySize);
+		// Keep the existing z scale so depth is not flattened.
+		rect.localScale = new Vector3(mySize,mySize,rect.localScale.z);
 		
 	}
 	
