@@ -97,6 +97,7 @@ public class PhotoCamera : MonoBehaviour
         //Write the Pixels in the texture to the chosen file path.
         yield return 0;
         byte[] bytes = screenShot.EncodeToPNG();
+        Destroy(screenShot);
         System.IO.File.WriteAllBytes(filePath, bytes);
     }
 }
