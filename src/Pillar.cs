@@ -245,11 +245,20 @@ public class Pillar : MonoBehaviour
             if (listGenerator.Count <= 0)
             {
                 effectActive.SetActive(false);
+                SetLineEffect(false, Vector3.zero);
+                SetLineEffectDrone(false, Vector3.zero);
+                targetEffect.SetActive(false);
+                if (isPlayer == true && PlayerController.instance != null && PlayerController.instance.inv == true)
+                {
+                    PlayerController.instance.SetLastColor();
+                    PlayerController.instance._invisible = true;
+                    isPlayer = false;
+                }
             }
         }
         if (other.gameObject.CompareTag("ElectroZone"))
         {
-            effectActive.SetActive(true);
+            effectActive.SetActive(listGenerator.Count > 0);
             DroneController.instance.gameObject.GetComponent<DroneAbility>().DestroyElectro(electro);
         }
     }
@@ -264,7 +273,15 @@ public class Pillar : MonoBehaviour
         {
             effectActive.SetActive(false);
             soundEffect.enabled = false;
+            SetLineEffect(false, Vector3.zero);
+            SetLineEffectDrone(false, Vector3.zero);
             targetEffect.SetActive(false);
+            if (isPlayer == true && PlayerController.instance != null && PlayerController.instance.inv == true)
+            {
+                PlayerController.instance.SetLastColor();
+                PlayerController.instance._invisible = true;
+                isPlayer = false;
+            }
             enabled = false;
         }
     }
@@ -290,8 +307,8 @@ public class Pillar : MonoBehaviour
     {
         yield return new WaitForSeconds(timerStart);
         electro.SetActive(false);
-        effectActive.SetActive(true);
-        soundEffect.enabled = true;
+        effectActive.SetActive(listGenerator.Count > 0);
+        soundEffect.enabled = listGenerator.Count > 0;
         targetEffect.SetActive(false);
     }
 }
