@@ -163,8 +163,13 @@ public class PlayerAnimator : MonoBehaviour
                 posAimLeft = rightHandWeightRotationAim == 1 ? aimLeft.position : throwGrenadeLeftHand.position;
                 rotAimLeft = aimLeft.rotation;
 
+                if (throwGrenade && State() == StateAnimation.Throw)
+                {
+                    throwGrenade = false;
+                }
+
                 // Restores right-hand rotation once the animator leaves the throw states.
-                if (rightHandWeightRotationAim == 0 && State() != StateAnimation.Throw)
+                if (rightHandWeightRotationAim == 0 && !throwGrenade && State() != StateAnimation.Throw)
                 {
                     rightHandWeightRotationAim = 1;
                 }
@@ -250,6 +255,7 @@ public class PlayerAnimator : MonoBehaviour
         _animator.SetTrigger("Throw");
 
         rightHandWeightRotationAim = 0;
+        throwGrenade = playerController.haveGun;
         
         // Type 0 moves the gun to the left hand and pins the left-hand IK target where the hand is
         // now.
@@ -264,6 +270,7 @@ public class PlayerAnimator : MonoBehaviour
 
     public void EndThrow()
     {
+        throwGrenade = false;
         rightHandWeightRotationAim = 1;
         leftHandWeightPositionAim = 1;
         // Expects playerGun to be set. The local pose is reset so the gun sits at the hand bone's
