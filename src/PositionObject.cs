@@ -412,9 +412,9 @@ public class PositionObject : MonoBehaviour
          RaycastHit hit;
          // Two casts are needed: one from just above the pivot, and one offset by 0.2 on every
          // local axis. Both must land on a ShadowMask collider before the ban is set.
-         if(onceShadow && Physics.Raycast(trans[i].position + trans[i].TransformDirection(new Vector3(0,0.2f,0)),-trans[i].up,out hit,layerShadow))
+         if(onceShadow && Physics.Raycast(trans[i].position + trans[i].TransformDirection(new Vector3(0,0.2f,0)),-trans[i].up,out hit,Mathf.Infinity,layerShadow))
          {
-            if(hit.collider.gameObject.CompareTag("ShadowMask") && Physics.Raycast(trans[i].position + trans[i].TransformDirection(new Vector3(0.2f,0.2f,0.2f)),-trans[i].up,out hit,layerShadow) && hit.collider.gameObject.CompareTag("ShadowMask"))
+            if(hit.collider.gameObject.CompareTag("ShadowMask") && Physics.Raycast(trans[i].position + trans[i].TransformDirection(new Vector3(0.2f,0.2f,0.2f)),-trans[i].up,out hit,Mathf.Infinity,layerShadow) && hit.collider.gameObject.CompareTag("ShadowMask"))
             {
                if(onceShadow)
                {
@@ -608,14 +608,14 @@ public class PositionObject : MonoBehaviour
    void CheckAfterInstal(Transform obj)
    {
       RaycastHit hit;
-      if(Physics.Raycast(obj.position + obj.TransformDirection(new Vector3(0,0.2f,0)),-obj.up,out hit,layerShadow))
+      if(Physics.Raycast(obj.position + obj.TransformDirection(new Vector3(0,0.2f,0)),-obj.up,out hit,Mathf.Infinity,layerShadow))
       {
          if(hit.collider.gameObject.CompareTag("ShadowMask"))
          {
             obj.position = defaultPos;
             obj.eulerAngles = defaultRot;
             posCam = hit.point;
-          if(Physics.Raycast(obj.position + obj.TransformDirection(new Vector3(0.2f,0.2f,0.2f)),-obj.up,out hit,layerShadow))
+          if(Physics.Raycast(obj.position + obj.TransformDirection(new Vector3(0.2f,0.2f,0.2f)),-obj.up,out hit,Mathf.Infinity,layerShadow))
            {
               if(hit.collider.gameObject.CompareTag("ShadowMask") && saveObj)
               {
