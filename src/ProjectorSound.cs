@@ -17,7 +17,7 @@ public class ProjectorSound : MonoBehaviour
 
     /// <summary>
     /// The projection grows toward size 5; at 4.5 it starts shrinking back, and the object
-    /// deactivates once the size reaches 0.
+    /// deactivates once the size falls to 0.5, where the detection radius reaches 0.
     /// </summary>
     void Update()
     {
@@ -35,7 +35,7 @@ public class ProjectorSound : MonoBehaviour
             start = false;
             disable = true;
         }
-        if ((sound.orthographicSize <= 0) && disable) { gameObject.SetActive(false); }
+        if ((sound.orthographicSize <= 0.5f) && disable) { gameObject.SetActive(false); }
         // Keeps the projector pointing straight down no matter how the parent turns.
         transform.rotation = Quaternion.Euler(90f, 0f, 0f);
         SizeSphereSound(sound.orthographicSize);
