@@ -58,6 +58,11 @@ public class Quest : MonoBehaviour
 
             GameObject obj = Instantiate(prefab, parentPanel[a]);
             objQuest.Add(obj.GetComponent<QuestPanel>());
+            if (value == -1)
+            {
+                obj.SetActive(false);
+                continue;
+            }
             objQuest[a].Set(
                 (int)listQuest[value]._type,
                 listQuest[value].target,
@@ -106,7 +111,7 @@ public class Quest : MonoBehaviour
 
             for (int a = 0; a < 3; a++)
             {
-                if (PlayerSave.GetInt("QuestListDraw_" + a, false) == -1)
+                if (PlayerSave.GetInt("QuestListDraw_" + a, false) == -1 && listNumber.Count > 0)
                 {
                     PlayerSave.SetInt("QuestListDraw_" + a, IndexQuest(), false);
 
@@ -219,7 +224,7 @@ public class Quest : MonoBehaviour
     {
         for (int a = 0; a < 3; a++)
         {
-            if (_type == instance.listQuest[PlayerSave.GetInt("QuestListDraw_" + a, false)]._type)
+            if (PlayerSave.GetInt("QuestListDraw_" + a, false) != -1 && _type == instance.listQuest[PlayerSave.GetInt("QuestListDraw_" + a, false)]._type)
             {
                 Analytics.CustomEvent("Quest: Succesful type " + instance.listQuest[PlayerSave.GetInt("QuestListDraw_" + a, false)]._type, new Dictionary<string, object>());
                 Analytics.CustomEvent("Quest: Succesful category " + instance.listQuest[PlayerSave.GetInt("QuestListDraw_" + a, false)].category, new Dictionary<string, object>());
@@ -238,17 +243,17 @@ public class Quest : MonoBehaviour
     {
         if (!Tutorial.Check())
         {
-            if (_type == instance.listQuest[PlayerSave.GetInt("QuestListDraw_0", false)]._type)
+            if (PlayerSave.GetInt("QuestListDraw_0", false) != -1 && _type == instance.listQuest[PlayerSave.GetInt("QuestListDraw_0", false)]._type)
             {
                 PlayerSave.SetInt("QuestValueToGo_0", PlayerSave.GetInt("QuestValueToGo_0", false) + value, false);
             }
 
-            if (_type == instance.listQuest[PlayerSave.GetInt("QuestListDraw_1", false)]._type)
+            if (PlayerSave.GetInt("QuestListDraw_1", false) != -1 && _type == instance.listQuest[PlayerSave.GetInt("QuestListDraw_1", false)]._type)
             {
                 PlayerSave.SetInt("QuestValueToGo_1", PlayerSave.GetInt("QuestValueToGo_1", false) + value, false);
             }
 
-            if (_type == instance.listQuest[PlayerSave.GetInt("QuestListDraw_2", false)]._type)
+            if (PlayerSave.GetInt("QuestListDraw_2", false) != -1 && _type == instance.listQuest[PlayerSave.GetInt("QuestListDraw_2", false)]._type)
             {
                 PlayerSave.SetInt("QuestValueToGo_2", PlayerSave.GetInt("QuestValueToGo_2", false) + value, false);
             }
@@ -257,17 +262,17 @@ public class Quest : MonoBehaviour
 
     public static void Reset(TypeQuest.Type _type, int value = 0)
     {
-        if (_type == instance.listQuest[PlayerSave.GetInt("QuestListDraw_0", false)]._type)
+        if (PlayerSave.GetInt("QuestListDraw_0", false) != -1 && _type == instance.listQuest[PlayerSave.GetInt("QuestListDraw_0", false)]._type)
         {
             PlayerSave.SetInt("QuestValueToGo_0", value, false);
         }
 
-        if (_type == instance.listQuest[PlayerSave.GetInt("QuestListDraw_1", false)]._type)
+        if (PlayerSave.GetInt("QuestListDraw_1", false) != -1 && _type == instance.listQuest[PlayerSave.GetInt("QuestListDraw_1", false)]._type)
         {
             PlayerSave.SetInt("QuestValueToGo_1", value, false);
         }
 
-        if (_type == instance.listQuest[PlayerSave.GetInt("QuestListDraw_2", false)]._type)
+        if (PlayerSave.GetInt("QuestListDraw_2", false) != -1 && _type == instance.listQuest[PlayerSave.GetInt("QuestListDraw_2", false)]._type)
         {
             PlayerSave.SetInt("QuestValueToGo_2", value, false);
         }

@@ -198,6 +198,12 @@ public class MenuTests : GameTest
 		Assert.Equal(quest._typeAward == TypeQuest.TypeAward.BPoints ? crypto + quest.award : crypto, EncriptValue.GetInt("Crypto"));
 		Assert.Equal(-1, PlayerSave.GetInt("QuestIndexArray" + drawn, false));
 		Assert.NotEqual(drawn, PlayerSave.GetInt("QuestListDraw_0", false));
+		// Once every quest is used up, the slots stay empty and progress has nowhere to go.
+		for (int a = 0; a < Quest.instance.listQuest.Count; a++) PlayerSave.SetInt("QuestIndexArray" + a, -1, false);
+		for (int a = 0; a < 3; a++) PlayerSave.SetInt("QuestListDraw_" + a, -1, false);
+		Quest.instance.Open();
+		Quest.Set(quest._type, quest.target);
+		Assert.All(Field<List<QuestPanel>>(Quest.instance, "objQuest"), p => Assert.False(p.gameObject.activeSelf));
 	}
 
 	[Fact]
