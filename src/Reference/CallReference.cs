@@ -183,7 +183,7 @@ public class CallReference : MonoBehaviour, IPointerUpHandler, IPointerDownHandl
 				}
 			}
 
-            if (value.Length >= 10)
+            if (val.Length >= 10)
             {
 				// Remove(9) keeps the first nine characters, so this relies on val being at least
 				// nine long.
