@@ -244,6 +244,8 @@ namespace SettingMenu{
             yield return hs_post;
             if (hs_post.error != null) {
                 Debug.Log("There was an error remove account: " + hs_post.error);
+                UIMenu.instance.panelLoadAnswer.SetActive(false);
+                yield break;
             }
             Debug.Log(hs_post.text);
             PlayerSave.AllDelete();
