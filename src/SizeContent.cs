@@ -98,7 +98,7 @@ public class SizeContent : MonoBehaviour
         if (_type == Type.Canvas)
             GetComponent<Canvas>().scaleFactor = value;
         else
-            GetComponent<RectTransform>().localScale = new Vector2(1, 1);
+            GetComponent<RectTransform>().localScale = new Vector3(value, value, 1);
         scaleFactor = value;
     }
 }
