@@ -228,7 +228,7 @@ public class Turret : MonoBehaviour
         // An unlit turret has no power or is stunned and never fires.
         if (lightActive.activeSelf)
         {
-            if (targets.Count != 0)
+            if (targets.Count != 0 && GetClosest(targets) != null)
             {
                 // First check is against the barrel's forward direction; the else-if tries the
                 // same direction tilted down by one unit, so targets just below the cone still
@@ -499,8 +499,8 @@ public class Turret : MonoBehaviour
     {
         yield return new WaitForSeconds(timerStart);
         electroEffect.SetActive(false);
-        lightActive.SetActive(true);
-        soundEffect.enabled = true;
+        lightActive.SetActive(listGenerator.Count > 0);
+        soundEffect.enabled = listGenerator.Count > 0;
         Destroy(objImg);
     }
 
@@ -656,7 +656,7 @@ public class Turret : MonoBehaviour
 
         if (other.gameObject.CompareTag("ElectroZone"))
         {
-            Light(true);
+            Light(listGenerator.Count > 0);
             DroneController.instance.gameObject.GetComponent<DroneAbility>().DestroyElectro(this.gameObject);
         }
     }
