@@ -42,6 +42,8 @@ public class UIEnemy : MonoBehaviour
             if (cellName == "Item38") _numberGun = 2;
             if (cellName == "Item39") _numberGun = 3;
 
+            if (gun != null) Destroy(gun);
+            if (bagpack != null) Destroy(bagpack);
             gun = Instantiate(RuntimeResources.assets["enemy_gun"].LoadAsset<GameObject>("gun_" + (_numberGun)), spawn);
             // The gun prefab must carry an EnemyGun component, otherwise this line throws.
             leftHandIk = gun.GetComponent<EnemyGun>().ikLeftHand;
