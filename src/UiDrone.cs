@@ -35,6 +35,7 @@ public class UiDrone : MonoBehaviour
                 // Keeps only the last character of the cell name as the gun number, so "Item7"
                 // gives 7 and loads "gun_6"; names ending in a non-digit throw.
                 int _numberGun = int.Parse(cellName.Remove(0, cellName.Length - 1));
+                if (gun != null) Destroy(gun);
                 gun = Instantiate(RuntimeResources.assets["drone_gun"].LoadAsset<GameObject>("gun_" + (_numberGun - 1)), transform.Find("BodyObj").transform);
             }
             else if(gun!=null)
