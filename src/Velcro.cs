@@ -72,6 +72,7 @@ public class Velcro : MonoBehaviour
     {
         // No pulling before a game mode is set or while the base is being edited.
         if (ControlGame._typeGame == default(ControlGame.TypeGame) || ControlGame._typeGame == ControlGame.TypeGame.ChangeBase) return;
+        target.RemoveAll(t => t == null);
         if (target.Count != 0)
         {
             // Stunned either by the electric effect or by standing in an electric zone; either one
