@@ -22,6 +22,7 @@ public class VisualisationCapsuleCast : MonoBehaviour {
         // cube included, and the cube is rebuilt below.
         for (int i = 0; i < list.Count; i++) Destroy(list[i]);
         list.Clear();
+        this.shape = null;
 
         if (!this.shape)
         {
