@@ -83,6 +83,7 @@ public class WorldRotation : MonoBehaviour,IPointerDownHandler
         {
             buttons[i].SetActive(false);
         }
+        StopAllCoroutines();
         changedPosition = true;
         // Resets the spin to full speed and hides the old targets for a new round.
         speedAuto = 30000;
