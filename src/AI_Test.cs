@@ -182,10 +182,10 @@ public class AI_Test : MonoBehaviour
             }
         }
 
-        // Here && binds before ||, so this is (not Game and not TestBase) or no player. The patrol
+        // Here && binds before ||, so this is (not Game and not TestBase) or no active target. The patrol
         // and sound steps above still run in other modes.
         if (ControlGame._typeGame != ControlGame.TypeGame.Game && ControlGame._typeGame != ControlGame.TypeGame.TestBase
-            || target[0] == null)
+            || target[0] == null || GetClosest(target) == null)
         {
             return;
         }

@@ -58,6 +58,8 @@ public class EnemyAI : MonoBehaviour
 
     [HideInInspector]
     public bool smashEverySecond;
+    //Запущенный осмотр зоны
+    private Coroutine viewZoneRoutine;
 
     public enum SeePlayerType
     {
@@ -146,7 +148,7 @@ public class EnemyAI : MonoBehaviour
         }
 
         if ((ControlGame._typeGame != ControlGame.TypeGame.Game && ControlGame._typeGame != ControlGame.TypeGame.TestBase)
-            || target[0] == null) { return; }
+            || target[0] == null || GetClosest(target) == null) { return; }
 
         // Cleared each frame and set again only by SeePlayer with Fire, so it means "a target was
         // fired on this frame". FindAlarm, FindSound, SoundWave, WaveSoundPosition and ViewZone
@@ -182,8 +184,6 @@ public class EnemyAI : MonoBehaviour
                             {
                                 if (debug) { Debug.DrawLine(controller.head.position, hit.point, Color.white); }
                                 if (debugFire) { SeePlayer(SeePlayerType.Fire, GetClosest(target).position, true, true); }
-                                // The turn uses the vector to the closest target even when the
-                                // shot was at the drone in the branch below.
                                 RotationToTarget(direction);
                             }
                             else if (DroneController.instance != null)
@@ -195,7 +195,7 @@ public class EnemyAI : MonoBehaviour
                                     {
                                         if (debug) { Debug.DrawLine(controller.head.position, hit.point, Color.white); }
                                         if (debugFire) { SeePlayer(SeePlayerType.Fire, DroneController.instance.transform.position, true, true); };
-                                        RotationToTarget(direction);
+                                        RotationToTarget(DroneController.instance.transform.position - fromPosition);
                                     }
                                 }
                                 else // был игрок. Дальше проверили.
@@ -430,7 +430,7 @@ public class EnemyAI : MonoBehaviour
 
                 // The look-around starts only if a Fire began this chase, which sets rotationFind,
                 // and no look-around is already running.
-                if (viewZone && rotationFind) { StartCoroutine(ViewZone()); }
+                if (viewZone && rotationFind) { viewZoneRoutine = StartCoroutine(ViewZone()); }
 
                 findAfterFire = false;
             }
@@ -472,10 +472,7 @@ public class EnemyAI : MonoBehaviour
             viewZone = true;
             soundFind = false;
             animator.SetSoundFind(false);
-            // StopCoroutine gets a new enumerator, not the one StartCoroutine returned, so a
-            // running ViewZone is not stopped by this; it bails out through fireEverySecond
-            // instead.
-            StopCoroutine(ViewZone());
+            if (viewZoneRoutine != null) StopCoroutine(viewZoneRoutine);
             animator.SetRunRiffle();
         }
 
@@ -525,7 +522,7 @@ public class EnemyAI : MonoBehaviour
         viewZone = true;
         soundFind = false;
         animator.SetSoundFind(false);
-        StopCoroutine(ViewZone());
+        if (viewZoneRoutine != null) StopCoroutine(viewZoneRoutine);
         animator.SetRunRiffle();
     }
 
