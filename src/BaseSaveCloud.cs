@@ -68,7 +68,7 @@ public static class BaseSaveCloud
 	{
 		using (MemoryStream In = new MemoryStream(data))
 		{
-			BaseSaveFile.dataPlayer = (BaseSaveFile.DataPlayer)new BinaryFormatter().Deserialize(In);
+			BaseSaveFile.dataPlayer = (BaseSaveFile.DataPlayer)new BinaryFormatter { Binder = new BaseSaveFile.SaveBinder() }.Deserialize(In);
 		}
 	}
 }

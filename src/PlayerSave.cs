@@ -57,7 +57,7 @@ public static class PlayerSave
 		}
 		using (Stream In = File.Open(saveFile, FileMode.Open))
 		{
-			data = (DataPlayer)new BinaryFormatter().Deserialize(In);
+			data = (DataPlayer)new BinaryFormatter { Binder = new BaseSaveSystem.Class.BaseSaveFile.SaveBinder() }.Deserialize(In);
 		}
 	}
 
