@@ -675,7 +675,8 @@ public class MoreUIControl : MonoBehaviour
         // Every guard in the scene re-reads its weapon, not only the one shown here.
         for (int i = 0; i < ControlGame.instance.enemyController.Count; i++)
         {
-            ControlGame.instance.enemyController[i].SpawnRiffle();
+            if (ControlGame.instance.enemyController[i] != null)
+                ControlGame.instance.enemyController[i].SpawnRiffle();
         }
     }
 
