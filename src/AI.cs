@@ -772,7 +772,7 @@ public class AI : MonoBehaviour {
 		List<Transform> list = new List<Transform>();
 
 		for(int i = 0; i < ControlGame.instance.server.Count; i++){
-			list.Add(ControlGame.instance.server[i].transform);
+			if(ControlGame.instance.server[i] != null) list.Add(ControlGame.instance.server[i].transform);
 		}
 
 		list.Add(ControlConsole.instance.transform);
