@@ -120,6 +120,7 @@ namespace NetworkAsync.League
 			if (get_id.error != null)
 			{
 				Debug.Log("There was an error getting the player league: " + get_id.error);
+				LeagueUI.instance.Panel(true);
 			}
 			else
 			{
@@ -188,10 +189,11 @@ namespace NetworkAsync.League
 			form.AddField("idAlliance", Alliance.Alliance.AllianceID);
 			WWW get_id = new WWW(ServerData.hostLeaderboard + "/Leaderboard/League/getAlliance.php?", form);
 			yield return get_id;
-			// On error the loading image stays up and the panel is not filled.
+			// On error the loading image is taken down and the panel is not filled.
 			if (get_id.error != null)
 			{
 				Debug.LogError("There was an error getting the alliance league: " + get_id.error);
+				LeagueUI.instance.Panel(true);
 			}
 			else
 			{
@@ -216,6 +218,7 @@ namespace NetworkAsync.League
 			if (get_.error != null)
 			{
 				Debug.Log("There was an error getting the get alliance: " + get_.error);
+				LeagueUI.instance.Panel(true);
 			}
 			else
 			{
