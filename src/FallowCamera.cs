@@ -503,10 +503,10 @@ public class FallowCamera : MonoBehaviour
         if (ControlGame._typeGame == ControlGame.TypeGame.ChangeBase && button)
         {
             RaycastHit hitB;
-            // The second argument is used as the ray direction, so only hits on the button layer
-            // within 2000 units count; the name stored here must match the name hit again on
-            // release for the menu to open.
-            if (Physics.Raycast(transform.position, cam.ScreenToWorldPoint(Input.mousePosition + new Vector3(0, 0, 2000)), out hitB, 2000, layerButton))
+            // The ray runs through the cursor, and only hits on the button layer within 2000 units
+            // count; the name stored here must match the name hit again on release for the menu to
+            // open.
+            if (Physics.Raycast(transform.position, cam.ScreenToWorldPoint(Input.mousePosition + new Vector3(0, 0, 2000)) - transform.position, out hitB, 2000, layerButton))
             {
                 if (hitB.collider.gameObject.CompareTag("ButtonObj"))
                 {
@@ -523,7 +523,7 @@ public class FallowCamera : MonoBehaviour
         if(ControlGame._typeGame == ControlGame.TypeGame.Menu && button)
         {
             RaycastHit hitB;
-            if (Physics.Raycast(transform.position, cam.ScreenToWorldPoint(Input.mousePosition + new Vector3(0, 0, 2000)), out hitB, 2000, layerButton))
+            if (Physics.Raycast(transform.position, cam.ScreenToWorldPoint(Input.mousePosition + new Vector3(0, 0, 2000)) - transform.position, out hitB, 2000, layerButton))
             {
                 if (hitB.collider.gameObject.CompareTag("ButtonObj"))
                 {

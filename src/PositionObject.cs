@@ -983,10 +983,10 @@ private void Update()
               }
 
             if (Input.GetMouseButtonDown(0)) {
-                // The target point 2000 units in front of the cursor is used as the ray direction.
+                // The ray runs from the camera through the point 2000 units in front of the cursor.
                 // objTrans records which item the press started on, so only a drag that begins on
                 // the selected item moves it.
-                if (Physics.Raycast(Camera.main.transform.position, Camera.main.ScreenToWorldPoint(Input.mousePosition + new Vector3(0, 0, 2000)), out hit, 2000, layer))
+                if (Physics.Raycast(Camera.main.transform.position, Camera.main.ScreenToWorldPoint(Input.mousePosition + new Vector3(0, 0, 2000)) - Camera.main.transform.position, out hit, 2000, layer))
                 {
                     {
                      objTrans = hit.collider.transform.parent;
@@ -999,7 +999,7 @@ private void Update()
 
             if (Input.GetMouseButton(0)) {
 
-                    if (Physics.Raycast(Camera.main.transform.position, Camera.main.ScreenToWorldPoint(Input.mousePosition + new Vector3(0, 0, 2000)), out hit, 2000, layerPosition))
+                    if (Physics.Raycast(Camera.main.transform.position, Camera.main.ScreenToWorldPoint(Input.mousePosition + new Vector3(0, 0, 2000)) - Camera.main.transform.position, out hit, 2000, layerPosition))
                     {
                         // pointDown blocks dragging for a short time after a panel tap, and
                         // saveObj blocks it after the placement has been confirmed.
