@@ -27,10 +27,10 @@ namespace NetworkAsync.Profile
 
         public static void GetMore (string _id, Type _type)
         {
-            instance.StartCoroutine(instance.GetM(_id, _type));
+            instance.StartCoroutine(instance._GetMore(_id, _type));
         }
 
-        IEnumerator GetM (string _id, Type _type)
+        IEnumerator _GetMore (string _id, Type _type)
         {
             List<string> data = new List<string>();
 
@@ -62,10 +62,10 @@ namespace NetworkAsync.Profile
 			if (instance == null) {
 				ControlGame.menu.transform.Find ("AllianceUI").gameObject.GetComponent<ProfilePlayer> ().Awake ();
 			}
-			instance.StartCoroutine(instance.GetR(_id));
+			instance.StartCoroutine(instance._GetRang(_id));
 		}
 
-		IEnumerator GetR(string _id)
+		IEnumerator _GetRang(string _id)
 		{
 			WWWForm form1 = new WWWForm();
 			form1.AddField("idPlayer", _id);
@@ -88,11 +88,11 @@ namespace NetworkAsync.Profile
 			if (instance == null) {
 				ControlGame.menu.transform.Find ("AllianceUI").gameObject.GetComponent<ProfilePlayer> ().Awake ();
 			}
-			instance.StartCoroutine(instance.SetR(_id));
+			instance.StartCoroutine(instance._SetRang(_id));
             
         }
 
-		IEnumerator SetR(string _id)
+		IEnumerator _SetRang(string _id)
 		{
 			WWWForm form1 = new WWWForm();
 			form1.AddField("idPlayer", _id);
@@ -154,15 +154,15 @@ namespace NetworkAsync.Profile
 
         public static void Set (string nameTable, string value, string id = "")
         {
-            instance._gg (nameTable, value, id, false);
+            instance.SendSet (nameTable, value, id, false);
         }
 
         public static void Add (string nameTable, string value, string id = "")
         {
-            instance._ggAdd (nameTable, value, id, true);
+            instance.SendAdd (nameTable, value, id, true);
         }
 
-        public void _gg(string nameTable, string value, string _id, bool add)
+        public void SendSet(string nameTable, string value, string _id, bool add)
         {
             if (setValue == null)
             {
@@ -173,7 +173,7 @@ namespace NetworkAsync.Profile
                 setValue.GetComponent<GetData>().Set(nameTable, value, _id, this, add);
         }
 
-        public void _ggAdd(string nameTable, string value, string _id, bool add)
+        public void SendAdd(string nameTable, string value, string _id, bool add)
         {
             if (addValue == null)
             {
@@ -528,7 +528,7 @@ namespace NetworkAsync.Profile
                 return;
 
             if (instance != null)
-                instance.StartCoroutine(instance._SetI(goldSet, gold));
+                instance.StartCoroutine(instance._SetInfo(goldSet, gold));
             else
             {
                 ControlGame.menu.transform.Find ("AllianceUI").gameObject.GetComponent<ProfilePlayer> ().Awake ();
@@ -537,7 +537,7 @@ namespace NetworkAsync.Profile
             }
         }
 
-        public IEnumerator _SetI (bool goldSet, object gold)
+        public IEnumerator _SetInfo (bool goldSet, object gold)
         {
             WWWForm form = new WWWForm();
             form.AddField("idPlayer", PlayerSave.GetString("PlayerID"));
