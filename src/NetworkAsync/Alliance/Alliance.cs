@@ -175,15 +175,15 @@ namespace NetworkAsync.Alliance
 
         public static void GetMoreAlliance(string _id, bool list = false)
         {
-            instance.StartCoroutine(instance.GetM(_id, list));
+            instance.StartCoroutine(instance._GetMoreAlliance(_id, list));
         }
 
         public static void GetListUsers(string _id, bool list = true)
         {
-            instance.StartCoroutine(instance.GetM(_id, list));
+            instance.StartCoroutine(instance._GetMoreAlliance(_id, list));
         }
 
-        IEnumerator GetM(string _id, bool list)
+        IEnumerator _GetMoreAlliance(string _id, bool list)
         {
             AllianceUI.instatnce.imgLoadM.SetActive(true);
             AllianceUI.instatnce.imgListUserLoad.SetActive(true);
@@ -253,10 +253,10 @@ namespace NetworkAsync.Alliance
 
         public static void GetListToJoin(string _id)
         {
-            instance.StartCoroutine(instance.GettoJ(_id));
+            instance.StartCoroutine(instance._GetListToJoin(_id));
         }
 
-        IEnumerator GettoJ(string _id)
+        IEnumerator _GetListToJoin(string _id)
         {
             AllianceUI.instatnce.imgLoadM.SetActive(true);
             AllianceUI.instatnce.imgListUserLoad.SetActive(true);
@@ -284,10 +284,10 @@ namespace NetworkAsync.Alliance
 
         public static void GetDataAlliance(string _id)
         {
-            instance.StartCoroutine(instance.GetD(_id));
+            instance.StartCoroutine(instance._GetDataAlliance(_id));
         }
 
-        IEnumerator GetD(string _id)
+        IEnumerator _GetDataAlliance(string _id)
         {
             string getDataURL = "/Replica/Alliance/getDataAlliance.php?";
 
@@ -530,10 +530,10 @@ namespace NetworkAsync.Alliance
 
         public static void GetBanned(string word)
         {
-            instance.StartCoroutine(instance.GetB(word));
+            instance.StartCoroutine(instance._GetBanned(word));
         }
 
-        IEnumerator GetB(string tableName)
+        IEnumerator _GetBanned(string tableName)
         {
             WWWForm form = new WWWForm();
             form.AddField("Name", tableName);
