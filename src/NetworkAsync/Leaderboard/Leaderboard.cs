@@ -44,10 +44,10 @@ namespace NetworkAsync.Leaderboard
 		/// </summary>
 		public static void GetPlayer(bool local, int current)
 		{
-			instance.StartCoroutine(instance._GetPW(local, current));
+			instance.StartCoroutine(instance._GetPlayer(local, current));
 		}
 				
-		public IEnumerator _GetPW(bool local, int current)
+		public IEnumerator _GetPlayer(bool local, int current)
 		{
 			LeaderboardUI.instance.Panel(false);			
 			string _local = ((!local) ? "false" : "true");
@@ -80,10 +80,10 @@ namespace NetworkAsync.Leaderboard
 
 		public static void GetAlliance(bool local, int current)
 		{
-			instance.StartCoroutine(instance._GetA(local, current));
+			instance.StartCoroutine(instance._GetAlliance(local, current));
 		}
 
-		private IEnumerator _GetA(bool local, int current)
+		private IEnumerator _GetAlliance(bool local, int current)
 		{
 			LeaderboardUI.instance.Panel(false);
 			string _local = ((!local) ? "false" : "true");
@@ -113,10 +113,10 @@ namespace NetworkAsync.Leaderboard
 
 		public static void GetShadow(bool local, int current)
 		{
-			instance.StartCoroutine(instance._GetS(local, current));
+			instance.StartCoroutine(instance._GetShadow(local, current));
 		}
 
-		private IEnumerator _GetS(bool local, int current)
+		private IEnumerator _GetShadow(bool local, int current)
 		{
 			LeaderboardUI.instance.Panel(false);
 			string _local = ((!local) ? "false" : "true");
