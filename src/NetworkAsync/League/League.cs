@@ -95,19 +95,19 @@ namespace NetworkAsync.League
 
 		public static void GetPlayer(int current)
 		{
-			instance._GetPW(current);
+			instance.StartGetPlayer(current);
 		}
 
-		public void _GetPW(int current)
+		public void StartGetPlayer(int current)
 		{
-			StartCoroutine(GetPW(current));
+			StartCoroutine(GetPlayerRoutine(current));
 		}
 
 		/// <summary>
 		/// Loads one page of the player's league, current being the last row wanted; the total
 		/// row count is kept for LeagueUI's paging.
 		/// </summary>
-		private IEnumerator GetPW(int current)
+		private IEnumerator GetPlayerRoutine(int current)
 		{
 			LeagueUI.instance.Panel(false);
 
@@ -148,40 +148,40 @@ namespace NetworkAsync.League
 
 		public static void GetPlayerLeague()
 		{
-			instance._GetPWL();
+			instance.StartGetPlayerLeague();
 		}
 
-		public void _GetPWL()
+		public void StartGetPlayerLeague()
 		{
-			StartCoroutine(GetPWL());
+			StartCoroutine(GetPlayerLeagueRoutine());
 		}
 
-		private IEnumerator GetPWL()
+		private IEnumerator GetPlayerLeagueRoutine()
 		{
 			yield return new WaitForEndOfFrame();
 		}
 
 		public static void SetPlayerLeagueFinish()
 		{
-			instance._GetPWLF();
+			instance.StartSetPlayerLeagueFinish();
 		}
 
-		public void _GetPWLF()
+		public void StartSetPlayerLeagueFinish()
 		{
-			StartCoroutine(GetPWLF());
+			StartCoroutine(SetPlayerLeagueFinishRoutine());
 		}
 		
-		private IEnumerator GetPWLF()
+		private IEnumerator SetPlayerLeagueFinishRoutine()
 		{
 			yield return new WaitForEndOfFrame();
 		}
 
 		public static void GetAllianceLeague()
 		{
-			instance.StartCoroutine(instance._GetAL());
+			instance.StartCoroutine(instance._GetAllianceLeague());
 		}
 
-		public IEnumerator _GetAL()
+		public IEnumerator _GetAllianceLeague()
 		{
 			LeagueUI.instance.Panel(false);
 			
@@ -222,7 +222,7 @@ namespace NetworkAsync.League
 			}
 			else
 			{
-				// The data is set before the panel is opened, the reverse of the order in _GetAL.
+				// The data is set before the panel is opened, the reverse of the order in _GetAllianceLeague.
 				LeagueUI.instance.SetDataBatlle(JsonMapper.ToObject(get_.text));
 				LeagueUI.instance.Panel(true);
 			}
