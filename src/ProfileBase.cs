@@ -85,10 +85,10 @@ public class ProfileBase : MonoBehaviour
 
     public static void SetAfter (string id, int info, int crypto, int see, string cryptoMy, int myShadow, string infoEncript, object infoVip, object shadowVip, object numrestart)
     {
-        instance.StartCoroutine(instance._SetA(id, info.ToString(), crypto.ToString(), see.ToString(), cryptoMy, myShadow.ToString(), infoEncript, infoVip, shadowVip, numrestart));
+        instance.StartCoroutine(instance._SetAfter(id, info.ToString(), crypto.ToString(), see.ToString(), cryptoMy, myShadow.ToString(), infoEncript, infoVip, shadowVip, numrestart));
     }
 
-    public IEnumerator _SetA(string id, string info, string crypto, string see, string cryptoMy, string myShadow, string infoEncript, object infoVip, object shadowVip, object numrestart)
+    public IEnumerator _SetAfter(string id, string info, string crypto, string see, string cryptoMy, string myShadow, string infoEncript, object infoVip, object shadowVip, object numrestart)
     {
 		print("Start set after game");
         WWWForm form = new WWWForm();
