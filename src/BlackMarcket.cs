@@ -170,11 +170,11 @@ public class BlackMarcket : MonoBehaviour
             shippingItem = int.Parse(jd["bm_shipping"].ToString(), CultureInfo.InvariantCulture);
             itemList[shippingItem].AllCloseButton(true);
             Debug.Log("BM Shipping product: " + itemList[shippingItem].type);
-            StartCoroutine(_S());
+            StartCoroutine(CheckValueLater());
         }
     }
 
-    IEnumerator _S()
+    IEnumerator CheckValueLater()
     {
         yield return new WaitForSeconds(2f);
         ServerTimer.instance.CheckValue();
