@@ -485,7 +485,7 @@ public class CreateFurniture : MonoBehaviour {
         // back to false.
         create = true;
         MaxRoomUI.instance.Move();
-        StartCoroutine(_X());
+        StartCoroutine(RelayoutNextFrame());
 
 
         TutorialMainMenu.instance.CreateGhost();
@@ -494,7 +494,7 @@ public class CreateFurniture : MonoBehaviour {
     /// Relayouts once more on the next frame; skipped when this object is inactive, since a
     /// coroutine cannot start then.
     /// </summary>
-    IEnumerator _X()
+    IEnumerator RelayoutNextFrame()
     {
         if (gameObject.activeSelf)
         {
@@ -603,7 +603,7 @@ public class CreateFurniture : MonoBehaviour {
         // start on an inactive object.
         if (transform.parent.gameObject.activeSelf)
         {
-            StartCoroutine(_X());
+            StartCoroutine(RelayoutNextFrame());
         }
     }
 
@@ -694,7 +694,7 @@ public class CreateFurniture : MonoBehaviour {
         }
         Teleport.instance.SetZone(false);
         MaxRoomUI.instance.Move();
-        StartCoroutine(_X());
+        StartCoroutine(RelayoutNextFrame());
     }
 
     void Create(Vector3 hitPoint)
