@@ -56,7 +56,7 @@ public class TutorialMainMenu : MonoBehaviour
     public void _Start()
     {
         if (ControlGame._typeGame == ControlGame.TypeGame.Menu)
-            StartCoroutine(_St());
+            StartCoroutine(StartTutorialLater());
     }
     
     public static int TutorialMenu()
@@ -64,7 +64,7 @@ public class TutorialMainMenu : MonoBehaviour
         return PlayerSave.GetInt("TutorialMenu");
     }
     
-    IEnumerator _St()
+    IEnumerator StartTutorialLater()
     {
         yield return new WaitForSeconds(1);
         // Players who already own a camera console, own more than one of any market item, or carry
@@ -312,7 +312,7 @@ public class TutorialMainMenu : MonoBehaviour
         // This is the delivery-finished path when the market is not waiting. The sub-stage goes to
         // 2 and the menu stage to 1, and both are written with the flag set, so the next launch
         // resumes at the base-editor hint. A delivery that ended while the game was closed
-        // finishes before _St has set startTutorial, so the saved stage is asked instead.
+        // finishes before StartTutorialLater has set startTutorial, so the saved stage is asked instead.
         if (!shippingEnemy && TutorialMenu() == 0 && PlayerSave.GetInt("TutorialMenuBuyEnemy") == 1 && !waitBM)
         {
             Tutorial.Close();
@@ -529,7 +529,7 @@ public class TutorialMainMenu : MonoBehaviour
 
     public void InstallServer()
     {
-        // Installing counts only at stage 4 and moves the stage to 5. _St has no stage 5 branch,
+        // Installing counts only at stage 4 and moves the stage to 5. StartTutorialLater has no stage 5 branch,
         // so nothing is shown on the next launch until a later step is triggered.
         if (!installServer && TutorialMenu() == 4)//после покупки сервера военного устанавливается из Worldhouse
         {
@@ -677,7 +677,7 @@ public class TutorialMainMenu : MonoBehaviour
     public void InstallGun()
     {
         // This needs both the saved stage 7 and the in-session selectGun flag. Stage 8 ends the
-        // stage sequence and makes _St show nothing.
+        // stage sequence and makes StartTutorialLater show nothing.
         if (PlayerSave.GetInt("TutorialMenu") == 7 && selectGun)
         {
             PlayerSave.SetInt("TutorialMenu", 8, true);
