@@ -94,7 +94,7 @@ public class MiniTutorial : MonoBehaviour
             Tutorial.Open(LocalizationManager.GetWord("TutorialMini_2"), Tutorial.SideOpen.Right, 4f);
             openInventary = true;
             Analytics.CustomEvent("Mini " + Tutorial.NameScene() + ": Open inventary", (new Dictionary<string, object> { }));
-            StartCoroutine(_CL());
+            StartCoroutine(PointToMapLater());
         }
         // In Tutorial_2, opening the inventory highlights a button in a fixed order: button index
         // 2 after the scanner step, then index 7 after the invisibility step. Both indices assume
@@ -120,7 +120,7 @@ public class MiniTutorial : MonoBehaviour
     /// If the inventory is still open 4 s after the hint, the player is pointed at the map type
     /// button.
     /// </summary>
-    IEnumerator _CL()
+    IEnumerator PointToMapLater()
     {
         yield return new WaitForSeconds(4f);
         if (!closeInventary && openInventary)
@@ -141,7 +141,7 @@ public class MiniTutorial : MonoBehaviour
             // Queues the second map hint after the first one.
             Tutorial.Open(LocalizationManager.GetWord("TutorialMini_5"), Tutorial.SideOpen.Right, 4f, 0f);
             Analytics.CustomEvent("Mini " + Tutorial.NameScene() + ": Open map", (new Dictionary<string, object> { }));
-            // Marks the inventory step closed here, so the pending _CL check no longer fires.
+            // Marks the inventory step closed here, so the pending PointToMapLater check no longer fires.
             closeInventary = true;
             openMap = true;
         }
