@@ -173,7 +173,7 @@ public class DrawningCard : MonoBehaviour
 		card.Clear();
 		openCurrentType = value;
 		if(fillCards != null) StopCoroutine(fillCards);
-		fillCards = StartCoroutine(sc(value));
+		fillCards = StartCoroutine(AddOwnedCards(value));
 		buttonUse.SetActive(false);
 		buttonSell.SetActive(false);
 		SignCard();
@@ -196,7 +196,7 @@ public class DrawningCard : MonoBehaviour
 	/// <summary>
 	/// Adds one card for each type owned at this level, one every 0.1 s.
 	/// </summary>
-	IEnumerator sc(int value)
+	IEnumerator AddOwnedCards(int value)
 	{
 		for(int i = 0;i < typeCards.Length; i++)
 		{
