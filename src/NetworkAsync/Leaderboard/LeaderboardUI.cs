@@ -162,10 +162,10 @@ namespace NetworkAsync.Leaderboard
 			}
 
 			// Scrolls to the top one frame later, once the layout has taken the new rows.
-			StartCoroutine(Scr());
+			StartCoroutine(ScrollToTop());
 		}
 
-		private IEnumerator Scr()
+		private IEnumerator ScrollToTop()
 		{
 			yield return new WaitForEndOfFrame();
 			scrollPanel.verticalNormalizedPosition = 1f;
