@@ -115,7 +115,7 @@ public class PositionObject : MonoBehaviour
 
    /// <summary>
    /// Resets the stored encryption and shadow levels before the test run, then shows the loading
-   /// panel while _Test waits.
+   /// panel while _TestBase waits.
    /// </summary>
    public void TestBase()
    {
@@ -125,10 +125,10 @@ public class PositionObject : MonoBehaviour
       EncriptValue.SetInt("CryptoLevelPC",0);
       EncriptValue.SetInt("ShadowLevel",0);
       EncriptValue.SetInt("ShadowLevelVIP",0);
-     StartCoroutine( _Test());
+     StartCoroutine( _TestBase());
    }
 
-   IEnumerator _Test()
+   IEnumerator _TestBase()
    {
      // The one-second delay lets the loading panel appear before the scene switch starts.
      yield return new WaitForSeconds(1);
@@ -250,7 +250,7 @@ public class PositionObject : MonoBehaviour
        }
       GetComponent<CreatePathEnemy>().ClosePoint();
       panelLoadAnswer.SetActive(true);
-      StartCoroutine(Sav());
+      StartCoroutine(SaveLater());
    }
 
    /// <summary>
@@ -313,7 +313,7 @@ public class PositionObject : MonoBehaviour
    /// <summary>
    /// Waits a moment so the click that started the save finishes before the select panel is closed.
    /// </summary>
-   IEnumerator Sav()
+   IEnumerator SaveLater()
    {
         yield return new WaitForSeconds(0.01f);
         if(instance.panelSelect!=null)
