@@ -45,7 +45,7 @@ public class ControlConsole : MonoBehaviour
             gameObject.name = "ControlConsole";
         }
         ControlGame.instance.SetControlConsole(this);
-        ControlGame.instance.SetCC(this);
+        ControlGame.instance.AddControlConsole(this);
         yield return new WaitForSeconds(0.5f);
         _Start();
         yield return new WaitForEndOfFrame();

@@ -501,7 +501,7 @@ public class ControlGame : MonoBehaviour
 		controlConsole = value;
 	}
 
-	public void SetCC(ControlConsole value)
+	public void AddControlConsole(ControlConsole value)
     {
 		cc_list.Add(value);
 	}
