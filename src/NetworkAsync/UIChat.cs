@@ -67,20 +67,20 @@ namespace NetworkAsync{
 					}
 					instance.imgLoad.SetActive(false);
 					for(int i = 0; i < data.Count; i++){
-						 Mes(data, _date, i, true);
+						 AddMessage(data, _date, i, true);
 					}
 				}
 			}
 
-			void Mes(JsonData data, List<string> _date, int i, bool active){
+			void AddMessage(JsonData data, List<string> _date, int i, bool active){
 				GameObject g = prefabMessage;
 				if(data[i]["id_player"].ToString() == "12") g = prefabMesBattle;
 
-				GameObject gg = Instantiate (g, parentPanel);
-				if(data[i]["id_player"].ToString() == "12") gg.GetComponent<PanelMessage>().SetBattle(data[i], _date[i]);
-				else gg.GetComponent<PanelMessage>().Set(data[i]["name"].ToString(), "", data[i]["message"].ToString(), _date[i], data[i]["id_player"].ToString());
-				panelMessage.Add(gg);
-				gg.SetActive(active);
+				GameObject message = Instantiate (g, parentPanel);
+				if(data[i]["id_player"].ToString() == "12") message.GetComponent<PanelMessage>().SetBattle(data[i], _date[i]);
+				else message.GetComponent<PanelMessage>().Set(data[i]["name"].ToString(), "", data[i]["message"].ToString(), _date[i], data[i]["id_player"].ToString());
+				panelMessage.Add(message);
+				message.SetActive(active);
 			}
 
 			public void ControlButoon(int _count, int lenght){
