@@ -201,7 +201,7 @@ public class GatchaController : MonoBehaviour, IRewardedVideoAdListener {
 
 		if(!Application.isEditor){
 			Appodeal.setRewardedVideoCallbacks(this);
-			Appodeal.show(128);
+			Appodeal.show(Appodeal.REWARDED_VIDEO);
 
 			ButtonsVideoActive(false);
 		} else FinishVideo();
@@ -218,13 +218,13 @@ public class GatchaController : MonoBehaviour, IRewardedVideoAdListener {
 
 	public void SetTimer(string _text, bool value){
 		timerFreeText.text = _text;
-		ButtonsVideoActive(!Application.isEditor ? !value && Appodeal.isLoaded(128) : !value && true);
+		ButtonsVideoActive(!Application.isEditor ? !value && Appodeal.isLoaded(Appodeal.REWARDED_VIDEO) : !value && true);
 		timerFreeText.transform.parent.gameObject.SetActive(value);
 		video = !value;
 	}
 
 	public void FinishTimer(){
-		ButtonsVideoActive(!Application.isEditor ? Appodeal.isLoaded(128) : true);
+		ButtonsVideoActive(!Application.isEditor ? Appodeal.isLoaded(Appodeal.REWARDED_VIDEO) : true);
 		timerFreeText.transform.parent.gameObject.SetActive(false);
 	}
 
