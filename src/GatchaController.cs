@@ -218,7 +218,7 @@ public class GatchaController : MonoBehaviour, IRewardedVideoAdListener {
 
 	public void SetTimer(string _text, bool value){
 		timerFreeText.text = _text;
-		ButtonsVideoActive(!Application.isEditor ? !value && Appodeal.isLoaded(Appodeal.REWARDED_VIDEO) : !value && true);
+		ButtonsVideoActive(!Application.isEditor ? !value && Appodeal.isLoaded(Appodeal.REWARDED_VIDEO) : !value);
 		timerFreeText.transform.parent.gameObject.SetActive(value);
 		video = !value;
 	}
