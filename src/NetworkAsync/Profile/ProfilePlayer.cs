@@ -417,40 +417,40 @@ namespace NetworkAsync.Profile
                     {
                         allData = JsonMapper.ToObject(response.DataAsText);
 
-                        EncriptValue.SetInt("Gold", (int)float.Parse(((JsonData)allData["gold"]).ToString(), System.Globalization.CultureInfo.InvariantCulture));
+                        EncriptValue.SetInt("Gold", (int)float.Parse(allData["gold"].ToString(), System.Globalization.CultureInfo.InvariantCulture));
                         UIMenu.GetGold();
                         if(!LevelMenu.afterGame)
-                            EncriptValue.SetInt("Crypto", (int)float.Parse(((JsonData)allData["crypto"]).ToString(), System.Globalization.CultureInfo.InvariantCulture));
+                            EncriptValue.SetInt("Crypto", (int)float.Parse(allData["crypto"].ToString(), System.Globalization.CultureInfo.InvariantCulture));
                         UIMenu.GetCrypto();
 
-                        BanController.RemoveBan((int)float.Parse(((JsonData)allData["ban"]).ToString(), System.Globalization.CultureInfo.InvariantCulture));
+                        BanController.RemoveBan((int)float.Parse(allData["ban"].ToString(), System.Globalization.CultureInfo.InvariantCulture));
 
                         Info(true, allData, false);
 
                         LevelMenu.afterGame = false;
 
                         if (PlayerSave.GetString("InvateAllianceID") != string.Empty)
-                            NetworkAsync.Alliance.AllianceControll.instance.GetInvateAlliance(((JsonData)allData["invite_alliance"]).ToString());
+                            NetworkAsync.Alliance.AllianceControll.instance.GetInvateAlliance(allData["invite_alliance"].ToString());
 
-                        NetworkAsync.Alliance.AllianceControll.instance.GetAlliance(((JsonData)allData["beginner"]).ToString());
+                        NetworkAsync.Alliance.AllianceControll.instance.GetAlliance(allData["beginner"].ToString());
 
-                        NetworkAsync.Alliance.Alliance.GetAllData(allData["alliance"], ((JsonData)allData["beginner"]).ToString());
+                        NetworkAsync.Alliance.Alliance.GetAllData(allData["alliance"], allData["beginner"].ToString());
 
 
-                        DailyQuest.instance._Start(((JsonData)allData["day_year"]).ToString());
+                        DailyQuest.instance._Start(allData["day_year"].ToString());
 
                         if (PlayerSave.GetInt("Energy") < PlayerSave.GetInt("MaxEnergy"))
-                            Energy.instance.Get(((JsonData)allData["utc_time"]).ToString());
+                            Energy.instance.Get(allData["utc_time"].ToString());
                         UIMenu.GetEnergy();
 
-                        CryptoRestart.instance.Get(((JsonData)allData["crypto_restart"]).ToString());
+                        CryptoRestart.instance.Get(allData["crypto_restart"].ToString());
 
-                        UIMenu.instance.SetRangTopPanel(((JsonData)allData["rang"]).ToString());
+                        UIMenu.instance.SetRangTopPanel(allData["rang"].ToString());
 
                         ListAttack.instance._Start(allData);
                         Statistic.instance.Profile(allData);
 
-                        SettingMenu.Settings.instance.SetName(((JsonData)allData["name"]).ToString());
+                        SettingMenu.Settings.instance.SetName(allData["name"].ToString());
 
                         Purhaser.jd = allData;
 
@@ -463,9 +463,9 @@ namespace NetworkAsync.Profile
 
                         BlackMarcket.instance._Start(allData);
 
-                        UIMenu.instance.SetIconPlayer(((JsonData)allData["icon"]).ToString());
+                        UIMenu.instance.SetIconPlayer(allData["icon"].ToString());
 
-                        Statistic.instance.selectIcon = (int)float.Parse(((JsonData)allData["icon"]).ToString(), System.Globalization.CultureInfo.InvariantCulture);
+                        Statistic.instance.selectIcon = (int)float.Parse(allData["icon"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
 
                         Purhaser.instance.cryptoSafeBox.text = allData["crypto_safe"].ToString();
 
@@ -485,7 +485,7 @@ namespace NetworkAsync.Profile
                 Debug.Log("Error get data player: " + e);
                 GetAllData();
 
-                Debug.Log("Gold: " + int.Parse(((JsonData)allData["gold"]).ToString ()));
+                Debug.Log("Gold: " + int.Parse(allData["gold"].ToString ()));
             }
         }
 
@@ -506,20 +506,20 @@ namespace NetworkAsync.Profile
                 yield break;
             }
 
-            UIMenu.instance.SetIconPlayer(((JsonData)allData["icon"]).ToString());
+            UIMenu.instance.SetIconPlayer(allData["icon"].ToString());
         }
         
 		void Info(bool _start, JsonData data, bool goldSet)
         {
 			if (!LevelMenu.afterGame)
-				EncriptValue.SetDouble("InfoEncripted", double.Parse(((JsonData)data["info_encript"]).ToString()));
-			EncriptValue.SetDouble("Info", double.Parse(((JsonData)data["info"]).ToString()));
-            TranscriptInfo.instance.currentTranscript = int.Parse(((JsonData)data["info_trans"]).ToString());
-            EncriptValue.SetDouble("InfoLocked", double.Parse(((JsonData)data["info_locked"]).ToString()));
-            EncriptValue.SetInt("Gold", int.Parse(((JsonData)data["gold"]).ToString()));
+				EncriptValue.SetDouble("InfoEncripted", double.Parse(data["info_encript"].ToString()));
+			EncriptValue.SetDouble("Info", double.Parse(data["info"].ToString()));
+            TranscriptInfo.instance.currentTranscript = int.Parse(data["info_trans"].ToString());
+            EncriptValue.SetDouble("InfoLocked", double.Parse(data["info_locked"].ToString()));
+            EncriptValue.SetInt("Gold", int.Parse(data["gold"].ToString()));
             UIMenu.GetGold();
 
-                TranscriptInfo.instance.GetInfo(int.Parse(((JsonData)data["info_stole"]).ToString()));
+                TranscriptInfo.instance.GetInfo(int.Parse(data["info_stole"].ToString()));
         }
 
         public static void SetInfo (bool goldSet, object gold)
