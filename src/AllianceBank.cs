@@ -88,7 +88,7 @@ public class AllianceBank : MonoBehaviour {
 				// the next reply.
 				for (int i = 0; i < jd.Count; i++) {
 					if (keys[i] != PlayerSave.GetString("PlayerID", false)) {
-						GameObject obj = Instantiate(objPanelPlayer, parent) as GameObject;
+						GameObject obj = Instantiate(objPanelPlayer, parent);
 						obj.GetComponent<AllianceBankPanel>().Set(jd, keys[i], jd[keys[i]]["name"].ToString());
 						objPanels.Add(obj);
 					}

@@ -166,7 +166,7 @@ public class CameraEnemy : MonoBehaviour
         {
             if (img == null)
             {
-                objImg = Instantiate(RuntimeResources.Load("UI/TimerElectro"), CanvasFallow.instance.transform) as GameObject;
+                objImg = Instantiate(RuntimeResources.Load("UI/TimerElectro"), CanvasFallow.instance.transform);
                 img = objImg.GetComponent<FallowImg>();
                 img.SetTarget(transform, FallowImg.TypeImg.Timer);
             }

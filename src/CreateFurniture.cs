@@ -269,9 +269,9 @@ public class CreateFurniture : MonoBehaviour {
         // added to the icon cache above.
         if (BaseSaveSystem.BaseSaveControl.GetNamePrefab(id) != string.Empty)
         {
-            GameObject obj2 = Instantiate(_prefab, parent) as GameObject;
+            GameObject obj2 = Instantiate(_prefab, parent);
             buttonObj[index] = obj2.GetComponent<ButCreateFurniture>();
-            GameObject obj = Instantiate(imgButtons[BaseSaveSystem.BaseSaveControl.GetNamePrefab(id)], obj2.transform) as GameObject;
+            GameObject obj = Instantiate(imgButtons[BaseSaveSystem.BaseSaveControl.GetNamePrefab(id)], obj2.transform);
             buttonObj[index].gameObject.name = BaseSaveSystem.BaseSaveControl.GetNamePrefab(id);
             buttonObj[index].SetData(id, index);
             // These types take their icon sprite from a per-object texture number stored in
@@ -301,13 +301,13 @@ public class CreateFurniture : MonoBehaviour {
     /// </summary>
     void CreateButton(int z, GameObject _prefab)
     {
-        GameObject obj2 = Instantiate(_prefab, parent) as GameObject;
+        GameObject obj2 = Instantiate(_prefab, parent);
         if (!imgButtons.ContainsKey(PlayerSave.GetString("TypeFurniture_" + z)))
         {
             imgButtons.Add(PlayerSave.GetString("TypeFurniture_" + z), Resources.Load("UI/CreateFurniture/" + PlayerSave.GetString("TypeFurniture_" + z)) as GameObject);
         }
 
-        GameObject obj = Instantiate(imgButtons[PlayerSave.GetString("TypeFurniture_" + z)], obj2.transform) as GameObject;
+        GameObject obj = Instantiate(imgButtons[PlayerSave.GetString("TypeFurniture_" + z)], obj2.transform);
         buttonObj[z] = obj2.GetComponent<ButCreateFurniture>();
         buttonObj[z].gameObject.name = PlayerSave.GetString("TypeFurniture_" + z);
         buttonObj[z].SetData(z.ToString(), z);
@@ -709,7 +709,7 @@ public class CreateFurniture : MonoBehaviour {
             // Height is forced to 0, or 0.42 for Velcro, rather than taken from the hit; "Camera"
             // objects keep the full hit point.
             Vector3 hitPoint2 = new Vector3(hitPoint.x, namePrefab == BlackMarcket.TypeShop.Velcro.ToString()?0.42f:0, hitPoint.z);
-            GameObject obj = BaseSaveControl.CreateObj(id) as GameObject;
+            GameObject obj = BaseSaveControl.CreateObj(id);
             obj.transform.position = obj.name != "Camera" ? hitPoint2 : hitPoint;
             obj.transform.rotation = ghost.transform.rotation;
             obj.name = namePrefab;

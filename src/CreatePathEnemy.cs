@@ -76,7 +76,7 @@ public class CreatePathEnemy : MonoBehaviour
         for (int i = 0; i < positionObj.obj.GetComponent<EnemyController>().path.Count; i++)
         {
             point.Add(positionObj.obj.GetComponent<EnemyController>().path[i]);
-            GameObject a = Instantiate(prefab, point[i], Quaternion.identity) as GameObject;
+            GameObject a = Instantiate(prefab, point[i], Quaternion.identity);
             a.name = i.ToString();
             pointSphere.Add(a.transform);
             _line.SetPosition(i, point[i]);
@@ -155,7 +155,7 @@ public class CreatePathEnemy : MonoBehaviour
         if (Physics.Raycast(Camera.main.transform.position, Camera.main.transform.forward * 2000, out hit, 2000, floorMask))
         {
             // The sphere is spawned 0.5 above the floor hit, and dragging keeps that height.
-            GameObject a = Instantiate(prefab, hit.point + new Vector3(0, 0.5f, 0), Quaternion.identity) as GameObject;
+            GameObject a = Instantiate(prefab, hit.point + new Vector3(0, 0.5f, 0), Quaternion.identity);
             // The name is the index the point gets, because Update parses it back into
             // currentPoint.
             a.name = point.Count.ToString();

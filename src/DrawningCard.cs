@@ -94,7 +94,7 @@ public class DrawningCard : MonoBehaviour
 		int rand = UnityEngine.Random.Range(0, typeCards.Length);
 		if(_openAward == true)
 		{
-			GameObject imgCard = Instantiate(RuntimeResources.Load("UI/Cards/Card"), Vector3.zero, Quaternion.identity, parent) as GameObject;
+			GameObject imgCard = Instantiate(RuntimeResources.Load("UI/Cards/Card"), Vector3.zero, Quaternion.identity, parent);
 			imgCard.GetComponent<ButtonCard>().Set(typeCards[rand], lvl);
 			createCard.Add(imgCard);
 		}
@@ -202,7 +202,7 @@ public class DrawningCard : MonoBehaviour
 		{
 			if(PlayerSave.GetInt("Card_" + typeCards[i] + "_" + value) > 0)
 			{
-				GameObject imgCard = Instantiate(RuntimeResources.Load("UI/Cards/Card"), parentMyPanel) as GameObject;
+				GameObject imgCard = Instantiate(RuntimeResources.Load("UI/Cards/Card"), parentMyPanel);
 				imgCard.GetComponent<ButtonCard>().Set(typeCards[i], value, PlayerSave.GetInt("Card_" + typeCards[i] + "_" + value));
 				card.Add(imgCard);
 				yield return new WaitForSeconds(0.1f);
@@ -277,7 +277,7 @@ public class DrawningCard : MonoBehaviour
 	public void Sell()
 	{
 		if(cardSell != null) Destroy(cardSell);
-		cardSell = Instantiate(RuntimeResources.Load("UI/Cards/Card"), parentSell) as GameObject;
+		cardSell = Instantiate(RuntimeResources.Load("UI/Cards/Card"), parentSell);
 		cardSell.GetComponent<ButtonCard>().UpdateInfo(typeSell, lvlSell, false);
 		currentSell.text = "0/" + PlayerSave.GetInt("Card_" + typeSell + "_" + lvlSell).ToString();
 		crypto.text = "0";
@@ -358,7 +358,7 @@ public class DrawningCard : MonoBehaviour
 	public void Use()
 	{
 		if(cardLearn != null) Destroy(cardLearn);
-		cardLearn = Instantiate(RuntimeResources.Load("UI/Cards/Card"), parentLearn) as GameObject;
+		cardLearn = Instantiate(RuntimeResources.Load("UI/Cards/Card"), parentLearn);
 		cardLearn.GetComponent<ButtonCard>().UpdateInfo(typeSell, lvlSell, false);
 		panelLearn.SetActive(true);
 		textLabelLearn.text = LocalizationManager.GetWord(typeSell);

@@ -23,7 +23,7 @@ public class DroneAbility : MonoBehaviour
         {
             instance.prefabElectro = Resources.Load("Grenade/Electro") as GameObject;
         }
-        GameObject electro = Instantiate(instance.prefabElectro) as GameObject;
+        GameObject electro = Instantiate(instance.prefabElectro);
         LightningBoltScript bolt = electro.GetComponent<LightningBoltScript>();
         bolt.StartObject = instance.gameObject;
         bolt.EndPosition = obj.transform.position;
@@ -156,7 +156,7 @@ public class DroneAbility : MonoBehaviour
 
     void SetLine(Transform target)
     {
-        GameObject line = Instantiate(instance.prefabLine, target.position, Quaternion.identity) as GameObject;
+        GameObject line = Instantiate(instance.prefabLine, target.position, Quaternion.identity);
         line.GetComponent<LootLineController>().Set(instance.transform);
     }
     [System.Serializable]

@@ -412,12 +412,12 @@ public class EnemyController : MonoBehaviour
             // Types 2 and 3 also carry a backpack under spawnBagpack.
             if (type == 2)
             {
-                bagpack = (GameObject)Instantiate(RuntimeResources.assets["enemy_gun"].LoadAsset<GameObject>("firegun"),spawnBagpack);
+                bagpack = Instantiate(RuntimeResources.assets["enemy_gun"].LoadAsset<GameObject>("firegun"),spawnBagpack);
             }
             
             if (type == 3)
             {
-                bagpack = (GameObject)Instantiate(RuntimeResources.assets["enemy_gun"].LoadAsset<GameObject>("freezegun"),spawnBagpack);
+                bagpack = Instantiate(RuntimeResources.assets["enemy_gun"].LoadAsset<GameObject>("freezegun"),spawnBagpack);
             }
         }
 

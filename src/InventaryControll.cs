@@ -278,7 +278,7 @@ public class InventaryControll : MonoBehaviour
 		// and Instantiate then fails for that name on every call.
 		if (!InventaryControll.prefabs.ContainsKey(nameItem))
 		{
-			InventaryControll.prefabs.Add(nameItem, RuntimeResources.Load("UI/ItemInventary/" + nameItem) as GameObject);
+			InventaryControll.prefabs.Add(nameItem, RuntimeResources.Load("UI/ItemInventary/" + nameItem));
 		}
 		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(InventaryControll.prefabs[nameItem], _parent);
 		// The instance is renamed to the item name, dropping Unity's "(Clone)" suffix.
@@ -290,7 +290,7 @@ public class InventaryControll : MonoBehaviour
 	{
 		if (!InventaryControll.prefabs.ContainsKey(nameItem))
 		{
-			InventaryControll.prefabs.Add(nameItem, RuntimeResources.Load("UI/ItemInventary/" + nameItem) as GameObject);
+			InventaryControll.prefabs.Add(nameItem, RuntimeResources.Load("UI/ItemInventary/" + nameItem));
 		}
 		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(InventaryControll.prefabs[nameItem], _parent);
 		gameObject.name = nameItem;

@@ -10,7 +10,7 @@ public class LoadImg : MonoBehaviour {
 		if (obj != null) {
 			Destroy(obj);
 		}
-		obj = Instantiate(RuntimeResources.Load("UI/LoadImg"), parent) as GameObject;
+		obj = Instantiate(RuntimeResources.Load("UI/LoadImg"), parent);
 		obj.transform.localPosition = Vector3.zero;
 	}
 	public static void Open(Transform parent, Vector3 localPos) {

@@ -22,34 +22,34 @@ public class LoadResources : MonoBehaviour {
 			GameObject obj;
 			// Instances are spawned at z = 100 so their resources and effects get loaded once;
 			// most are left in the scene.
-			obj = Instantiate(RuntimeResources.Load("Grenade/Grenade_" + 1), new Vector3(0, 0, 100), Quaternion.identity) as GameObject;
+			obj = Instantiate(RuntimeResources.Load("Grenade/Grenade_" + 1), new Vector3(0, 0, 100), Quaternion.identity);
 			yield return new WaitForEndOfFrame();
-			obj = Instantiate(RuntimeResources.Load("Grenade/Grenade_" + 2), new Vector3(0, 0, 100), Quaternion.identity) as GameObject;
+			obj = Instantiate(RuntimeResources.Load("Grenade/Grenade_" + 2), new Vector3(0, 0, 100), Quaternion.identity);
 			// Activating the effect here makes its particle system load now rather than during
 			// play.
 			obj.GetComponent<Grenade>().particleEffect.SetActive(true);
 			yield return new WaitForEndOfFrame();
-			obj = Instantiate(RuntimeResources.Load("Grenade/Grenade_" + 3), new Vector3(0, 0, 100), Quaternion.identity) as GameObject;
+			obj = Instantiate(RuntimeResources.Load("Grenade/Grenade_" + 3), new Vector3(0, 0, 100), Quaternion.identity);
 			yield return new WaitForEndOfFrame();
-			obj = Instantiate(RuntimeResources.Load("Grenade/Grenade_" + 4), new Vector3(0, 0, 100), Quaternion.identity) as GameObject;
+			obj = Instantiate(RuntimeResources.Load("Grenade/Grenade_" + 4), new Vector3(0, 0, 100), Quaternion.identity);
 			obj.GetComponent<Grenade>().electroEffect.SetActive(true);
 			yield return new WaitForEndOfFrame();
 			yield return new WaitForEndOfFrame();
 			RuntimeResources.Load("Grenade/TB_Sound");
-			obj = Instantiate(RuntimeResources.Load("Grenade/TB_Laser"), new Vector3(0, 0, 100), Quaternion.identity) as GameObject;
+			obj = Instantiate(RuntimeResources.Load("Grenade/TB_Laser"), new Vector3(0, 0, 100), Quaternion.identity);
 			obj.GetComponent<TimerLaser>().enabled = false;
 			obj.GetComponent<TimerLaser>().effectPoint[0].SetActive(true);
 			obj.GetComponent<TimerLaser>().effectPoint[1].SetActive(true);
 			yield return new WaitForEndOfFrame();
 			RuntimeResources.Load("Grenade/TB_laser");
 			yield return new WaitForEndOfFrame();
-			obj = Instantiate(RuntimeResources.Load("Destroy_generator"), new Vector3(0, 0, 100), Quaternion.identity) as GameObject;
+			obj = Instantiate(RuntimeResources.Load("Destroy_generator"), new Vector3(0, 0, 100), Quaternion.identity);
 			yield return new WaitForEndOfFrame();
-			obj = Instantiate(RuntimeResources.Load("DestroyLaser"), new Vector3(0, 0, 100), Quaternion.identity) as GameObject;
+			obj = Instantiate(RuntimeResources.Load("DestroyLaser"), new Vector3(0, 0, 100), Quaternion.identity);
 			yield return new WaitForEndOfFrame();
-			obj = Instantiate(RuntimeResources.Load("DestroyRiffle"), new Vector3(0, 0, 100), Quaternion.identity) as GameObject;  
+			obj = Instantiate(RuntimeResources.Load("DestroyRiffle"), new Vector3(0, 0, 100), Quaternion.identity);  
 			yield return new WaitForEndOfFrame();
-			obj = Instantiate(RuntimeResources.Load("ElectroEffect"), new Vector3(0, 0, 100), Quaternion.identity) as GameObject;
+			obj = Instantiate(RuntimeResources.Load("ElectroEffect"), new Vector3(0, 0, 100), Quaternion.identity);
 			yield return new WaitForEndOfFrame();
 			RuntimeResources.Load("UI/TimerElectro");
 			Improvement.prefabButton = RuntimeResources.Load("UI/Imp/PanelList");
@@ -76,12 +76,12 @@ public class LoadResources : MonoBehaviour {
 			g1 = g2 = null;
 			// A missing enemy_gun bundle or asset leaves g1 null and the preload goes on.
 			try {
-				g1 = Instantiate(RuntimeResources.assets["enemy_gun"].LoadAsset<GameObject>("gun_2"), new Vector3(0, 0, 100), Quaternion.identity) as GameObject;
+				g1 = Instantiate(RuntimeResources.assets["enemy_gun"].LoadAsset<GameObject>("gun_2"), new Vector3(0, 0, 100), Quaternion.identity);
 				g1.GetComponent<EnemyGun>().Particle(true);
 			} catch {}
 			yield return new WaitForEndOfFrame();
 			try {
-				g2 = Instantiate(RuntimeResources.assets["enemy_gun"].LoadAsset<GameObject>("gun_3"), new Vector3(0, 0, 100), Quaternion.identity) as GameObject;
+				g2 = Instantiate(RuntimeResources.assets["enemy_gun"].LoadAsset<GameObject>("gun_3"), new Vector3(0, 0, 100), Quaternion.identity);
 				g2.GetComponent<EnemyGun>().Particle(true);
 			} catch {}
 			yield return new WaitForEndOfFrame();

@@ -107,7 +107,7 @@ public class Trajectory : MonoBehaviour {
 
     public void ThrowGrenade()
     {
-        GameObject _grenade=Instantiate(RuntimeResources.Load("Grenade/Grenade_" + type), forward.position, Quaternion.identity) as GameObject;
+        GameObject _grenade=Instantiate(RuntimeResources.Load("Grenade/Grenade_" + type), forward.position, Quaternion.identity);
         // lastPosGrenade is the target chosen by the last confirmed tap.
         _grenade.GetComponent<Grenade>().PathData(lastPosGrenade, forward.position, firingAngle, gravity, type, grenadeRadius, Improvement.GetValue("Grenade","Combat",PlayerSave.GetInt("CombatGrenadePowerLevel",false),"step"));
 

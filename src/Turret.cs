@@ -133,7 +133,7 @@ public class Turret : MonoBehaviour
                 // more than 50 live bullets recycle the oldest.
                 for (int i = 0; i < 50; i++)
                 {
-                    GameObject _b = Instantiate(prefabBullet) as GameObject;
+                    GameObject _b = Instantiate(prefabBullet);
                     _b.SetActive(false);
                     listBullet.Add(_b.GetComponent<EnemyBullet>());
                 }
@@ -434,7 +434,7 @@ public class Turret : MonoBehaviour
             if (img == null)
             {
                 // The stun countdown image is created once per stun and destroyed in EndElectro.
-                objImg = Instantiate(RuntimeResources.Load("UI/TimerElectro"), CanvasFallow.instance.transform) as GameObject;
+                objImg = Instantiate(RuntimeResources.Load("UI/TimerElectro"), CanvasFallow.instance.transform);
                 img = objImg.GetComponent<FallowImg>();
                 img.SetTarget(transform, FallowImg.TypeImg.Timer);
             }

@@ -112,7 +112,7 @@ namespace BaseSaveSystem
 
 				if(GetInScene(i) && !CheckInScene(i))
 				{
-					GameObject obj1 = ResourcesLoad(namePrefab) as GameObject;
+					GameObject obj1 = ResourcesLoad(namePrefab);
 
 					if(obj1 == null)
 					{
@@ -157,7 +157,7 @@ namespace BaseSaveSystem
 
                     if (GetInScene(i) && !CheckInScene(i))
                     {
-                        GameObject obj1 = ResourcesLoad(nameP) as GameObject;
+                        GameObject obj1 = ResourcesLoad(nameP);
 
                         if (obj1 == null)
                         {
@@ -226,7 +226,7 @@ namespace BaseSaveSystem
 
                         if (GetInScene(i) && !CheckInScene(i))
                         {
-                            GameObject obj1 = ResourcesLoad(nameP) as GameObject;
+                            GameObject obj1 = ResourcesLoad(nameP);
 
                             if (obj1 == null)
                             {
@@ -281,7 +281,7 @@ namespace BaseSaveSystem
 
                         if (GetInScene(i) && !CheckInScene(i))
                         {
-                            GameObject obj1 = ResourcesLoad(nameP) as GameObject;
+                            GameObject obj1 = ResourcesLoad(nameP);
 
                             if (obj1 == null)
                             {
@@ -325,7 +325,7 @@ namespace BaseSaveSystem
                 {
                     if (BaseSave.GetInt("GraffitiType" + i) != 0)
                     {
-                        DecalController.instance.decals[i] = Instantiate(RuntimeResources.Load("DecalBase/Decal")) as GameObject;
+                        DecalController.instance.decals[i] = Instantiate(RuntimeResources.Load("DecalBase/Decal"));
                         DecalController.instance.decals[i].name = i.ToString();
                         DecalController.instance.decals[i].GetComponent<Decal>().Set();
 
@@ -387,7 +387,7 @@ namespace BaseSaveSystem
 			}
 
 			string namePrefab = BaseSave.GetString("namePrefab_" + id);
-			GameObject obj1 = ResourcesLoad(namePrefab + "") as GameObject;
+			GameObject obj1 = ResourcesLoad(namePrefab + "");
 
 			if(obj1 == null)
 			{

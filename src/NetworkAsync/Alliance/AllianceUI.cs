@@ -432,7 +432,7 @@ namespace NetworkAsync.Alliance
 			{
 				if (i <= 31 || PlayerSave.GetInt ("TextureShowicon_alliance" + i, false) == 1)
 				{
-					GameObject g = Instantiate (prefabButtonIcon, parentIcons) as GameObject;
+					GameObject g = Instantiate (prefabButtonIcon, parentIcons);
 					g.name = i.ToString ();
 					g.GetComponent<Image> ().sprite = IconAlliance (i.ToString ());
 
