@@ -82,7 +82,7 @@ public class Decal : MonoBehaviour
 
         // Each decal gets its own material copy, so setting its texture leaves the shared material
         // unchanged.
-        Material newMaterial = Instantiate(DecalController.instance.matDecals[materialType]) as Material;
+        Material newMaterial = Instantiate(DecalController.instance.matDecals[materialType]);
         newMaterial.SetTexture("_MainTex", RuntimeResources.assets["decal_base"].LoadAsset<Sprite>(idDecal.ToString()).texture);
         projector.material = newMaterial;
 
@@ -126,7 +126,7 @@ public class Decal : MonoBehaviour
         boxCollider.size = new Vector3(projector.orthographicSize * 1.2f, projector.orthographicSize * 1.2f, 0.2f);
 
         materialType = BaseSaveSystem.BaseSave.GetInt("GraffitiMaterial" + id);
-        Material newMaterial = Instantiate(DecalController.instance.matDecals[materialType]) as Material;
+        Material newMaterial = Instantiate(DecalController.instance.matDecals[materialType]);
         newMaterial.SetTexture("_MainTex", RuntimeResources.assets["decal_base"].LoadAsset<Sprite>(idDecal.ToString()).texture);
         projector.material = newMaterial;
 

@@ -328,7 +328,7 @@ public class LoadGame : MonoBehaviour
 		versionGame.text = load ? LocalizationManager.GetWord("Beta") + " " + LocalizationManager.GetWord("version") + ": " + Application.version : string.Empty;
 		textId.text = PlayerSave.GetString("PlayerID") == string.Empty ? string.Empty : load ? LocalizationManager.GetWord("YourId") + " " + PlayerSave.GetString("PlayerID") : string.Empty;
 
-		(GetComponent<SmothCanvas>() as SmothCanvas).SetInstance();
+		GetComponent<SmothCanvas>().SetInstance();
 
 		if (firstStart)
 		{
