@@ -58,7 +58,7 @@ public class GatchaItem : MonoBehaviour
 	{
 		// Clears state left by the previous prize, since this component is reused for each box.
 		repeat = false;
-		((Component)parent).transform.parent.gameObject.SetActive(false);
+		parent.transform.parent.gameObject.SetActive(false);
 		panelObject.SetActive(false);
 		if (img != null)
 		{
@@ -86,13 +86,13 @@ public class GatchaItem : MonoBehaviour
 			imgCategory.color = colors[2];
 			num = 4000;
 		}
-		((Component)textRepeat).gameObject.SetActive(false);
+		textRepeat.gameObject.SetActive(false);
 		imgEffect.color = imgCategory.color;
 		if (jd["type"].ToString() == "inventory")
 		{
 			img = InventaryControll.CreateItem(jd["item"].ToString(), parent);
 			img.GetComponent<InventaryItem>().OnlyUpdateGatcha(jd["count"].ToString() + TypeText(jd["item"].ToString()), jd["item"].ToString() == "Item20" || jd["item"].ToString() == "Item26");
-			((Behaviour)img.GetComponent<CallReference>()).enabled = false;
+			img.GetComponent<CallReference>().enabled = false;
 			// The item goes into the first free base inventory cell; when none is free, only
 			// Item20 is kept, in a buffer slot.
 			if (InventaryControll.ChecFreeCell("InventaryBase_"))
@@ -147,38 +147,38 @@ public class GatchaItem : MonoBehaviour
 			// img.
 			if (GatchaController.Drone(jd["item"].ToString()))
 			{
-				img = UnityEngine.Object.Instantiate(RuntimeResources.assets["model_ui"].LoadAsset<GameObject>("drone_" + jd["item"].ToString().ToLower()), ((Component)spawnDrone).transform.Find(jd["item"].ToString()));
+				img = UnityEngine.Object.Instantiate(RuntimeResources.assets["model_ui"].LoadAsset<GameObject>("drone_" + jd["item"].ToString().ToLower()), spawnDrone.transform.Find(jd["item"].ToString()));
 				// Models stay hidden until _EndAnim shows them after the reveal delay.
 				img.SetActive(false);
 				img.GetComponent<UiDrone>().SetTexture(RuntimeResources.assets["drones_texture"].LoadAsset<Texture>("drone_" + jd["item"].ToString().ToLower() + "_" + jd["count"].ToString()));
 			}
 			if (jd["item"].ToString() == "enemy")
 			{
-				img = UnityEngine.Object.Instantiate(RuntimeResources.assets["model_ui"].LoadAsset<GameObject>("enemyui"), ((Component)spawnEnemy).transform);
+				img = UnityEngine.Object.Instantiate(RuntimeResources.assets["model_ui"].LoadAsset<GameObject>("enemyui"), spawnEnemy.transform);
 				img.SetActive(false);
 				img.GetComponent<UIEnemy>().SetTexture(RuntimeResources.assets["enemy_texture"].LoadAsset<Texture>(jd["count"].ToString()));
 			}
 			if (jd["item"].ToString() == "enemyBig")
 			{
-				img = UnityEngine.Object.Instantiate(RuntimeResources.assets["model_ui"].LoadAsset<GameObject>("enemybigui"), ((Component)spawnEnemy).transform);
+				img = UnityEngine.Object.Instantiate(RuntimeResources.assets["model_ui"].LoadAsset<GameObject>("enemybigui"), spawnEnemy.transform);
 				img.SetActive(false);
 				img.GetComponent<UIEnemy>().SetTexture(RuntimeResources.assets["enemy_big_texture"].LoadAsset<Texture>(jd["count"].ToString()));
 			}
 			if (jd["item"].ToString() == "turret")
 			{
-				img = UnityEngine.Object.Instantiate(RuntimeResources.assets["model_ui"].LoadAsset<GameObject>("turretui"), ((Component)spawnTurret).transform);
+				img = UnityEngine.Object.Instantiate(RuntimeResources.assets["model_ui"].LoadAsset<GameObject>("turretui"), spawnTurret.transform);
 				img.SetActive(false);
 				img.GetComponent<TurretUI>().SetTexture(RuntimeResources.assets["turret_riffle_texture"].LoadAsset<Texture>(jd["count"].ToString()));
 			}
 			if (jd["item"].ToString() == "turretLaser")
 			{
-				img = UnityEngine.Object.Instantiate(RuntimeResources.assets["model_ui"].LoadAsset<GameObject>("turretlaserui"), ((Component)spawnTurret).transform);
+				img = UnityEngine.Object.Instantiate(RuntimeResources.assets["model_ui"].LoadAsset<GameObject>("turretlaserui"), spawnTurret.transform);
 				img.SetActive(false);
 				img.GetComponent<TurretUI>().SetTexture(RuntimeResources.assets["turret_laser_texture"].LoadAsset<Texture>(jd["count"].ToString()));
 			}
 			if (jd["item"].ToString() == "player")
 			{
-				img = UnityEngine.Object.Instantiate(RuntimeResources.Load("UI/ModelUI/PlayerUI"), ((Component)spawnEnemy).transform);
+				img = UnityEngine.Object.Instantiate(RuntimeResources.Load("UI/ModelUI/PlayerUI"), spawnEnemy.transform);
 				img.SetActive(false);
 				img.GetComponent<PlayerUI>().SetTexture(RuntimeResources.assets["player_texture"].LoadAsset<Texture>(jd["count"].ToString()));
 			}
@@ -187,7 +187,7 @@ public class GatchaItem : MonoBehaviour
 		}
 		else if (jd["type"].ToString() == "decal")
 		{
-			img = UnityEngine.Object.Instantiate(RuntimeResources.Load("UI/DecalBase/Image512"), ((Component)spawnDrone).transform.parent.transform.parent);
+			img = UnityEngine.Object.Instantiate(RuntimeResources.Load("UI/DecalBase/Image512"), spawnDrone.transform.parent.transform.parent);
 			img.SetActive(false);
 			img.GetComponent<Image>().sprite = RuntimeResources.assets["decal_base"].LoadAsset<Sprite>(jd["count"].ToString());
 			// Counts how many of each decal the player owns; decals never get the repeat bonus.
@@ -202,12 +202,12 @@ public class GatchaItem : MonoBehaviour
 		// rest, the particles take the category color.
 		if (Type(jd["type"].ToString()))
 		{
-			((Component)text).GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, -85f);
-			((Component)parent).transform.parent.gameObject.SetActive(true);
+			text.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, -85f);
+			parent.transform.parent.gameObject.SetActive(true);
 		}
 		else
 		{
-			((Component)text).GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, 180f);
+			text.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, 180f);
 			ParticleSystem.MainModule main = _particle.main;
 			Color color = imgCategory.color;
 			color.a = 0.65f;
@@ -225,7 +225,7 @@ public class GatchaItem : MonoBehaviour
 	{
 		if (PlayerSave.GetInt("TextureShow" + type + num, false) == 1)
 		{
-			((Component)textRepeat).gameObject.SetActive(true);
+			textRepeat.gameObject.SetActive(true);
 			repeat = true;
 		}
 		else
@@ -243,7 +243,7 @@ public class GatchaItem : MonoBehaviour
 	{
 		// The parent frame is hidden for model, decal and other non-frame prizes, which get the
 		// longer sound and the panel.
-		if (!((Component)parent).transform.parent.gameObject.activeSelf)
+		if (!parent.transform.parent.gameObject.activeSelf)
 		{
 			AudioManager.Play("SlotOpen");
 		}
@@ -252,7 +252,7 @@ public class GatchaItem : MonoBehaviour
 			AudioManager.Play("SlotOpenShort");
 		}
 		yield return new WaitForSeconds(0.5f);
-		if (!((Component)parent).transform.parent.gameObject.activeSelf)
+		if (!parent.transform.parent.gameObject.activeSelf)
 		{
 			panelObject.SetActive(true);
 		}
