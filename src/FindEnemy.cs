@@ -296,10 +296,10 @@ public class FindEnemy : MonoBehaviour
             ProfileBase.info = 0;
         }
         // Shows the possible loot range, roughly 30% to 100% of the halved value.
-        _text[3].text = (int)(ProfileBase.crypto / 100 * 30) + " - " + ProfileBase.crypto;
+        _text[3].text = (ProfileBase.crypto / 100 * 30) + " - " + ProfileBase.crypto;
         if (ProfileBase.info != 0)
         {
-            _text[4].text = (int) (ProfileBase.info/100*30) + " - " + ProfileBase.info;
+            _text[4].text = (ProfileBase.info/100*30) + " - " + ProfileBase.info;
         }
         else
         {

@@ -464,7 +464,7 @@ public class TranscriptInfo:MonoBehaviour
 	private void Issunace()
 	{
 		int x = (int)Choose(drawningChance);
-		inf -= drawingPrice[(int)x];
+		inf -= drawingPrice[x];
 		if (PlayerSave.GetInt("FirstTranscript") == 1)
 		{
 			if (inf > 0)
@@ -637,7 +637,7 @@ public class TranscriptInfo:MonoBehaviour
 
 		if (minuteEncrypted >= 60)
 		{
-			int h = (int)(minuteEncrypted / 60);
+			int h = minuteEncrypted / 60;
 			int m = minuteEncrypted - h * 60;
 
 			value = h + LocalizationManager.GetWord("h") + " " + m + LocalizationManager.GetWord("m");
@@ -647,9 +647,9 @@ public class TranscriptInfo:MonoBehaviour
 		// Exactly 1440 minutes still shows as 24h 0m.
 		if (minuteEncrypted > 1440)
 		{
-			int d = (int)(minuteEncrypted / 1440);
-			int h = (int)((minuteEncrypted - d * 1440) / 60);
-			int m = minuteEncrypted - ((int)(minuteEncrypted / 60)) * 60;
+			int d = minuteEncrypted / 1440;
+			int h = (minuteEncrypted - d * 1440) / 60;
+			int m = minuteEncrypted - (minuteEncrypted / 60) * 60;
 
 			value = d + LocalizationManager.GetWord("d") + " " + h + LocalizationManager.GetWord("h") + " " + m + LocalizationManager.GetWord("m");
 		}

@@ -157,7 +157,7 @@ public class UIMenu : MonoBehaviour
         }
         instance.shopButtons[(int)_shop].interactable = false;
 
-        if((int)_shop == (int)UIMenu.ShopPanel.Crypto)
+        if(_shop == UIMenu.ShopPanel.Crypto)
         {
             Purhaser.instance.OpenCryptoSafe();
         }
