@@ -217,7 +217,7 @@ public class BaseEditor : MonoBehaviour
 		PlayerSave.SetInt("OpenRoom_id", idRoom);
 		// Gold per remaining minute comes from this. With toTime 100 and toGold 25 the delta is 4,
 		// and goldToEnd turns 19 minutes into (19+1)/4 = 5 gold.
-		PlayerSave.SetFloat("DeltaToEndOpenRoom", ((float)toTime / (float)toGold));
+		PlayerSave.SetFloat("DeltaToEndOpenRoom", ((float)toTime / toGold));
 		ServerTimer.Set(PlayerSave.GetString("PlayerID", false), toTime, ServerTimer.Type.OpenRoom, 0, true);
 		EncriptValue.MinusInt("Crypto", price);
 		UIMenu.GetCrypto();
@@ -273,7 +273,7 @@ public class BaseEditor : MonoBehaviour
 		goldText.text = goldEnd.ToString();
 		if (min < 0 || (secondWait < 60 && !updateServer))
 		{
-			float min2 = (float)(minuteToEnd * 60 - secondWait) / 60.0f;
+			float min2 = (minuteToEnd * 60 - secondWait) / 60.0f;
 			if(idRoom == PlayerSave.GetInt("OpenRoom_id")) timerText.text = UtcToTime.Seconds(minuteToEnd * 60 - secondWait);
 			goldEnd = goldToEnd(min2);
 			goldText.text = goldEnd.ToString();

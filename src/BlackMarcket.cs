@@ -485,7 +485,7 @@ public class BlackMarcket : MonoBehaviour
 
         if (timeShipping != 0)
         {
-            PlayerSave.SetFloat("DeltaToEndShipping", (float)timeShipping / (float)goldShipping);
+            PlayerSave.SetFloat("DeltaToEndShipping", (float)timeShipping / goldShipping);
             secondWait = 0;
             updateServer = false;
 

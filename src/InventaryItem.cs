@@ -750,7 +750,7 @@ public class InventaryItem : MonoBehaviour, IDragHandler, IPointerUpHandler, IPo
             {
                 // Drone charge equals the stored value divided by the energy step for the level in
                 // param 3, so it fills from 0 to 1 as the cell value grows.
-                imgEnergy.fillAmount = (float) InventaryControll.GetCellValue(inventaryArray.nameInventary, cellNum) /
+                imgEnergy.fillAmount = InventaryControll.GetCellValue(inventaryArray.nameInventary, cellNum) /
                                        Improvement.GetValue("Drone", "Energy",
                                            (int) InventaryControll.GetCellParam(inventaryArray.nameInventary,
                                                cellNum)[3], "step");    

@@ -379,7 +379,7 @@ public class PanelImprovement : MonoBehaviour
         }
         ServerTimer.Set(PlayerSave.GetString("PlayerID"), minute, ServerTimer.Type.Improve);
         // Divides by gold; with gold 0 this stores infinity or NaN rather than throwing.
-        PlayerSave.SetFloat("DeltaToEndImprovement", (float)minute / (float)gold);
+        PlayerSave.SetFloat("DeltaToEndImprovement", (float)minute / gold);
         Improvement.instance.SetImprove(param.key, param.id, minute);
         
         PlayerSave.Save(true);

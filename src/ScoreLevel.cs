@@ -263,7 +263,7 @@ public class ScoreLevel : MonoBehaviour , IRewardedVideoAdListener
 
         // Fill is progress inside the current rank. For example, with 1200 points, m of 1000 and
         // nextLevel of 500, the fill is 0.4 and the text reads "200/500".
-        imgLvl.fillAmount = ((float)PlayerSave.GetInt("LvlPlayerScore") - (float)LvlManager.instance.m) / LvlManager.instance.nextLevel;
+        imgLvl.fillAmount = ((float)PlayerSave.GetInt("LvlPlayerScore") - LvlManager.instance.m) / LvlManager.instance.nextLevel;
 
         textLevelScore.text = (PlayerSave.GetInt("LvlPlayerScore") - LvlManager.instance.m) + "/" + LvlManager.instance.nextLevel;
 

@@ -135,7 +135,7 @@ public class UIMenu : MonoBehaviour
     {
         instance.energyText.text = PlayerSave.GetInt("Energy").ToString() + "/" + PlayerSave.GetInt("MaxEnergy").ToString();
         // Division is done in float; a MaxEnergy of 0 gives Infinity or NaN instead of throwing.
-        instance.imgEnergy.fillAmount = (float)PlayerSave.GetInt("Energy") / (float)PlayerSave.GetInt("MaxEnergy");
+        instance.imgEnergy.fillAmount = (float)PlayerSave.GetInt("Energy") / PlayerSave.GetInt("MaxEnergy");
     }
     /// <summary>
     /// Shows only the requested sub-panel and disables its tab button. Tabs are indexed by the
