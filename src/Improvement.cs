@@ -1413,8 +1413,7 @@ public class Improvement : MonoBehaviour
         // Unlike the four-argument overload, this has no try/catch, so a missing key or a bad
         // value throws to the caller. It looks the table up under the same name twice, as
         // jdList[name][name].
-        float v = float.Parse(jdList[name][name][lvl][type].ToString(), CultureInfo.InvariantCulture.NumberFormat);
-        return v;
+        return float.Parse(jdList[name][name][lvl][type].ToString(), CultureInfo.InvariantCulture.NumberFormat);
     }
 
     public static JsonData GetValueList(string name, string typeArray, int lvl, string type)

@@ -84,14 +84,12 @@ public class UtcToTime
     {
         DateTime minDate = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
         // Floors to whole seconds since the Unix epoch; local times are converted to UTC first.
-        double time = Math.Floor((date.ToUniversalTime() - minDate).TotalSeconds);
-        return time;
+        return Math.Floor((date.ToUniversalTime() - minDate).TotalSeconds);
     }
     // Конвертирует в дату
     public static DateTime ToDate(double timestamp)
     {
-        DateTime date = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(timestamp);
-        return date;
+        return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(timestamp);
     }
 
     // Время убывает, от настоящего времени
