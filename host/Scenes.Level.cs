@@ -31,7 +31,7 @@ public static partial class Scenes
 	{
 		switch (c)
 		{
-			case ControlGame game:
+			case ControlGame:
 				if (RuntimeResources.assets.ContainsKey("scene_objs")) ArrangePrefabs(RuntimeResources.assets["scene_objs"]);
 				for (int i = 0; RuntimeResources.assets.ContainsKey("player_gun") && i < 4; i++) ArrangeGun(RuntimeResources.assets["player_gun"].LoadAsset<GameObject>("gun_" + i).GetComponent<PlayerGun>());
 				break;

@@ -220,7 +220,6 @@ public class CameraEnemy : MonoBehaviour
         }
         if (DroneController.instance != null && target == DroneController.instance.transform && DroneController.instance.invisible) return false;
 
-        RaycastHit hit;
-        return !Physics.Linecast(lightAnchored.position, point, out hit, obstacleMask);
+        return !Physics.Linecast(lightAnchored.position, point, out _, obstacleMask);
     }
 }
