@@ -399,7 +399,7 @@ public class AllianceTests : GameTest
 
 	static List<PanelRank> Ranks(bool league = false)
 	{
-		return Rows<PanelRank>(league ? (Transform)Field<RectTransform>(LeagueUI.instance, "parentList") : Field<RectTransform>(LeaderboardUI.instance, "parentList"));
+		return Rows<PanelRank>(league ? Field<RectTransform>(LeagueUI.instance, "parentList") : Field<RectTransform>(LeaderboardUI.instance, "parentList"));
 	}
 
 	/// <summary>A request that another player's client makes.</summary>

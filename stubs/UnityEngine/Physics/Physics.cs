@@ -164,7 +164,7 @@ namespace UnityEngine
 		{
 			GameObject go = self.gameObject;
 			if (go == null) return;
-			object arg = message == "OnCollisionEnter" ? new Collision(other) : (object)other;
+			object arg = message == "OnCollisionEnter" ? new Collision(other) : other;
 			Engine.Message(go, message, arg);
 			Rigidbody body = self.attachedRigidbody;
 			if (body != null && body.gameObject != go) Engine.Message(body.gameObject, message, arg);
