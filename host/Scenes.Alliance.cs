@@ -1,4 +1,4 @@
-// The main scene's alliance screens (issue 11): what the alliance, bank, chat, leaderboard and
+// The main scene's alliance screens: what the alliance, bank, chat, leaderboard and
 // league controllers hold beyond blank content (the join minimums, the location buttons, the
 // complaint reasons) and the row prefabs of their lists.
 using System;

@@ -1,4 +1,4 @@
-// The defences part of the host's scene table (issue 8): the parts of the base's defence prefabs of
+// The defences part of the host's scene table: the parts of the base's defence prefabs of
 // bundle "scene_objs" (turrets, laser, camera and its console, generator, pillar, velcro trap,
 // barrel), of the grenades and timed bombs, the guards' and drones' guns, the drones, and what they hold
 // beyond blank content: the layers their hit boxes and sensors sit on (Defence, Enemy, EnemyBody,

@@ -1,4 +1,4 @@
-// The base editor's part of the scene table (issue 6): the default base of the main scene (its
+// The base editor's part of the scene table: the default base of the main scene (its
 // ten rooms with floors, the walls of the first room, the room boxes that count the guns), the
 // layers the editor casts against, the inventory grids of the menu, and what the prefabs of the
 // base objects, their placement ghosts, the inventory items and the unit previews hold.

@@ -1,4 +1,4 @@
-// The main scene in Menu mode (issue 4): what the menu canvas, its top bar and its meta screens
+// The main scene in Menu mode: what the menu canvas, its top bar and its meta screens
 // hold beyond blank content, and the prefabs they make.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// The shop of the main scene's menu (issue 10): the black market's tiles by tab and its buy
+// The shop of the main scene's menu: the black market's tiles by tab and its buy
 // dialog, the loot box's three prize slots, the daily shop's slots, the currency rates of the
 // packs, the safe box's button, the periodic sale and the sale pack's item.
 using System;

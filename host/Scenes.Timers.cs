@@ -1,4 +1,4 @@
-// The screens of the main scene's menu that wait on server timers (issue 5): the laboratory
+// The screens of the main scene's menu that wait on server timers: the laboratory
 // (upgrades, cards, info decoding), the buildings (server mining, room unlocking, drone hangar)
 // and VIP: the sizes and values they index beyond blank content, and the prefabs they make.
 using System;
