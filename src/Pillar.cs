@@ -244,16 +244,7 @@ public class Pillar : MonoBehaviour
             listGenerator.Remove(other.gameObject.transform.parent.gameObject);
             if (listGenerator.Count <= 0)
             {
-                effectActive.SetActive(false);
-                SetLineEffect(false, Vector3.zero);
-                SetLineEffectDrone(false, Vector3.zero);
-                targetEffect.SetActive(false);
-                if (isPlayer == true && PlayerController.instance != null && PlayerController.instance.inv == true)
-                {
-                    PlayerController.instance.SetLastColor();
-                    PlayerController.instance._invisible = true;
-                    isPlayer = false;
-                }
+                StopReveal();
             }
         }
         if (other.gameObject.CompareTag("ElectroZone"))
@@ -271,18 +262,27 @@ public class Pillar : MonoBehaviour
         listGenerator.Remove(obj);
         if (listGenerator.Count <= 0)
         {
-            effectActive.SetActive(false);
+            StopReveal();
             soundEffect.enabled = false;
-            SetLineEffect(false, Vector3.zero);
-            SetLineEffectDrone(false, Vector3.zero);
-            targetEffect.SetActive(false);
-            if (isPlayer == true && PlayerController.instance != null && PlayerController.instance.inv == true)
-            {
-                PlayerController.instance.SetLastColor();
-                PlayerController.instance._invisible = true;
-                isPlayer = false;
-            }
             enabled = false;
+        }
+    }
+
+    /// <summary>
+    /// Without power the scan stops: its effects and lines are hidden, and a player it revealed
+    /// is invisible again.
+    /// </summary>
+    void StopReveal()
+    {
+        effectActive.SetActive(false);
+        SetLineEffect(false, Vector3.zero);
+        SetLineEffectDrone(false, Vector3.zero);
+        targetEffect.SetActive(false);
+        if (isPlayer == true && PlayerController.instance != null && PlayerController.instance.inv == true)
+        {
+            PlayerController.instance.SetLastColor();
+            PlayerController.instance._invisible = true;
+            isPlayer = false;
         }
     }
 
