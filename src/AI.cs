@@ -692,8 +692,8 @@ public class AI : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// typeAction 3 helps only when the alarm source is within distanceHelp (30). In both cases the
-	/// guard then switches to typeActionAfterHelp.
+	/// typeAction 3 goes to help when the alarm source is within distanceHelp (30), and otherwise
+	/// takes its after-help action at once. In both cases typeActionAfterHelp becomes its duty.
 	/// </summary>
 	[VisualDebug.Visual] public void GetAlarm(Transform target){
 		if(!enabled)return;
@@ -714,17 +714,11 @@ public class AI : MonoBehaviour {
 			if(typeAction == 3){
 				if(target != null && Vector3.Distance(transform.position, target.position) < distanceHelp){
 					HelpAttack(target);
-				}
-
-				if(typeActionAfterHelp == 0) {
+				}else if(typeActionAfterHelp == 0) {
 					RandomPatrol();
-				}
-
-				if(typeActionAfterHelp == 1) {
+				}else if(typeActionAfterHelp == 1) {
 					StayPath();
-				}
-
-				if(typeActionAfterHelp == 2){
+				}else if(typeActionAfterHelp == 2){
 					GoToClossetServer();
 				}
 

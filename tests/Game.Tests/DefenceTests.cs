@@ -25,6 +25,19 @@ public class DefenceTests : RaidTest
 	}
 
 	[Fact]
+	public void AGuardToldToHelpGoesToTheAlarmNearIt()
+	{
+		alarmCommand = 3;
+		// The second guard, beyond the partition, faces away from the hero.
+		Victim(("Enemy", new Vector3(1.5f, 0, -1), 211), ("Enemy", new Vector3(-3, 0, 1.5f), 0));
+		Raid();
+		EnemyController helper = GameControllInLevel.instance.enemyController.Single(e => e.transform.position.x < 0);
+		Until(() => helper.ai.alarm, 10, "the alarm");
+		Vector3 hero = PlayerController.instance.transform.position;
+		Assert.Equal((hero.x, hero.z), (helper.ai.targetPosition.x, helper.ai.targetPosition.z));
+	}
+
+	[Fact]
 	public void ADestroyedGeneratorTurnsOffTheCamerasLasersAndTurretsInItsRadius()
 	{
 		// The hero's gun faces the generator ahead; a second generator far off powers a turret of
@@ -392,6 +405,9 @@ public class DefenceTests : RaidTest
 	/// <summary>The gun the rival gives its guards (none: unarmed).</summary>
 	string gun = "Item24";
 
+	/// <summary>What the rival's guards do on alarm (1: hold the post).</summary>
+	int alarmCommand = 1;
+
 	/// <summary>A rival that placed these objects as its editor does (a guard with the gun given).</summary>
 	void Victim(params (string prefab, Vector3 at, float heading)[] objs)
 	{
@@ -401,8 +417,9 @@ public class DefenceTests : RaidTest
 				Place(prefab, at, heading, n =>
 				{
 					if (prefab == "Enemy" && gun != null) BaseInventary.SetInventary("InventaryEnemy_" + n + "_Gun_0", gun, 1);
-					// Its commands, as the editor sets them: on alarm and after losing sight, hold the post.
-					BaseSave.SetInt("EnemyCommandAlarm_" + n, 1);
+					// Its commands, as the editor sets them: on alarm the one given, after losing sight
+					// hold the post.
+					BaseSave.SetInt("EnemyCommandAlarm_" + n, alarmCommand);
 					BaseSave.SetInt("EnemyCommandSee_" + n, 1);
 				});
 		});
