@@ -339,8 +339,8 @@ public class PanelImprovement : MonoBehaviour
         
         // Items come out of the cells gathered in numCells, in the order they were recorded: base,
         // then player, then each server. Level-0 items take only what is needed from a stack.
-        // Leveled items remove the whole cell, which can push value below zero and stop later
-        // matches.
+        // A leveled item's cell holds one item, its value being the level: only cells of the
+        // required level are taken, one item each.
         for (int i = 0; i < listItem.Length; i++)
         {
             if(listItem[i].nameItem != string.Empty)
@@ -367,9 +367,9 @@ public class PanelImprovement : MonoBehaviour
                                 listItem[i].value = 0;
                             }
                         }
-                        else
+                        else if (InventaryControll.GetCellValue(numCells[k].nameInvenatry, numCells[k].numCell) == listItem[i].lvl)
                         {
-                            listItem[i].value -= InventaryControll.GetCellValue(numCells[k].nameInvenatry, numCells[k].numCell);
+                            listItem[i].value -= 1;
                             InventaryControll.RemoveCell(numCells[k].nameInvenatry, numCells[k].numCell);
                         }
                         

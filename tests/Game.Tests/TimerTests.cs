@@ -64,6 +64,30 @@ public class TimerTests : RaidTest
 	}
 
 	[Fact]
+	public void AnUpgradeTakesOnlyTheItemOfTheLevelItNeeds()
+	{
+		Menu(p => p.Values["Crypto"] = "5000", () => PlayerSave.SetInt("CardUseEnemy_Live5", 2));
+		string guard = null;
+		Place("Enemy", new Vector3(0, 0, -1.5f), 0, n =>
+		{
+			guard = n.ToString();
+			List<float> param = BaseSaveControl.GetParam(n);
+			param[0] = 5;
+			BaseSaveControl.SetParam(n, param);
+		});
+		// Level 6 takes one gun of level 1; the base holds one of level 3 first.
+		InventaryControll.SetCell("InventaryBase_", 0, "Item24", 3, true);
+		InventaryControll.SetCell("InventaryBase_", 1, "Item24", 1, true);
+		Engine.Run(1);
+		Improvement.instance.Open(2);
+		Engine.Run(2);
+		UnityEngine.Object.FindObjectsOfType<PanelImprovement>().First(p => Field<Improvement.Param>(p, "param").key == "Enemy_Live" && Field<Improvement.Param>(p, "param").id == guard).Improve();
+		Until(() => Timer("Improve") > 0, 10, "upgrade timer");
+		Assert.Equal(("Item24", 3), (InventaryControll.GetCellName("InventaryBase_", 0), InventaryControll.GetCellValue("InventaryBase_", 0)));
+		Assert.Equal("", InventaryControll.GetCellName("InventaryBase_", 1));
+	}
+
+	[Fact]
 	public void GoldFinishesAnUpgradeAtOnceAndTooLittleGoldIsRefused()
 	{
 		Menu(p => { p.Values["Crypto"] = "5000"; p.Values["Gold"] = "2"; }, () => PlayerSave.SetInt("CardUsePlayer_Live0", 2));
