@@ -36,6 +36,16 @@ public class MenuTests : GameTest
 		MainMenu.instance.GetAllData();
 		Engine.Run(0.5f);
 		Assert.Equal(2, Requests("/Replica/getAllData_v2.php"));
+		// A reply that fails to parse is asked for once more, and no more.
+		Func<GameServer.Request, GameServer.Reply> data = server.Paths["/Replica/getAllData_v2.php"];
+		server.Paths["/Replica/getAllData_v2.php"] = r => GameServer.Reply.Text("<html>");
+		MainMenu.instance.GetAllData();
+		Engine.Run(1);
+		Assert.Equal(4, Requests("/Replica/getAllData_v2.php"));
+		server.Paths["/Replica/getAllData_v2.php"] = data;
+		MainMenu.instance.GetAllData();
+		Engine.Run(0.5f);
+		Assert.Equal(5, Requests("/Replica/getAllData_v2.php"));
 	}
 
 	[Fact]

@@ -379,6 +379,8 @@ namespace NetworkAsync.Profile
         public static JsonData allData;
 		public static string namePlayer;
 		public bool checkInfo;
+		// Set when a reply that failed to parse has been asked for once more; a full read clears it.
+		static bool retriedAllData;
 
         public static void GetAllData ()
         {
@@ -476,6 +478,7 @@ namespace NetworkAsync.Profile
                         }
 
                         ControlGame.instance.SmothCanvas();
+                        retriedAllData = false;
                     }
                 }
             }
@@ -483,7 +486,13 @@ namespace NetworkAsync.Profile
             {
                 Debug.Log(response.DataAsText);
                 Debug.Log("Error get data player: " + e);
-                GetAllData();
+                // Asked for once more only, so a server that keeps sending the same bad reply is
+                // not asked again and again.
+                if (!retriedAllData)
+                {
+                    retriedAllData = true;
+                    GetAllData();
+                }
 
                 Debug.Log("Gold: " + int.Parse(allData["gold"].ToString ()));
             }
