@@ -32,8 +32,9 @@ public class AllianceBankPanel : MonoBehaviour
     {
         imgFull.fillAmount = 0;
 
-        // Cells from a previous member are destroyed before new ones are spawned, so objs only
-        // ever holds the current member's cells.
+        // A spawn still under way is stopped and the cells from a previous member are destroyed
+        // before new ones are spawned, so objs only ever holds the current member's cells.
+        StopAllCoroutines();
         ClearItem();
         namePlayer.text = name;
         idPlayer = id;

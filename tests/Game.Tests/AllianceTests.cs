@@ -172,6 +172,11 @@ public class AllianceTests : GameTest
 			Assert.Empty(server.State.Alliances[id].Bank["1000"].Items);
 			Assert.Equal((0d, 1), (server.State.Alliances[id].Bank["1001"].ScoreTake, server.State.Alliances[id].Bank["1001"].NumTake));
 		}
+		// Opened twice at once, the bank shows each of the player's cells once.
+		lock (server.State) server.State.Alliances[id].Bank["1001"].Items.AddRange(new[] { new GameServer.BankItem { IdItem = "Item1", Number = 1, Score = 1 }, new GameServer.BankItem { IdItem = "Item12", Number = 3, Score = 1 } });
+		MainMenu.instance.OpenInventaryPlayer(2);
+		OpenBank();
+		Assert.Equal(2, Cells(Field<AllianceBankPanel>(AllianceBank.instance, "playerPanelBank")).Count);
 	}
 
 	[Fact]
