@@ -48,9 +48,7 @@ public class TimerTests : RaidTest
 			Place("Enemy", new Vector3(i - 2, 0, -1.5f), 0, n => guard = n.ToString());
 		Engine.Run(1);
 		BaseSaveControl.Save(ControlGame.instance);
-		Improvement.instance.Open(2);
-		Engine.Run(2);
-		UnityEngine.Object.FindObjectsOfType<PanelImprovement>().First(p => Field<Improvement.Param>(p, "param").key == "Enemy_Live" && Field<Improvement.Param>(p, "param").id == guard).Improve();
+		Upgrade("Enemy_Live", 2, guard).Improve();
 		Until(() => Timer("Improve") > 0, 10, "upgrade timer");
 		// The game is closed while the upgrade's end passes.
 		lock (server.State) server.State.Clock += 11 * 60;
@@ -79,9 +77,7 @@ public class TimerTests : RaidTest
 		InventaryControll.SetCell("InventaryBase_", 0, "Item24", 3, true);
 		InventaryControll.SetCell("InventaryBase_", 1, "Item24", 1, true);
 		Engine.Run(1);
-		Improvement.instance.Open(2);
-		Engine.Run(2);
-		UnityEngine.Object.FindObjectsOfType<PanelImprovement>().First(p => Field<Improvement.Param>(p, "param").key == "Enemy_Live" && Field<Improvement.Param>(p, "param").id == guard).Improve();
+		Upgrade("Enemy_Live", 2, guard).Improve();
 		Until(() => Timer("Improve") > 0, 10, "upgrade timer");
 		Assert.Equal(("Item24", 3), (InventaryControll.GetCellName("InventaryBase_", 0), InventaryControll.GetCellValue("InventaryBase_", 0)));
 		Assert.Equal("", InventaryControll.GetCellName("InventaryBase_", 1));
@@ -496,12 +492,13 @@ public class TimerTests : RaidTest
 		return cards.card[0].GetComponent<ButtonCard>();
 	}
 
-	/// <summary>Opens the player's upgrades and gives the panel of one.</summary>
-	PanelImprovement Upgrade(string key)
+	/// <summary>Opens the upgrades' tab (the player's, or 2 the guards') and gives the panel of one
+	/// (of the object with this id, where given).</summary>
+	PanelImprovement Upgrade(string key, int tab = 0, string id = null)
 	{
-		Improvement.instance.Open(0);
+		Improvement.instance.Open(tab);
 		Engine.Run(2);
-		return UnityEngine.Object.FindObjectsOfType<PanelImprovement>().First(p => Field<Improvement.Param>(p, "param").key == key);
+		return UnityEngine.Object.FindObjectsOfType<PanelImprovement>().First(p => Field<Improvement.Param>(p, "param").key == key && (id == null || Field<Improvement.Param>(p, "param").id == id));
 	}
 
 	/// <summary>Time passes on the server; the game reads its clock again, as on a return to the app.</summary>
